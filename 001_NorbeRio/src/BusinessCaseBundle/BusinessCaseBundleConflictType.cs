@@ -1,0 +1,12 @@
+namespace NorbeRio.BusinessCaseBundle
+{
+    /// <summary>
+    /// Kinds of entry differences reported for a bundle.
+    /// </summary>
+    public enum BusinessCaseBundleConflictType
+    {
+        MissingEntry = 1,
+        NewEntry = 2,
+        EntryDiff = 3,
+    }
+}

@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+
+namespace NorbeRio
+{
+    /// <summary>
+    /// Chart payload: one or more labelled series of x/y points.
+    /// </summary>
+    public class Chart
+    {
+        public enum ChartType
+        {
+            /// <summary>
+            /// None is the default for a new ChartType property, so unset charts stay
+            /// distinguishable.
+            /// </summary>
+            None,
+            Spline,
+            Column,
+            Pie,
+            Line,
+            StepLine,
+            StackedColumn
+        }
+
+        public enum ChartSize
+        {
+            Klein, Mittel, Gross
+        }
+
+        public enum ChartLegend
+        {
+            Keine, Links, Rechts, Oben, Unten
+        }
+
+        public ChartType Type { get; set; }
+        public string[] Colors { get; set; }
+
+        /// <summary>
+        /// Initialised so callers can add series without a null check.
+        /// </summary>
+        public List<ChartSeries> Series { get; set; } = new List<ChartSeries>();
+    }
+
+    public class ChartSeries
+    {
+        public string Label { get; set; }
+        public List<ChartSeriesData> Data { get; set; } = new List<ChartSeriesData>();
+    }
+
+    public class ChartSeriesData
+    {
+        /// <summary>
+        /// Raw values are objects so numbers or dates can be carried; the display strings are shown
+        /// as given.
+        /// </summary>
+        public object XCoordValue { get; set; }
+        public string XCoordDisplay { get; set; }
+        public object YCoordValue { get; set; }
+        public string YCoordDisplay { get; set; }
+    }
+}

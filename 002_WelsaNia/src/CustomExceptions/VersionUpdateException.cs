@@ -1,0 +1,14 @@
+using System;
+
+namespace WelsaNia.CustomExceptions
+{
+    /// <summary>
+    /// Carries no message or data; its type alone signals the condition.
+    /// </summary>
+    public class VersionUpdateException : Exception
+    {
+        public VersionUpdateException() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace WelsaNia.Services
+{
+    /// <summary>
+    /// Platform control of the status bar.
+    /// </summary>
+    public interface IStatusBarService
+    {
+        /// <summary>
+        /// true asks for light text, false for dark.
+        /// </summary>
+        void SetStatusBarTextStyle(bool light);
+    }
+}

@@ -1,0 +1,35 @@
+using SPMobile.Models;
+using SPMobile.Models.Requests;
+using WelsaNia.Services;
+using WelsaNia.Services.DOCServices;
+using WelsaNia.Services.TSIKAIC2Services;
+using SPMobile.ViewModels;
+using SPMobile.ViewModels.Database;
+using Syncfusion.XForms.Popup;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using SPMobile.Converts;
+using Newtonsoft.Json;
+using Microsoft.AppCenter.Analytics;
+
+namespace WelsaNia.Views.Main
+{
+    public partial class MainPage : BaseContentPage
+    {
+        /// <summary>
+        /// Tab order of the main page; the numeric values follow declaration order from 0, so
+        /// reordering members changes which tab each value selects.
+        /// </summary>
+        public enum TabPages
+        {
+            Übersicht,
+            Dokumente,
+            Services,
+            Nachrichten,
+            DokumentenTransfer,
+            Profil,
+            Kontakt
+        }
+    }
+}
