@@ -5,6 +5,7 @@ namespace NorbeRio.BusinessCaseBundle
     /// </summary>
     public enum BusinessCaseBundleConflictType
     {
+        NoConflict = 0,
         MissingEntry = 1,
         NewEntry = 2,
         EntryDiff = 3,

@@ -5,6 +5,7 @@ namespace NorbeRio.Identity
     /// </summary>
     public enum IdentityWizardType
     {
+        NoAction = 0,
         RegisterPersonen = 1,
         RegisterArbeitgeber = 2,
         RegisterMitarbeiter = 3,

@@ -101,7 +101,7 @@ namespace NorbeRio.Locales
 
         public static DataSource DataSource { get; } = new DataSource();
 
-        public static BusinessCase BusinessCase { get; } = new BusinessCase();
+        public static Andere.BusinessCase BusinessCase { get; } = new Andere.BusinessCase();
 
         public static Andere.BusinessCaseBundle BusinessCaseBundle { get; } = new Andere.BusinessCaseBundle();
 
@@ -115,9 +115,9 @@ namespace NorbeRio.Locales
 
         public static EmailNotification EmailNotification { get; } = new EmailNotification();
 
-        public static StorageFile StorageFile { get; } = new StorageFile();
+        public static Andere.StorageFile StorageFile { get; } = new Andere.StorageFile();
 
-        public static MessageExchange MessageExchange { get; } = new MessageExchange();
+        public static Andere.MessageExchange MessageExchange { get; } = new Andere.MessageExchange();
 
         public static Timeline Timeline { get; } = new Timeline();
 
@@ -129,6 +129,6 @@ namespace NorbeRio.Locales
 
         public static Andere.Identity Identity { get; } = new Andere.Identity();
 
-        public static Offer Offer { get; } = new Offer();
+        public static Andere.Offer Offer { get; } = new Andere.Offer();
     }
 }

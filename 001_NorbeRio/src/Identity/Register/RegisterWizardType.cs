@@ -5,6 +5,7 @@ namespace NorbeRio.Identity.Register
     /// </summary>
     public enum RegisterWizardType
     {
+        Unknown = 0,
         Personen = 1,
         Arbeitgeber = 2,
         Makler = 3,
