@@ -1,6 +1,6 @@
 namespace WelsaNia.ViewModel
 {
-    using Microsoft.Toolkit.Mvvm.DependencyInjection;
+    using CommunityToolkit.Mvvm.DependencyInjection;
     using Microsoft.Extensions.DependencyInjection;
     using SPMobile;
 

@@ -3,7 +3,7 @@ using System.Net.WebSockets;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.AspNetCore.Http.Connections;
-using Microsoft.Toolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Input;
 
 using NorbeRio.SignalR;
 using System.Threading.Tasks;
@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 using Microsoft.Extensions.DependencyInjection;
 using WelsaNia.Resources;
 using SPMobile.ViewModels;
-using Microsoft.Toolkit.Mvvm.DependencyInjection;
+using CommunityToolkit.Mvvm.DependencyInjection;
 using WelsaNia.Tools;
 
 namespace WelsaNia.Web.SignalR

@@ -1,0 +1,77 @@
+// Stand-in for Android.OS (Mono.Android): Build.VERSION.SdkInt with the version codes 003 compares
+// against, Bundle (the key/value extras of an intent or saved state), PersistableBundle and IBinder.
+// The stand-in phone runs Android 13 (API 33) unless something sets another level.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Android.OS
+{
+    public enum BuildVersionCodes
+    {
+        Lollipop = 21,
+        O = 26,
+        R = 30,
+        S = 31,
+        Tiramisu = 33,
+    }
+
+    public static class Build
+    {
+        public static class VERSION
+        {
+            public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.Tiramisu;
+        }
+    }
+
+    public class Bundle : Java.Lang.Object
+    {
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public Bundle()
+        {
+        }
+
+        public Bundle(Bundle bundle)
+        {
+            if (bundle != null)
+            {
+                PutAll(bundle);
+            }
+        }
+
+        public int Size() => values.Count;
+
+        public bool IsEmpty => values.Count == 0;
+
+        public ICollection<string> KeySet() => values.Keys.ToList();
+
+        public bool ContainsKey(string key) => values.ContainsKey(key);
+
+        public object Get(string key) => values.TryGetValue(key, out var value) ? value : null;
+
+        public string GetString(string key) => Get(key) as string;
+
+        public void PutString(string key, string value) => values[key] = value;
+
+        public void PutAll(Bundle bundle)
+        {
+            foreach (var pair in bundle.values)
+            {
+                values[pair.Key] = pair.Value;
+            }
+        }
+
+        public void Remove(string key) => values.Remove(key);
+
+        public override string ToString() =>
+            "Bundle[{" + string.Join(", ", values.Select(pair => pair.Key + "=" + pair.Value)) + "}]";
+    }
+
+    public class PersistableBundle : Java.Lang.Object
+    {
+    }
+
+    public interface IBinder
+    {
+    }
+}
