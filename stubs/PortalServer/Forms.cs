@@ -17,6 +17,18 @@ namespace PortalServer
     public static class Forms
     {
         /// <summary>
+        /// An uploaded file's name. HttpClient sends a non-ASCII name MIME-encoded (=?utf-8?B?…?=),
+        /// so that form is decoded here.
+        /// </summary>
+        public static string FileName(IFormFile file)
+        {
+            var name = file.FileName.Trim('"');
+            if (name.StartsWith("=?utf-8?B?", StringComparison.OrdinalIgnoreCase) && name.EndsWith("?="))
+                return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(name[10..^2]));
+            return name;
+        }
+
+        /// <summary>
         /// The app posts {"DataFormId":…,"Name":value} as JSON, or multipart with one part per field and
         /// Name_FileMetaData / Name_FileContent parts for a file field.
         /// </summary>
@@ -49,7 +61,7 @@ namespace PortalServer
                     var name = file.Name[..^"_FileContent".Length];
                     using var stream = new MemoryStream();
                     await file.CopyToAsync(stream);
-                    var meta = posted.Files.GetValueOrDefault(name) ?? new DataFieldFile { Name = file.FileName };
+                    var meta = posted.Files.GetValueOrDefault(name) ?? new DataFieldFile { Name = FileName(file) };
                     meta.Content = stream.ToArray();
                     meta.ContentType ??= file.ContentType;
                     posted.Files[name] = meta;

@@ -1,7 +1,8 @@
 // Stand-in for the portal server that the WelsaNia app talks to: its Web API under /api, the web
 // sign-in page at /?client=spm, and the SignalR hub /hubs/event. The real server can't be had here.
 // State lives in memory, loaded from seed.json beside this file; shared/notes/server-api.md is the
-// contract. Start: dotnet run --project stubs/PortalServer -- --urls http://127.0.0.1:5080
+// contract; the seed user signs in as anna.muster with Portal-2026.
+// Start: dotnet run --project stubs/PortalServer -- --urls http://127.0.0.1:5080 (the default URL; --seed PATH names another seed file)
 using System.Globalization;
 using System.Net;
 using Microsoft.AspNetCore.SignalR;
@@ -399,7 +400,7 @@ MessageExchangePostBox PostBox()
             SubjectInfo = new Dictionary<string, object> { ["titel"] = employment?.Titel, ["subtitel"] = employment?.Subtitel },
             Messages = subject.Messages.OrderByDescending(m => m.CreatedDate).Select(m => new MessageExchangeDetailDisplay
             {
-                Id = m.Id, MessageText = m.MessageText, CreatedUserText = m.CreatedUserText, CreatedDate = m.CreatedDate, IsFromUser = m.IsFromUser,
+                Id = m.Id, MessageText = m.MessageText, CreatedUserText = m.CreatedUserText, CreatedDate = m.CreatedDate, IsFromUser = m.IsFromUser, IsFromAdmin = !m.IsFromUser,
                 Files = m.FileIds.Select(id => FileDisplay(portal.Seed.StorageFiles.First(f => f.Id == id))).ToList(),
             }).ToList(),
         });
@@ -451,7 +452,7 @@ async Task<SendMessageExchange> ReadMessage(HttpRequest request)
     {
         using var stream = new MemoryStream();
         await file.CopyToAsync(stream);
-        message.Message.Files.Add(new MessageExchangeFile { Name = file.FileName, ContentType = file.ContentType, Length = stream.Length, Contents = stream.ToArray() });
+        message.Message.Files.Add(new MessageExchangeFile { Name = Forms.FileName(file), ContentType = file.ContentType, Length = stream.Length, Contents = stream.ToArray() });
     }
     return message;
 }
@@ -501,7 +502,7 @@ app.MapPost("/api/MessageExchange/subject/{subjectId:int}/validate-new", async (
 });
 app.MapPost("/api/MessageExchange/subject/{subjectId:int}/new", async (int subjectId, HttpRequest request) =>
 {
-    var detail = (await ReadMessage(request))?.Message ?? new SendMessageExchangeDetail();
+    var detail = (request.HasFormContentType ? (await ReadMessage(request)).Message : await Body<SendMessageExchangeDetail>(request)) ?? new SendMessageExchangeDetail();
     var errors = Errors();
     lock (portal.Lock)
     {
@@ -535,7 +536,7 @@ app.MapGet("/api/DocumentTransfer/dashboard", () =>
             {
                 DocumentTransferId = t.Id, CreatedDate = t.CreatedDate, LastModifiedDate = t.LastModifiedDate, Subject = TransferSubject(t.AnstID),
                 SubjectText = t.SubjectText, Name = portal.Seed.StorageFiles.First(f => f.Id == t.OriginalFileId).FileName,
-                Sign = t.Sign?.Sign == true, SignQuality = t.Sign?.Sign == true ? $"{t.Sign.Quality}" : null,
+                Sign = t.Sign?.Sign == true, SignQuality = t.Sign?.Sign == true ? portal.T($"Andere.DocumentTransfer.Beweiskraft_{t.Sign.Quality}") : null,
                 Signees = t.Sign?.Sign != true ? null
                     : t.Sign.WhoSigns == DocumentTransferSignWhoSigns.Me_and_my_partner ? $"{portal.User.DisplayName}, {t.Sign.PartnerEmail}" : portal.User.DisplayName,
                 SignStatus = t.Sign?.Sign != true ? null : portal.T(t.SignedFileId == null ? "Andere.DocumentTransfer.Signatur.Offen" : "Andere.DocumentTransfer.Signatur.Signiert"),

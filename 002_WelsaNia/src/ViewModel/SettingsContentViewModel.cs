@@ -14,7 +14,6 @@ using WelsaNia.Resources;
 using WelsaNia.Tools;
 using WelsaNia.Web;
 using Xamarin.Forms;
-using Notification = SPiModel.Notification;
 
 namespace WelsaNia.ViewModel
 {
@@ -372,8 +371,8 @@ namespace WelsaNia.ViewModel
             var buttonNo = new ActionPopupItem(StringLocator.Current.T("Andere.Button.Nein"));
             var buttonYes = new ActionPopupItem(StringLocator.Current.T("Andere.Button.Ja"), () =>
             {
-                // Confirming logs out without resetting data but with a reset sync timestamp.
-                App.Current.Logout(resetData: false, resetSyncTimestamp: true);
+                // Confirming logs out as the profile view's remove-account does.
+                App.Current.Logout(forget: false, silent: true);
             });
 
             Popup.ShowAlert(titel, text, buttonYes, buttonNo, cancelable: true, clearTitleCancel: false, onCancel: null);
