@@ -15,21 +15,23 @@ namespace NorbeRio
             /// </summary>
             None,
             Spline,
-            Column,
-            Pie,
+            Column, Bar = Column,
+            Pie, Doughnut = Pie,
             Line,
             StepLine,
-            StackedColumn
+            StackedColumn, ColumnStacked = StackedColumn
         }
 
         public enum ChartSize
         {
-            Klein, Mittel, Gross
+            Klein, Mittel, Gross,
+            Default = Klein, Medium = Mittel, Large = Gross
         }
 
         public enum ChartLegend
         {
-            Keine, Links, Rechts, Oben, Unten
+            Keine, Links, Rechts, Oben, Unten,
+            None = Keine, Left = Links, Right = Rechts, Bottom = Unten
         }
 
         public ChartType Type { get; set; }

@@ -35,17 +35,17 @@ namespace NorbeRio
         public enum DashboardStyle
         {
             Keine,
-            Primär,
-            Sekundär,
-            Tertiär,
-            Information,
-            Warnung,
-            Erfolg,
-            Fehler,
-            Schwarz,
-            Weiss,
-            Hell,
-            Dunkel
+            Primär, Primary = Primär,
+            Sekundär, Secondary = Sekundär,
+            Tertiär, Tertiary = Tertiär,
+            Information, Info = Information,
+            Warnung, Warning = Warnung,
+            Erfolg, Success = Erfolg,
+            Fehler, Error = Fehler,
+            Schwarz, Dark = Schwarz,
+            Weiss, Light = Weiss,
+            Hell, LightColor = Hell,
+            Dunkel, DarkColor = Dunkel
         }
     }
 }

@@ -17,21 +17,22 @@ namespace NorbeRio
         /// </summary>
         public enum FieldType
         {
-            TextBox,
-            TextBox_Password,
-            ComboBox = 20,
+            TextBox, String = TextBox, str = TextBox,
+            TextBox_Password, Password = TextBox_Password, PasswordTextbox = TextBox_Password,
+            ComboBox = 20, Dropdown = ComboBox,
             ComboTextBox,
-            CheckBox = 30,
-            CheckListBox = 40,
+            CheckBox = 30, Check = CheckBox, Boolean = CheckBox,
+            CheckListBox = 40, Multiselect = CheckListBox,
             DataTable = 50,
-            PictureBox = 60,
-            TextArea = 1000,
-            TextBox_File,
-            ToggleButton,
-            QRCode,
+            PictureBox = 60, Picturebox = PictureBox, Caption = PictureBox,
+            TextArea = 1000, TextEdit = TextArea, LongText = TextArea,
+            TextBox_File, File = TextBox_File, FileUpload = TextBox_File, FilePick = TextBox_File,
+            ToggleButton, ToggleButtons = ToggleButton,
+            QRCode, Button = QRCode,
             Chart,
-            CheckedDataGrid,
-            TextBox_Slider
+            CheckedDataGrid, MultiCheckBox = CheckedDataGrid,
+            TextBox_Slider,
+            RadioButtons, Flag, label
         }
 
         /// <summary>
@@ -40,11 +41,11 @@ namespace NorbeRio
         /// </summary>
         public enum ValueType
         {
-            Text = 0,
-            Datum = 1,
-            Integer = 2,
-            Double = 3,
-            Prozent = 4
+            Text = 0, String = Text,
+            Datum = 1, Date = Datum, DateTime = Datum,
+            Integer = 2, Number = Integer,
+            Double = 3, Decimal = Double, Amount = Double,
+            Prozent = 4, Percent = Prozent
         }
 
         public enum AggregateType
@@ -59,30 +60,32 @@ namespace NorbeRio
 
         public enum CaptionStyle
         {
-            Primär,
-            Sekundär,
-            Tertiär,
-            Information,
-            Warnung,
-            Erfolg,
-            Fehler,
-            Schwarz,
-            Weiss
+            Primär, Primary = Primär,
+            Sekundär, Secondary = Sekundär,
+            Tertiär, Tertiary = Tertiär,
+            Information, Info = Information,
+            Warnung, Warning = Warnung,
+            Erfolg, Success = Erfolg,
+            Fehler, Error = Fehler,
+            Schwarz, TextColorDark = Schwarz, NormalDark = Schwarz,
+            Weiss, TextColorLight = Weiss,
+            Bold, All, OnlyQuestionValue
         }
 
         public enum FieldAlignment
         {
-            Links,
-            Rechts,
-            Mitte
+            Links, Left = Links,
+            Rechts, Right = Rechts,
+            Mitte, Center = Mitte
         }
 
         public enum FieldSize
         {
-            SehrKlein,
-            Klein,
-            Mittel,
-            Gross
+            SehrKlein, Micro = SehrKlein,
+            Klein, Small = Klein,
+            Mittel, Medium = Mittel,
+            Gross, Large = Gross,
+            XL, Black1
         }
 
         public int Col { get; set; }

@@ -35,12 +35,12 @@ namespace NorbeRio
         /// </summary>
         public enum NotificationReferenceType
         {
-            BusinessCase = 1,
+            BusinessCase = 1, Execution = BusinessCase,
             BusinessCaseBundle = 2,
-            StorageFile = 3,
-            MessageExchange = 4,
+            StorageFile = 3, AttachmentList = StorageFile,
+            MessageExchange = 4, QualityCommunication = MessageExchange,
             Offer = 5,
-            DocumentTransfer = 6
+            DocumentTransfer = 6, DocTransfer = DocumentTransfer
         }
     }
 }

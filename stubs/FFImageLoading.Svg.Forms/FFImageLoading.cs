@@ -62,7 +62,15 @@ namespace FFImageLoading.Forms
             set => SetValue(SourceProperty, value);
         }
 
-        public bool BitmapOptimizations { get; set; }
+        public static readonly BindableProperty BitmapOptimizationsProperty =
+            BindableProperty.Create(nameof(BitmapOptimizations), typeof(bool?), typeof(CachedImage), null);
+
+        public bool? BitmapOptimizations
+        {
+            get => (bool?)GetValue(BitmapOptimizationsProperty);
+            set => SetValue(BitmapOptimizationsProperty, value);
+        }
+
         public Aspect Aspect { get; set; }
         public bool DownsampleToViewSize { get; set; }
         public CacheType CacheType { get; set; }

@@ -31,7 +31,7 @@ namespace Microsoft.AppCenter.Crashes
     public static class Crashes
     {
         public static void TrackError(Exception exception)
-            => Console.Error.WriteLine($"[error] {exception}");
+            => Console.Error.WriteLine($"(tracked error) {exception}");
     }
 }
 

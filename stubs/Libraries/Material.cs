@@ -15,7 +15,7 @@ namespace XF.Material.Forms.UI.Dialogs
 
         public Task AlertAsync(string title, string message, string acceptButtonText, string acceptColor)
         {
-            DeviceConsole.Print($"[alert] {title}\n{message}\n[{acceptButtonText}]");
+            DeviceConsole.Print($"(alert) {title}\n{message}\n[{acceptButtonText}]");
             return Task.CompletedTask;
         }
     }
@@ -28,7 +28,7 @@ namespace XF.Material.Forms.UI.Dialogs
 
         public void Show(Action<string> picked)
         {
-            var path = DeviceConsole.Ask($"[pick a file] types: {string.Join(", ", allowedExtensions ?? new string[0])}. Path (empty = cancel):");
+            var path = DeviceConsole.Ask($"(pick a file) types: {string.Join(", ", allowedExtensions ?? new string[0])}. Path (empty = cancel):");
             picked(string.IsNullOrWhiteSpace(path) ? null : path.Trim());
         }
     }

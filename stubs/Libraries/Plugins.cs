@@ -33,7 +33,7 @@ namespace Plugin.LatestVersion
 
         public Task OpenAppInStore()
         {
-            DeviceConsole.Print("[open] app store page of this app");
+            DeviceConsole.Print("(opens the app's store page)");
             return Task.CompletedTask;
         }
     }
@@ -51,10 +51,10 @@ namespace Plugin.Media
     public class MediaImplementation
     {
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null)
-            => Task.FromResult(Ask("[pick a photo] Path of the picture (empty = cancel):"));
+            => Task.FromResult(Ask("(pick a photo) Path of the picture (empty = cancel):"));
 
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
-            => Task.FromResult(Ask($"[camera {options?.DefaultCamera}] Path of the picture taken (empty = cancel):"));
+            => Task.FromResult(Ask($"(camera, {options?.DefaultCamera}) Path of the picture taken (empty = cancel):"));
 
         static MediaFile Ask(string question)
         {
@@ -118,7 +118,7 @@ namespace Plugin.Fingerprint
         {
             if (!Available)
                 return Task.FromResult(new FingerprintAuthenticationResult(FingerprintAuthenticationResultStatus.NotAvailable));
-            var answer = DeviceConsole.Ask($"[{Type}] {config.Title}: {config.Reason}\nMatching finger? (y/n; empty = {config.CancelTitle})")?.Trim();
+            var answer = DeviceConsole.Ask($"({Type}) {config.Title}: {config.Reason}\nMatching finger? (y/n; empty = {config.CancelTitle})")?.Trim();
             var status = string.IsNullOrEmpty(answer) ? FingerprintAuthenticationResultStatus.Canceled
                 : answer.StartsWith("y", StringComparison.OrdinalIgnoreCase) ? FingerprintAuthenticationResultStatus.Succeeded
                 : FingerprintAuthenticationResultStatus.Failed;

@@ -12,20 +12,20 @@ namespace Acr.UserDialogs
         public static UserDialogs Instance { get; } = new UserDialogs();
 
         public void ShowLoading(string title = null, MaskType? maskType = null)
-            => DeviceConsole.Print($"[loading] {title}");
+            => DeviceConsole.Print($"(loading) {title}");
 
         public void HideLoading()
-            => DeviceConsole.Print("[loading done]");
+            => DeviceConsole.Print("(loading ends)");
 
         public void Toast(ToastConfig config)
-            => DeviceConsole.Print($"[toast] {config.Message}");
+            => DeviceConsole.Print($"(toast) {config.Message}");
 
         public Task<PromptResult> PromptAsync(PromptConfig config)
         {
-            var question = $"[prompt] {config.Title}";
+            var question = $"(prompt) {config.Title}";
             if (!string.IsNullOrEmpty(config.Message))
                 question += $"\n{config.Message}";
-            question += $"\n{config.Placeholder ?? "text"} ({config.OkText}; empty = {config.CancelText}):";
+            question += $"\n{config.Placeholder ?? "Text"} (empty = {config.CancelText ?? "cancel"}):";
             var answer = DeviceConsole.Ask(question);
             var ok = !string.IsNullOrEmpty(answer);
             return Task.FromResult(new PromptResult(ok, ok ? answer : null));

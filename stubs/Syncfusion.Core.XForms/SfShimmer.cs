@@ -15,7 +15,21 @@ namespace Syncfusion.XForms.Shimmer
         public static readonly BindableProperty WaveColorProperty =
             BindableProperty.Create(nameof(WaveColor), typeof(Color), typeof(SfShimmer), Color.Default);
 
-        View customView;
+        public static readonly BindableProperty AnimationDurationProperty =
+            BindableProperty.Create(nameof(AnimationDuration), typeof(double), typeof(SfShimmer), 0d);
+
+        public static readonly BindableProperty TypeProperty =
+            BindableProperty.Create(nameof(Type), typeof(ShimmerTypes), typeof(SfShimmer), default(ShimmerTypes));
+
+        public static readonly BindableProperty CustomViewProperty =
+            BindableProperty.Create(nameof(CustomView), typeof(View), typeof(SfShimmer), null,
+                propertyChanged: (bindable, oldValue, newValue) =>
+                {
+                    if (oldValue is View oldView)
+                        oldView.Parent = null;
+                    if (newValue is View newView)
+                        newView.Parent = (SfShimmer)bindable;
+                });
 
         public bool IsActive
         {
@@ -35,27 +49,29 @@ namespace Syncfusion.XForms.Shimmer
             set => SetValue(WaveColorProperty, value);
         }
 
-        public double AnimationDuration { get; set; }
-        public ShimmerTypes Type { get; set; }
+        public double AnimationDuration
+        {
+            get => (double)GetValue(AnimationDurationProperty);
+            set => SetValue(AnimationDurationProperty, value);
+        }
+
+        public ShimmerTypes Type
+        {
+            get => (ShimmerTypes)GetValue(TypeProperty);
+            set => SetValue(TypeProperty, value);
+        }
 
         public View CustomView
         {
-            get => customView;
-            set
-            {
-                if (customView != null)
-                    customView.Parent = null;
-                customView = value;
-                if (customView != null)
-                    customView.Parent = this;
-            }
+            get => (View)GetValue(CustomViewProperty);
+            set => SetValue(CustomViewProperty, value);
         }
 
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            if (customView != null)
-                SetInheritedBindingContext(customView, BindingContext);
+            if (CustomView != null)
+                SetInheritedBindingContext(CustomView, BindingContext);
         }
     }
 
@@ -63,5 +79,5 @@ namespace Syncfusion.XForms.Shimmer
     {
     }
 
-    public enum ShimmerTypes { Article }
+    public enum ShimmerTypes { Article, Profile, Custom }
 }

@@ -26,7 +26,7 @@ namespace Syncfusion.SfPdfViewer.XForms
 
         public string SearchedText { get; private set; }
 
-        public void Print() => DeviceConsole.Print("[print] the open PDF document");
+        public void Print() => DeviceConsole.Print("(prints the open PDF document)");
 
         public void Unload()
         {

@@ -12,7 +12,7 @@ namespace Xamarin.Essentials
         public static Task SetTextAsync(string text)
         {
             Text = text;
-            DeviceConsole.Print($"[copied] {text}");
+            DeviceConsole.Print($"(copied) {text}");
             return Task.CompletedTask;
         }
     }

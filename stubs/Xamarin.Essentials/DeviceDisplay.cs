@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Essentials.DeviceDisplay: the phone's screen metrics. The device stand-in
-// may set MainDisplayInfo (which raises MainDisplayInfoChanged); the default is a 1080x1920 portrait
+// may set MainDisplayInfo (which raises MainDisplayInfoChanged); the default is a 1080x2220 portrait
 // screen at density 2.625.
 using System;
 
@@ -7,7 +7,7 @@ namespace Xamarin.Essentials
 {
     public static class DeviceDisplay
     {
-        static DisplayInfo mainDisplayInfo = new DisplayInfo(1080, 1920, 2.625, DisplayOrientation.Portrait);
+        static DisplayInfo mainDisplayInfo = new DisplayInfo(1080, 2220, 2.625, DisplayOrientation.Portrait);
 
         public static DisplayInfo MainDisplayInfo
         {

@@ -13,7 +13,7 @@ namespace Xamarin.Essentials
         public static Task<FileResult> PickAsync(PickOptions options = null)
         {
             var types = options?.FileTypes?.Value.TryGetValue(DeviceInfo.Platform, out var list) == true ? string.Join(", ", list) : "any";
-            var path = DeviceConsole.Ask($"[pick a file] types: {types}. Path (empty = cancel):");
+            var path = DeviceConsole.Ask($"(pick a file) types: {types}. Path (empty = cancel):");
             return Task.FromResult(string.IsNullOrWhiteSpace(path) ? null : new FileResult(path.Trim()));
         }
     }

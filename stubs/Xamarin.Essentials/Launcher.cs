@@ -9,13 +9,13 @@ namespace Xamarin.Essentials
     {
         public static Task OpenAsync(string uri)
         {
-            DeviceConsole.Print($"[open] {uri}");
+            DeviceConsole.Print("(opens URI) " + uri);
             return Task.CompletedTask;
         }
 
         public static Task OpenAsync(OpenFileRequest request)
         {
-            DeviceConsole.Print($"[open file] {request.Title}: {request.File.FullPath}");
+            DeviceConsole.Print($"(opens file) {request.Title}: {request.File.FullPath}");
             return Task.CompletedTask;
         }
     }

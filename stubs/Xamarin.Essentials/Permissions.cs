@@ -23,7 +23,7 @@ namespace Xamarin.Essentials
             {
                 if (statuses.TryGetValue(typeof(TPermission), out var status) && status == PermissionStatus.Granted)
                     return Task.FromResult(status);
-                var answer = DeviceConsole.Ask($"[permission] Allow the app {typeof(TPermission).Name}? (y/n)");
+                var answer = DeviceConsole.Ask($"(permission) Allow the app {typeof(TPermission).Name}? (y/n)");
                 status = answer?.Trim().StartsWith("y", StringComparison.OrdinalIgnoreCase) == true ? PermissionStatus.Granted : PermissionStatus.Denied;
                 statuses[typeof(TPermission)] = status;
                 return Task.FromResult(status);

@@ -5,12 +5,13 @@ namespace NorbeRio.BusinessCase
     /// </summary>
     public enum BusinessCaseStatus
     {
-        Created = 0,
-        Transmitted = 1,
-        Deleted = 2,
-        Processed = 3,
-        Rejected = 4,
-        Booked = 5,
+        Created = 0, Draft = Created, New = Created,
+        Transmitted = 1, Running = Transmitted, Offered = Transmitted,
+        Deleted = 2, Error = Deleted, Canceled = Deleted,
+        Processed = 3, Success = Processed, Working = Processed,
+        Rejected = 4, NotWon = Rejected,
+        Booked = 5, Won = Booked,
+        RejectedDraft = 6,
         HistoryCopy = 9
     }
 }

@@ -23,7 +23,7 @@ namespace NorbeRio.BusinessCase
     /// </summary>
     public enum BusinessCaseStepFormRenderMode
     {
-        Editor = 0,
+        Editor = 0, Edit = Editor, PreviewPopup = Editor,
         Display = 1
     }
 }

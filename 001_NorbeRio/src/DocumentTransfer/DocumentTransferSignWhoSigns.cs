@@ -5,7 +5,7 @@ namespace NorbeRio.DocumentTransfer
     /// </summary>
     public enum DocumentTransferSignWhoSigns
     {
-        Just_me = 0,
-        Me_and_my_partner = 1
+        Just_me = 0, Me = Just_me,
+        Me_and_my_partner = 1, MeAndMyPartner = Me_and_my_partner
     }
 }

@@ -5,10 +5,10 @@ namespace NorbeRio.DocumentTransfer
     /// </summary>
     public enum DocumentTransferStatus
     {
-        Created = 0,
-        Transmitted = 1,
-        Withdrawn = 2,
-        Accepted = 3,
-        Rejected = 4,
+        Created = 0, Open = Created,
+        Transmitted = 1, Pending = Transmitted,
+        Withdrawn = 2, Unknown = Withdrawn,
+        Accepted = 3, Paid = Accepted,
+        Rejected = 4, Overdue = Rejected,
     }
 }

@@ -5,9 +5,9 @@ namespace NorbeRio.Resource
     /// </summary>
     public enum ResourceType
     {
-        File = 0,
-        Url = 1,
+        File = 0, Datei = File,
+        Url = 1, Link = Url,
         Mail = 2,
-        Tel = 3
+        Tel = 3, Telefon = Tel
     }
 }

@@ -5,10 +5,10 @@ namespace NorbeRio.SignalR
     /// </summary>
     public enum EventType
     {
-        Notification = 1,
-        StorageFile = 2,
-        MessageExchange = 3,
-        DocumentTransfer = 4,
+        Notification = 1, NotificationDeleted = Notification, NotificationsChanged = Notification,
+        StorageFile = 2, NotificationUpdated = StorageFile, DocumentsChanged = StorageFile,
+        MessageExchange = 3, NotificationSendAll = MessageExchange, MessageExchangeChanged = MessageExchange,
+        DocumentTransfer = 4, NotificationDocumentTransfered = DocumentTransfer, DocumentTransferChanged = DocumentTransfer,
         Logout = 99
     }
 }

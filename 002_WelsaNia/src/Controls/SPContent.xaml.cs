@@ -245,11 +245,11 @@ namespace WelsaNia.Controls
 					bool isBusy = (bool)newValue;
 
 					// Animation vorhanden? Stoppen!
-					if (spContent.AnimationIsRunning(name: "HeaderBusyAnimation"))
+					if (spContent.AnimationIsRunning("HeaderBusyAnimation"))
 					{
 						if (!isBusy)
 						{
-							spContent.AbortAnimation(name: "HeaderBusyAnimation");
+							spContent.AbortAnimation("HeaderBusyAnimation");
 						}
 					}
 
@@ -406,9 +406,9 @@ namespace WelsaNia.Controls
 			{
 				// Stops a rotation still in progress so two animations don't write
 				// ExpandableIconRotation at the same time.
-				if (spContent.AnimationIsRunning(name: "IconRotationAnimation"))
+				if (spContent.AnimationIsRunning("IconRotationAnimation"))
 				{
-					spContent.AbortAnimation(name: "IconRotationAnimation");
+					spContent.AbortAnimation("IconRotationAnimation");
 				}
 
 				// Expanded shows the icon at 0 degrees and collapsed at -180, a half turn.

@@ -47,35 +47,5 @@ namespace WelsaNia.Controls
             BindableProperty.Create("IsViewChangeable", typeof(bool), typeof(SPDataGridForm), false, BindingMode.OneWay, null);
 
         #endregion
-
-        #region Events
-
-        /// <summary>
-        /// Async void because property-changed callbacks must return void; an exception thrown here
-        /// cannot be awaited by the caller.
-        /// </summary>
-        private async static void Scrollable_PropertyChanged(BindableObject bindable, object oldValue, object newValue)
-        {
-            var form = bindable as SPDataGridForm;
-            // The change is ignored when no grid is bound yet or the value is unchanged, so
-            // setting the same value never triggers a rebuild.
-            if (form == null || form.DataGrid == null || oldValue.Equals(newValue))
-                return;
-
-            form.IsBusy = true;
-            form.OnPropertyChanged(nameof(form.ScrollableText));
-            // The pause lets the busy state and the new ScrollableText reach the screen before the
-            // rebuild, which blocks the UI thread, starts.
-            await Task.Delay(120);
-
-            form.UpdateDataGrid();
-            // A second pause keeps the busy state visible until the rebuilt layout has had a
-            // chance to render.
-            await Task.Delay(120);
-            
-            form.IsBusy = false;
-        }
-
-        #endregion
     }
 }

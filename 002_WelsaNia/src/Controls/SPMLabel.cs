@@ -27,7 +27,7 @@ namespace WelsaNia.Controls
         // initializer with the icon to show
         public SPMLabel( IconFontCode icon ) : base()
         {
-            FontSize = Resources.Constants.Current.FontSize_Normal;
+            FontSize = WelsaNia.Resources.Constants.Current.FontSize_Normal;
             Icon = icon;
             this.SetDynamicResource( TextColorProperty, "TextColorDark" );
             PropertyChanged += (object o, PropertyChangedEventArgs e) =>
@@ -36,7 +36,7 @@ namespace WelsaNia.Controls
                 {
                     // The font family depends on boldness and title state, so it is recomputed
                     // whenever either changes.
-                    FontFamily = Font.GetFontFamily(Icon, IsTitle, FontAttributes == FontAttributes.Bold);
+                    FontFamily = WelsaNia.Fonts.Font.GetFontFamily(Icon, IsTitle, FontAttributes == FontAttributes.Bold);
                 }
             };
 
@@ -45,16 +45,16 @@ namespace WelsaNia.Controls
         // create empty label with icon empty, can be set later on
         public SPMLabel( )
         {
-            FontSize = Resources.Constants.Current.FontSize_Normal;
+            FontSize = WelsaNia.Resources.Constants.Current.FontSize_Normal;
             this.SetDynamicResource( TextColorProperty, "TextColorDark" );
             // Icon is still None here, so this picks the plain text font for the current title and
             // bold state.
-            FontFamily = Font.GetFontFamily(Icon, IsTitle, FontAttributes == FontAttributes.Bold);
+            FontFamily = WelsaNia.Fonts.Font.GetFontFamily(Icon, IsTitle, FontAttributes == FontAttributes.Bold);
             PropertyChanged += (object o, PropertyChangedEventArgs e) =>
             {
                 if (e.PropertyName == nameof(FontAttributes) || e.PropertyName == nameof(IsTitle))
                 {
-                    FontFamily = Font.GetFontFamily(Icon, IsTitle, FontAttributes == FontAttributes.Bold);
+                    FontFamily = WelsaNia.Fonts.Font.GetFontFamily(Icon, IsTitle, FontAttributes == FontAttributes.Bold);
                 }
             };
         }
@@ -205,7 +205,7 @@ namespace WelsaNia.Controls
                 Text = text,
                 TextColor = TextColor,
                 FontSize = FontSize,
-                FontFamily = Font.GetFontFamily(IconFontCode.None, IsTitle, FontAttributes == FontAttributes.Bold),
+                FontFamily = WelsaNia.Fonts.Font.GetFontFamily(IconFontCode.None, IsTitle, FontAttributes == FontAttributes.Bold),
             };
             // Bindings to the label keep span colour, size and font in step with later changes to
             // the label.
@@ -227,7 +227,7 @@ namespace WelsaNia.Controls
                     if (tag == "link" && tagAttributes.ContainsKey("id")) 
                     {
                         // int.Parse throws on a non-numeric id; nothing here catches it.
-                        Tools.SPiResources.LoadResource(int.Parse(tagAttributes["id"]));
+                        Tools.SPiResources.LoadResource(int.Parse(tagAttributes["id"]), WelsaNia.Resources.Constants.Current.Language);
                     }
                     else if (tag == "report" && tagAttributes.ContainsKey("name")) 
                     {
@@ -269,11 +269,11 @@ namespace WelsaNia.Controls
                 label.FormattedText = null;
                 return;
             }
-            var sIconFontFamily = Font.GetFontFamily( (IconFontCode)newValue, label.IsTitle, label.FontAttributes == FontAttributes.Bold );
+            var sIconFontFamily = WelsaNia.Fonts.Font.GetFontFamily( (IconFontCode)newValue, label.IsTitle, label.FontAttributes == FontAttributes.Bold );
             Span FontAwesome = new Span()
             {
                 BindingContext = label,
-                Text = Font.GetFontIconCode( (IconFontCode)newValue ),
+                Text = WelsaNia.Fonts.Font.GetFontIconCode( (IconFontCode)newValue ),
                 FontFamily = sIconFontFamily,
                 FontSize = label.FontSize
             };

@@ -7,7 +7,6 @@ using WelsaNia.Resources;
 using Xamarin.Forms;
 using WelsaNia.Tools;
 using WelsaNia.Locales;
-using SPMobile.Pages;
 using System.Globalization;
 using Xamarin.Essentials;
 using WelsaNia.Extensions;

@@ -72,7 +72,7 @@ namespace WelsaNia.Controls
             {
                 var oldUrl = currentUrl;
                 currentUrl = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(CurrentUrl));
 
                 // UrlChanged is raised only when the value actually changes, but PropertyChanged
                 // is raised on every set.

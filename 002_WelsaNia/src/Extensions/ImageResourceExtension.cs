@@ -26,7 +26,7 @@ namespace WelsaNia.Extensions
             Source = "SPMobile.Resources.Images." + Source;
 
 
-            return ImageSource.FromResource(Source, null);
+            return ImageSource.FromResource(Source, typeof(ImageResourceExtension).Assembly);
 
         }
     }

@@ -1,6 +1,5 @@
 using FFImageLoading.Svg.Forms;
 using NorbeRio;
-using SPiModel.FSS;
 using WelsaNia.Tools;
 using Xamarin.Forms;
 
@@ -14,7 +13,7 @@ namespace WelsaNia.Extensions
         /// <summary>
         /// The false argument is passed through unchanged in both overloads.
         /// </summary>
-        public static SvgImageSource IconSource(this StorageFile.StorageFileDisplay storageFile)
+        public static SvgImageSource IconSource(this NorbeRio.StorageFile.StorageFileDisplay storageFile)
         {
             return ImageSourceManager.Current.FromFileExtesions(storageFile.FileName, false);
         }

@@ -1,3 +1,6 @@
+using System.Linq;
+using System.Threading.Tasks;
+using WelsaNia.Services;
 using WelsaNia.Views;
 
 using Xamarin.Forms;
@@ -28,6 +31,38 @@ namespace WelsaNia.Extensions
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Focuses the first visible, enabled text input (Entry or Editor) inside the view, on the
+        /// main thread; with keyboardOpen false the soft keyboard is hidden again. A view without
+        /// such an input is left as it is.
+        /// </summary>
+        public static Task EditorFocus(this View view, bool keyboardOpen = true)
+        {
+            return Device.InvokeOnMainThreadAsync(() =>
+            {
+                var input = FirstInput(view);
+                if (input == null)
+                    return;
+
+                input.Focus();
+                if (!keyboardOpen)
+                    DependencyService.Get<IKeyboardState>()?.HideSoftKeyboard();
+            });
+        }
+
+        private static InputView FirstInput(Element element)
+        {
+            if (element is InputView input && input.IsVisible && input.IsEnabled)
+                return input;
+
+            if (element is VisualElement visual && !visual.IsVisible)
+                return null;
+
+            return ((IElementController)element).LogicalChildren
+                .Select(FirstInput)
+                .FirstOrDefault(x => x != null);
         }
     }
 }

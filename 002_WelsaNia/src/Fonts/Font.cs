@@ -105,7 +105,7 @@ namespace WelsaNia.Fonts
 		/// With a single-family font such as Iconic, every icon uses that family, and only Standard
 		/// falls through to the text font.
 		/// </summary>
-		public static string GetFontFamily(IconFontCode icon, bool fontTitle, bool fontBold)
+		public static string GetFontFamily(IconFontCode icon = IconFontCode.Standard, bool fontTitle = false, bool fontBold = false)
 		{
 
 			if (icon != IconFontCode.Standard && FontRegular == FontSolid) { return FontRegular; }

@@ -9,7 +9,7 @@ namespace WelsaNia.Fonts
         /// <summary>
         /// Zero is the default for an unset icon.
         /// </summary>
-        None = 0,
+        None = 0, Standard = None,
         TabOverview = 1,
         TabDocuments = 2,
         TabMessages = 3,

@@ -126,7 +126,7 @@ namespace WelsaNia.Locales
 		/// </summary>
 		public async Task Initialize()
 		{
-			stringBundles = await WebClient.Current.LayoutService.GetLocales(Sprache);
+			stringBundles = await WebClient.Current.LayoutService.GetLocales(Sprache, null);
 			UpdateLocalesDictionary(0);
 		}
 

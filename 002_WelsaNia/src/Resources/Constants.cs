@@ -18,7 +18,6 @@ namespace WelsaNia.Resources
     using NorbeRio;
     using NorbeRio.Layout;
     using NorbeRio.Maintenance;
-    using SPiModel.MobileSpecial;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
@@ -1086,9 +1085,9 @@ namespace WelsaNia.Resources
                     constantsType.GetProperty(sSetting).SetValue(Constants.Current, result.Value);
             }
 
-            // SimulateNewerSP6Version
+            // SimulateIsNewerSP6Version (the key BaseUrlView saves and AppVersion reads)
             bool? resultB;
-            resultB = await SecureStorage.GetAsync<bool?>("Developer.SimulateNewerSP6Version");
+            resultB = await SecureStorage.GetAsync<bool?>("Developer.SimulateIsNewerSP6Version");
             if (resultB.HasValue)
                 AppVersion.SimulateIsNewerSP6Version = resultB.Value;
 
@@ -1128,7 +1127,7 @@ namespace WelsaNia.Resources
                 "AppIconIsVisible",
                 "CustomLogin",
                 "CustomCookies",
-                "SimulateNewerSP6Version"
+                "SimulateIsNewerSP6Version"
             };
 
             // remove all developer settings

@@ -5,6 +5,8 @@ namespace WelsaNia.Services
     /// </summary>
     public interface IStatusBarService
     {
+        void SetStatusBarColor(Xamarin.Forms.Color color);
+
         /// <summary>
         /// true asks for light text, false for dark.
         /// </summary>

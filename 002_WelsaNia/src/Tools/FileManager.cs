@@ -3,7 +3,6 @@ namespace WelsaNia.Tools
     using Microsoft.AppCenter.Crashes;
     using Plugin.Media.Abstractions;
     using WelsaNia.Extensions;
-    using SPMobile.Models;
     using WelsaNia.Resources;
     using WelsaNia.Services;
     using WelsaNia.Tools.ImagingLibrary;
@@ -35,7 +34,7 @@ namespace WelsaNia.Tools
         {
             if (!startLauncherAlways && Path.GetExtension(fileName).ToLower() == ".pdf")
             {
-                SPMobile.Popup.ShowPDF(contents, fileName);
+                Popup.ShowPDF(contents, fileName);
             }
             else
             {
@@ -55,7 +54,7 @@ namespace WelsaNia.Tools
             {
                 try
                 {
-                    SPMobile.Popup.ShowPDF(File.ReadAllBytes(filePath), Path.GetFileName(filePath));
+                    Popup.ShowPDF(File.ReadAllBytes(filePath), Path.GetFileName(filePath));
                 }
                 catch(Exception e)
                 {

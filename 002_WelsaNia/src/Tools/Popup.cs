@@ -385,7 +385,9 @@ namespace WelsaNia.Tools
                 Show();
         }
 
-        public static void ShowPopup(View view, View relativeView, RelativePosition position, PopupOptions options = null, bool addIfPopupsInQueue = false) {
+        // Help popups that name no position open below the tapped view, like the ones that pass
+        // AlignBottom.
+        public static void ShowPopup(View view, View relativeView, RelativePosition position = RelativePosition.AlignBottom, PopupOptions options = null, bool addIfPopupsInQueue = false) {
 
             if (!addIfPopupsInQueue) {
                 if (Popups.Count > 0 || IsPopupOpen) return;

@@ -309,7 +309,7 @@ namespace WelsaNia.ViewModel
             {
                 anstID = anstellung?.AnstID;
             }
-            var newsModel = await WebClient.Current.NewsService.GetSecureAreaNews(anstID: anstID);
+            var newsModel = await WebClient.Current.NewsService.GetSecureAreaNews(stid: null, agid: null, anstid: anstID);
             SecureNews = new ObservableCollection<SecureAreaNews>(newsModel.ToList());
         }
         /// <summary>
@@ -340,7 +340,7 @@ namespace WelsaNia.ViewModel
                     string filename = string.Join("_", (reportForm.Titel + ".pdf").Split(System.IO.Path.GetInvalidFileNameChars()));
                     
                     // Open or save
-                    await FileManager.OpenFile(fileContent.Contents, filename, convertToPdf: false);
+                    await FileManager.OpenFile(fileContent.Contents, filename);
                 }
                 catch (Exception ex) 
                 {

@@ -375,7 +375,7 @@ namespace WelsaNia.ViewModel
                 App.Current.Logout(forget: false, silent: true);
             });
 
-            Popup.ShowAlert(titel, text, buttonYes, buttonNo, cancelable: true, clearTitleCancel: false, onCancel: null);
+            Popup.ShowAlert(titel, text, buttonYes, buttonNo, staysOpen: false);
         }
 
         public void SetLanguage()
@@ -725,6 +725,7 @@ namespace WelsaNia.ViewModel
     public class EditorStepTitle
     {
         public string Title { get; set; }
+        public Color BackgroundColor { get; set; }
         public int Step { get; set; }
         /// <summary>
         /// Step numbers above 9 share the image for 9; steps that are not current use the black and

@@ -2,7 +2,6 @@ namespace WelsaNia.ViewModel
 {
     using CommunityToolkit.Mvvm.DependencyInjection;
     using Microsoft.Extensions.DependencyInjection;
-    using SPMobile;
 
     /// <summary>
     /// This class contains static references to all the view models in the

@@ -22,6 +22,13 @@ namespace WelsaNia.Views
     public partial class BaseContentPage : ContentPage
     {
         /// <summary>
+        /// The page's root (Tools.Popup shows its popups on it) and the view that holds SPContent;
+        /// both are created and named in InitializeComponent.
+        /// </summary>
+        private SfPopupLayout PopupLayout;
+        private ContentView SPContentView;
+
+        /// <summary>
         /// Builds the page in code. Nav row and content share the grid: content, hidden content,
         /// loading overlay and progress bar all sit from row 1, so the overlay covers content.
         /// </summary>
@@ -215,7 +222,7 @@ namespace WelsaNia.Views
             Grid.SetRow(notificationButton, 0);
             notificationButton.SetDynamicResource(SPButton.ColorProperty, "NavigationColor");
             notificationButton.SetValue(SPButton.ContentPaddingProperty, new Thickness(0));
-            notificationButton.SetValue(Layout.PaddingProperty, new Thickness(0));
+            notificationButton.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
 
             var notificationLayout = new RelativeLayout
             {
@@ -259,7 +266,7 @@ namespace WelsaNia.Views
             logoutButton.SetBinding(VisualElement.IsVisibleProperty, PageBinding("LogoutButtonIsVisible"));
             logoutButton.Clicked += this.Logout_Clicked;
             logoutButton.SetDynamicResource(SPButton.ColorProperty, "NavigationColor");
-            logoutButton.SetValue(Layout.PaddingProperty, new Thickness(0));
+            logoutButton.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
 
             var logoutLabel = new SPMLabel
             {
@@ -336,7 +343,7 @@ namespace WelsaNia.Views
             };
             Grid.SetColumn(pageActivityIndicator, 0);
             Grid.SetRow(pageActivityIndicator, 1);
-            pageActivityIndicator.SetValue(Layout.PaddingProperty, new Thickness(0));
+            pageActivityIndicator.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             pageActivityIndicator.SetBinding(PageActivityIndicator.ColorProperty, PageBinding("PageActivityIndicatorColor"));
             pageActivityIndicator.SetBinding(PageActivityIndicator.IsRunningProperty, PageBinding("PageActivityIndicatorIsRunning"));
             mainGrid.Children.Add(pageActivityIndicator);

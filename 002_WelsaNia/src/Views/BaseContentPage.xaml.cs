@@ -163,14 +163,14 @@ namespace WelsaNia.Views
             set => SetValue(PageTransitionProperty, value);
         }
 
-        public static readonly BindableProperty PushTransitionProperty = BindableProperty.Create(nameof(PushTransition), typeof(PushTransitions), typeof(BaseContentPage), PushTransitions.Left);
+        public static readonly BindableProperty PushTransitionProperty = BindableProperty.Create(nameof(PushTransition), typeof(PushTransitions), typeof(BaseContentPage), PushTransitions.FromLeft);
         public PushTransitions PushTransition
         {
             get => (PushTransitions)GetValue(PushTransitionProperty);
             set => SetValue(PushTransitionProperty, value);
         }
 
-        public static readonly BindableProperty PopTransitionProperty = BindableProperty.Create(nameof(PopTransition), typeof(PopTransitions), typeof(BaseContentPage), PopTransitions.Right);
+        public static readonly BindableProperty PopTransitionProperty = BindableProperty.Create(nameof(PopTransition), typeof(PopTransitions), typeof(BaseContentPage), PopTransitions.ToRight);
         public PopTransitions PopTransition
         {
             get => (PopTransitions)GetValue(PopTransitionProperty);
@@ -431,7 +431,7 @@ namespace WelsaNia.Views
             };
             // Init is called before the view is shown, so the popup opens already initialised.
             notifButton.Init();
-            Popup.ShowPopup(notifButton, Popup.PopupMode.Center, null, false);
+            Tools.Popup.ShowPopup(notifButton, Tools.Popup.PopupMode.Center, null, false);
         }
 
         private void Back_Clicked(object sender, EventArgs eventArgs)

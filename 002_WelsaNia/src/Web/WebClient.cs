@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using NorbeRio;
 using NorbeRio.Identity;
 using NorbeRio.Layout;
-using SPiModel.Workflows;
 using WelsaNia.Locales;
 using WelsaNia.Resources;
 using WelsaNia.Tools;

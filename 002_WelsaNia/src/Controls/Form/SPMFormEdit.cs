@@ -12,6 +12,7 @@ using Xamarin.Forms;
 using NorbeRio;
 using NorbeRio.VBScript;
 using Microsoft.AppCenter.Crashes;
+using DatePicker = WelsaNia.Views.Controls.EditorControls.DatePicker;
 
 namespace WelsaNia.Controls.Form
 {

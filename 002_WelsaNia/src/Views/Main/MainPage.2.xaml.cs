@@ -1,15 +1,7 @@
-using SPMobile.Models;
-using SPMobile.Models.Requests;
 using WelsaNia.Services;
-using WelsaNia.Services.DOCServices;
-using WelsaNia.Services.TSIKAIC2Services;
-using SPMobile.ViewModels;
-using SPMobile.ViewModels.Database;
-using Syncfusion.XForms.Popup;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SPMobile.Converts;
 using Newtonsoft.Json;
 using Microsoft.AppCenter.Analytics;
 

@@ -1,6 +1,5 @@
 using WelsaNia.Locales;
 using WelsaNia.ViewModel;
-using WelsaNia.Views.Wizard;
 using WelsaNia.Resources;
 using WelsaNia.Tools;
 using System;

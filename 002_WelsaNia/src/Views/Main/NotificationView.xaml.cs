@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NorbeRio;
-using SPMobile.UsefulBits;
 using WelsaNia.Views.Shared;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -147,7 +146,7 @@ namespace WelsaNia.Views.Main
                     {
                         // The popup is closed before navigating so that the target screen is not
                         // covered by the panel.
-                        Popup.Dismiss();
+                        Tools.Popup.Dismiss();
                         Notification.NotificationReferenceType notificationReferenceType = notificationItem.ReferenceType;
                         switch (notificationReferenceType)
                         {
@@ -304,7 +303,7 @@ namespace WelsaNia.Views.Main
 
         private void Close_Clicked(object sender, EventArgs e)
         {
-            Popup.Dismiss();
+            Tools.Popup.Dismiss();
         }
 
         private async void DeleteAllNotification_Clicked(object sender, EventArgs e)
@@ -324,7 +323,7 @@ namespace WelsaNia.Views.Main
                 // The popup stays open on failure so the unchanged list is still visible.
                 return;
             }
-            Popup.Dismiss();
+            Tools.Popup.Dismiss();
         }
     }
 }

@@ -114,20 +114,13 @@ namespace WelsaNia.Views.Shared
 
         #region Methods
 
-        private void __InitComponentRuntime()
-        {
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(BusinessCasePage));
-            BusinessCaseScrollView = this.FindByName<SPScrollView>("BusinessCaseScrollView");
-            StackLayoutBusinessCaseSteps = this.FindByName<StackLayout>("StackLayoutBusinessCaseSteps");
-        }
-
         /// <summary>
         /// Leaves the case page. A confirmation popup is shown only when an editor exists, the case
         /// can still be booked and pausing business cases is enabled; otherwise the page is popped
         /// at once, with no save. The action runs only after a popup choice, never on the direct
         /// path.
         /// </summary>
-        private async void BtnCancelCase_Clicked(Action action)
+        private async void Cancel(Action action = null)
         {
             if (BusinessCaseEditor != null
                 && BusinessCaseEditor.CanBook
@@ -185,7 +178,7 @@ namespace WelsaNia.Views.Shared
                 {
                     // Closing by the icon only dismisses the popup; the page stays open and the
                     // action does not run.
-                    Popup.Dismiss();
+                    Tools.Popup.Dismiss();
                 };
                 imgCloseIcon.GestureRecognizers.Add(tapClose);
 
@@ -203,7 +196,7 @@ namespace WelsaNia.Views.Shared
                 {
                     // The popup is dismissed before the save, so a failing save still leaves it
                     // closed.
-                    Popup.Dismiss();
+                    Tools.Popup.Dismiss();
                     try
                     {
                         IsBusy = true;
@@ -241,7 +234,7 @@ namespace WelsaNia.Views.Shared
                 cmdNo.ContentPadding = new Thickness(10, 5);
                 cmdNo.Clicked += async (object o2, EventArgs ev) =>
                 {
-                    Popup.Dismiss();
+                    Tools.Popup.Dismiss();
                     try
                     {
                         await App.Current.Pop();
@@ -267,7 +260,7 @@ namespace WelsaNia.Views.Shared
 
                 // StaysOpen keeps the popup up until one of the buttons or the close icon
                 // dismisses it.
-                Popup.ShowPopup(grid, Popup.PopupMode.Center, new Tools.PopupOptions()
+                Tools.Popup.ShowPopup(grid, Tools.Popup.PopupMode.Center, new Tools.PopupOptions()
                 {
                     StaysOpen = true
                 }, false);

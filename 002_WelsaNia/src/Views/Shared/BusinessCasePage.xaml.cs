@@ -1,6 +1,6 @@
 using NorbeRio;
 using NorbeRio.BusinessCase;
-using SPiModel.Notification;
+using static NorbeRio.Notification;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -10,11 +10,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using Syncfusion.Data.Extensions;
 using WelsaNia.Controls;
+using WelsaNia.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using Constants = WelsaNia.Resources.Constants;
-using DataForm = SPiModel.DataForm;
+using DataForm = NorbeRio.DataForm;
 
 namespace WelsaNia.Views.Shared
 {

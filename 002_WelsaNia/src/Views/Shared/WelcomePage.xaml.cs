@@ -1,5 +1,4 @@
 using Plugin.LatestVersion;
-using SPiModel.BenutzerModule.Anmeldung;
 using NorbeRio.News;
 using WelsaNia.CustomExceptions;
 using WelsaNia.Fonts;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using NorbeRio.BusinessCase;
-using SPiModel.Forms;
 using NorbeRio.VBScript;
 using WelsaNia.Extensions;
 using WelsaNia.Resources;

@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using SPiModel.FileExport;
-using SPiModel.Forms;
 using NorbeRio.VBScript;
 using WelsaNia.Extensions;
 using WelsaNia.Resources;

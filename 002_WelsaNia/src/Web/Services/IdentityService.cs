@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using NorbeRio;
-using SPiModel.Forms;
 using NorbeRio.Identity;
 using WelsaNia.Extensions;
 using WelsaNia.Resources;

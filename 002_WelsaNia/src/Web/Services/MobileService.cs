@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using NorbeRio;
-using SPiModel.Forms;
 using NorbeRio.Maintenance;
 using WelsaNia.Extensions;
 using WelsaNia.Resources;

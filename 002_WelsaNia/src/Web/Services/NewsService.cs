@@ -21,18 +21,18 @@ namespace WelsaNia.Web.Services
 			_webClient = webclient;
 		}
 
-		public async Task<IEnumerable<News.StartPageNews>> GetStartPageNews(CancellationToken cancellationToken = default)
+		public async Task<IEnumerable<NorbeRio.News.StartPageNews>> GetStartPageNews(CancellationToken cancellationToken = default)
 		{
 			string requestUri = $"{Constants.Current.BaseUrl}{_newsControllerPath}/startpage";
-			return await _webClient.GetAsync<IEnumerable<News.StartPageNews>>(requestUri, cancellationToken);
+			return await _webClient.GetAsync<IEnumerable<NorbeRio.News.StartPageNews>>(requestUri, cancellationToken);
 		}
 
-		public async Task<IEnumerable<News.SecureAreaNews>> GetSecureAreaNews(int? stid, int? agid, int? anstid, CancellationToken cancellationToken = default)
+		public async Task<IEnumerable<NorbeRio.News.SecureAreaNews>> GetSecureAreaNews(int? stid, int? agid, int? anstid, CancellationToken cancellationToken = default)
 		{
 			// A null id is sent as 0 so the route always has three segments; for example stid 5,
 			// agid null and anstid 7 give /securearea/5/0/7.
 			string requestUri = $"{Constants.Current.BaseUrl}{_newsControllerPath}/securearea/{(stid != null ? stid.Value : 0)}/{(agid != null ? agid.Value : 0)}/{(anstid != null ? anstid.Value : 0)}";
-			return await _webClient.GetAsync<IEnumerable<News.SecureAreaNews>>(requestUri, cancellationToken);
+			return await _webClient.GetAsync<IEnumerable<NorbeRio.News.SecureAreaNews>>(requestUri, cancellationToken);
 		}
 	}
 }

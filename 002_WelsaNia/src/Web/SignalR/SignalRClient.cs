@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Microsoft.Extensions.DependencyInjection;
 using WelsaNia.Resources;
-using SPMobile.ViewModels;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using WelsaNia.Tools;
 

@@ -96,8 +96,6 @@ namespace Android.Content
 
         public string GetStringExtra(string name) => extras?.GetString(name);
 
-        public bool HasExtra(string name) => extras != null && extras.ContainsKey(name);
-
         public Intent AddFlags(ActivityFlags flags)
         {
             Flags |= flags;

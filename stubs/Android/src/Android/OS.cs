@@ -39,17 +39,11 @@ namespace Android.OS
             }
         }
 
-        public int Size() => values.Count;
-
-        public bool IsEmpty => values.Count == 0;
-
         public ICollection<string> KeySet() => values.Keys.ToList();
 
         public bool ContainsKey(string key) => values.ContainsKey(key);
 
-        public object Get(string key) => values.TryGetValue(key, out var value) ? value : null;
-
-        public string GetString(string key) => Get(key) as string;
+        public string GetString(string key) => values.TryGetValue(key, out var value) ? value as string : null;
 
         public void PutString(string key, string value) => values[key] = value;
 
@@ -60,8 +54,6 @@ namespace Android.OS
                 values[pair.Key] = pair.Value;
             }
         }
-
-        public void Remove(string key) => values.Remove(key);
 
         public override string ToString() =>
             "Bundle[{" + string.Join(", ", values.Select(pair => pair.Key + "=" + pair.Value)) + "}]";

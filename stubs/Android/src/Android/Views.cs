@@ -191,13 +191,13 @@ namespace Android.Views
         {
         }
 
-        internal void DispatchAttachedToWindow()
+        internal virtual void DispatchAttachedToWindow()
         {
             IsAttachedToWindow = true;
             OnAttachedToWindow();
         }
 
-        internal void DispatchDetachedFromWindow()
+        internal virtual void DispatchDetachedFromWindow()
         {
             IsAttachedToWindow = false;
             OnDetachedFromWindow();
@@ -302,6 +302,25 @@ namespace Android.Views
                     child.DispatchDetachedFromWindow();
                 }
             }
+        }
+
+        internal override void DispatchAttachedToWindow()
+        {
+            base.DispatchAttachedToWindow();
+            foreach (var child in children)
+            {
+                child.DispatchAttachedToWindow();
+            }
+        }
+
+        internal override void DispatchDetachedFromWindow()
+        {
+            foreach (var child in children)
+            {
+                child.DispatchDetachedFromWindow();
+            }
+
+            base.DispatchDetachedFromWindow();
         }
 
         public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept)

@@ -3,6 +3,8 @@
 // single-top launches), keeps the back stack and runs each activity's lifecycle callbacks in
 // Android's order. An intent that names no activity of the app goes to another app: it is printed.
 // Starts asked for inside a lifecycle callback run after that callback returns, as on a phone.
+// Everything runs on the phone's UI thread (the device stand-in's): a start asked for on another
+// thread is posted there.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,12 +44,39 @@ namespace DeviceStandIn
         public static Activity Launch(Type launcherActivity)
         {
             var intent = new Intent(Application.Context, launcherActivity) { Action = "android.intent.action.MAIN" };
-            Start(Application.Context, intent);
+            if (OffUiThread())
+            {
+                Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => Start(Application.Context, intent)).GetAwaiter().GetResult();
+            }
+            else
+            {
+                Start(Application.Context, intent);
+            }
+
             return Current;
+        }
+
+        static bool OffUiThread()
+        {
+            try
+            {
+                return Xamarin.Forms.Device.IsInvokeRequired;
+            }
+            catch (InvalidOperationException)
+            {
+                // Forms is not set up: there is no UI thread yet, the caller's thread is it.
+                return false;
+            }
         }
 
         internal static void Start(Context from, Intent intent)
         {
+            if (OffUiThread())
+            {
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Start(from, intent));
+                return;
+            }
+
             if (intent.ComponentType == null)
             {
                 DeviceConsole.Print($"[intent] {intent.Action} {intent.Data}");
@@ -66,6 +95,12 @@ namespace DeviceStandIn
         /// <summary>Runs the starts and finishes that are due, unless a lifecycle callback is running.</summary>
         internal static void Settle()
         {
+            if (OffUiThread())
+            {
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(Settle);
+                return;
+            }
+
             if (busy > 0)
             {
                 return;

@@ -1,7 +1,7 @@
 // Stand-in for Firebase.Messaging (Xamarin.Firebase.Messaging): the service base class that
 // receives a new registration token and incoming push messages, and the message with its data.
 // No push service reaches this machine; a test or the device stand-in can hand a message to the
-// service with Deliver.
+// app's service with DeviceStandIn.Push (DeviceHost/Push.cs).
 using System.Collections.Generic;
 using Android.App;
 

@@ -1,4 +1,3 @@
-using SPMobile.Helpers;
 using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

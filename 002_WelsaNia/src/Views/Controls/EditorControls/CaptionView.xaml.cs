@@ -250,7 +250,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 
             // Anchors the popup to the tapped element; sender is the caption row from the XAML tap
             // recognizer, so the popup opens just below it.
-            Popup.ShowPopup(content, sender as View, Syncfusion.XForms.PopupLayout.RelativePosition.AlignBottom);
+            Tools.Popup.ShowPopup(content, sender as View, Syncfusion.XForms.PopupLayout.RelativePosition.AlignBottom);
         }
 
     }

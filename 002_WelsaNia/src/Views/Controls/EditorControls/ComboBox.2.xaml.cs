@@ -1,9 +1,7 @@
-using Microsoft.CSharp.RuntimeBinder;
 using WelsaNia.Controls;
 using WelsaNia.Locales;
 using WelsaNia.Resources;
 using WelsaNia.Tools;
-using Syncfusion.Licensing;
 using Syncfusion.XForms.PopupLayout;
 using System;
 using System.Collections;
@@ -103,7 +101,7 @@ namespace WelsaNia.Views.Controls.EditorControls
             };
             // The popup is shown before DisplayMember, DataSource and the current selection are
             // handed to it.
-            Popup.ShowPopup(popup, Popup.PopupMode.Center, options);
+            Tools.Popup.ShowPopup(popup, Tools.Popup.PopupMode.Center, options);
             popup.DisplayMember = DisplayMember;
             popup.DataSource = DataSource;
             popup.SelectItem(SelectedItem, true, true);
@@ -131,7 +129,7 @@ namespace WelsaNia.Views.Controls.EditorControls
                 TextColor = Color.FromHex(Constants.Current.TextColorDark),
                 FontSize = Constants.Current.FontSize_Normal
             };
-            Popup.ShowPopup(content, sender as View, RelativePosition.AlignBottom);
+            Tools.Popup.ShowPopup(content, sender as View, RelativePosition.AlignBottom);
         }
     }
 }

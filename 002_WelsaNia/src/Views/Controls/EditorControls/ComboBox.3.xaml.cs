@@ -138,7 +138,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 
             var selectButton = new SPButton();
             selectButton.Clicked += Combobox_Click;
-            selectButton.SetValue(Layout.PaddingProperty, new Thickness(0));
+            selectButton.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             selectButton.SetValue(SPButton.ContentPaddingProperty, new Thickness(0));
             selectButton.SetValue(SPButton.ColorProperty, Color.Transparent);
             selectButton.HorizontalOptions = LayoutOptions.FillAndExpand;

@@ -128,7 +128,7 @@ namespace WelsaNia.Views.Controls.EditorControls
             // Reports whatever SelectedItem holds when the tap arrives, then closes the popup.
             SelectedItemChanged?.Invoke(SelectedItem);
 
-            Popup.Dismiss();
+            Tools.Popup.Dismiss();
         }
 
         #endregion
@@ -143,7 +143,7 @@ namespace WelsaNia.Views.Controls.EditorControls
                 // SelectedItem again.
                 if (SelectedItem == grid.BindingContext)
                 {
-                    Popup.Dismiss();
+                    Tools.Popup.Dismiss();
                     return;
                 }
 
@@ -155,7 +155,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 
         private void Close_Clicked(object sender, EventArgs e)
         {
-            Popup.Dismiss();
+            Tools.Popup.Dismiss();
         }
 
         private void ListView_ItemTapped(object sender, ItemTappedEventArgs e)

@@ -7,8 +7,6 @@ using Xamarin.Forms.Xaml;
 using Plugin.Media;
 using WelsaNia.Fonts;
 using Syncfusion.SfImageEditor.XForms;
-using Syncfusion.SfImageEditor.XForms.Helper;
-using WelsaNia.ViewModels;
 using WelsaNia.Controls;
 using WelsaNia.Converter;
 using WelsaNia.Resources;
@@ -20,6 +18,11 @@ namespace WelsaNia.Views.Controls.EditorControls
 {
     public partial class FilePicker : StackLayout, IEditorControl
     {
+        /// <summary>
+        /// The entry in which the file name is edited; created in InitializeComponent.
+        /// </summary>
+        private BaseEntry EditEntry;
+
         /// <summary>
         /// Builds a binding to a property of the enclosing FilePicker by its path, with an optional
         /// converter and mode.

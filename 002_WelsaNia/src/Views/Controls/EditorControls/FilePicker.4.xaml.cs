@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace WelsaNia.Views.Controls.EditorControls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FilePicker : StackLayout, IEditorControl
     {
         /// <summary>

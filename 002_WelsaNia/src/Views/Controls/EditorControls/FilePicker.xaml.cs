@@ -745,7 +745,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 
                     // Lets the user choose between a document and an image; each option checks the
                     // picked path before setting File.
-                    Tools.Popup.ShowAction(title: StringLocator.Current.T("Andere.Mobile.FilePicker.FileOrPDF.Titel"), options: options);
+                    Tools.Popup.ShowAction(title: StringLocator.Current.T("Andere.Mobile.FilePicker.FileOrPDF.Titel"), items: options);
                 }
 
             }

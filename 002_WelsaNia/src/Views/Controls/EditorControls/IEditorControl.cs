@@ -46,6 +46,10 @@ namespace WelsaNia.Views.Controls.EditorControls
 
         void SetValue(object value);
 
+        Color CaptionColor { get; set; }
+
+        Color ControlColor { get; set; }
+
         TextAlignment CaptionAlignment { get; set; }
         FontAttributes CaptionFontAttributes { get; set; }
 

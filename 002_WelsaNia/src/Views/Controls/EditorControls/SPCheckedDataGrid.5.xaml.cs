@@ -12,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace WelsaNia.Views.Controls.EditorControls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SPCheckedDataGrid : StackLayout, IEditorControl
     {
         /// <summary>

@@ -1,6 +1,4 @@
 using WelsaNia.Controls;
-using WelsaNia.ExtensionMethods;
-using WelsaNia.Global;
 using WelsaNia.Resources;
 using WelsaNia.Tools;
 using NorbeRio;
@@ -384,7 +382,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 		{
 			// No popup is shown when the field has no help text.
 			if (string.IsNullOrEmpty(HelpText)) return;
-			Popup.ShowPopup(new ContentView
+			Tools.Popup.ShowPopup(new ContentView
 			{
 				Padding = 4,
 				Content = new SPMLabel
@@ -404,7 +402,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 			SPCheckedDataGridColumn column = (sender as StackLayout).BindingContext as SPCheckedDataGridColumn;
 			// Columns without help text do nothing on tap.
 			if (string.IsNullOrEmpty(column?.Column?.HelpText)) return;
-			Popup.ShowPopup(new ContentView
+			Tools.Popup.ShowPopup(new ContentView
 			{
 				Padding = 4,
 				Content = new SPMLabel

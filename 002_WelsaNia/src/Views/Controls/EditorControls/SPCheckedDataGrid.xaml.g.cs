@@ -5,20 +5,23 @@ using Xamarin.Forms.Internals;
 namespace WelsaNia.Views.Controls.EditorControls {
     public partial class SPCheckedDataGrid : StackLayout, IEditorControl {
         private sealed partial class pa {
+            // The chain of ancestors, nearest first, searched for static resources.
+            internal object[] parentValues;
+
             internal object LoadDataTemplate() {
                 var checkBox = new SfCheckBox();
                 checkBox.SetBinding(Grid.ColumnProperty, "ColumnIndex");
                 checkBox.SetBinding(Grid.RowProperty, "RowIndex");
                 checkBox.SetBinding(Grid.RowSpanProperty, "CheckBoxRowSpan");
-                checkBox.SetDynamicResource(ToggleButton.CheckedColorProperty, "PrimaryColor");
-                checkBox.SetDynamicResource(ToggleButton.UncheckedColorProperty, "DarkSeparatorColor");
+                checkBox.SetDynamicResource(Syncfusion.XForms.Buttons.ToggleButton.CheckedColorProperty, "PrimaryColor");
+                checkBox.SetDynamicResource(Syncfusion.XForms.Buttons.ToggleButton.UncheckedColorProperty, "DarkSeparatorColor");
                 checkBox.SetValue(VisualElement.InputTransparentProperty, true);
                 checkBox.SetValue(SfCheckBox.CornerRadiusProperty, 2d);
                 checkBox.SetValue(VisualElement.HeightRequestProperty, 40d);
                 checkBox.SetValue(VisualElement.WidthRequestProperty, 40d);
                 checkBox.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Start);
                 checkBox.SetValue(View.VerticalOptionsProperty, LayoutOptions.CenterAndExpand);
-                checkBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding("Row.IsChecked", BindingMode.TwoWay));
+                checkBox.SetBinding(Syncfusion.XForms.Buttons.ToggleButton.IsCheckedProperty, new Binding("Row.IsChecked", BindingMode.TwoWay));
 
                 var disabledStyleTrigger = new DataTrigger(typeof(SfCheckBox)) {
                     Value = "True",
@@ -30,8 +33,8 @@ namespace WelsaNia.Views.Controls.EditorControls {
                         }
                     },
                     Setters = {
-                        new Setter { Property = ToggleButton.CheckedColorProperty, Value = new DynamicResource("LightSeparatorColor") },
-                        new Setter { Property = ToggleButton.UncheckedColorProperty, Value = new DynamicResource("LightSeparatorColor") }
+                        new Setter { Property = Syncfusion.XForms.Buttons.ToggleButton.CheckedColorProperty, Value = new DynamicResource("LightSeparatorColor") },
+                        new Setter { Property = Syncfusion.XForms.Buttons.ToggleButton.UncheckedColorProperty, Value = new DynamicResource("LightSeparatorColor") }
                     }
                 };
                 checkBox.Triggers.Add(disabledStyleTrigger);
@@ -46,8 +49,8 @@ namespace WelsaNia.Views.Controls.EditorControls {
                         }
                     },
                     Setters = {
-                        new Setter { Property = ToggleButton.CheckedColorProperty, Value = new DynamicResource("LightSeparatorColor") },
-                        new Setter { Property = ToggleButton.UncheckedColorProperty, Value = new DynamicResource("LightSeparatorColor") }
+                        new Setter { Property = Syncfusion.XForms.Buttons.ToggleButton.CheckedColorProperty, Value = new DynamicResource("LightSeparatorColor") },
+                        new Setter { Property = Syncfusion.XForms.Buttons.ToggleButton.UncheckedColorProperty, Value = new DynamicResource("LightSeparatorColor") }
                     }
                 };
                 checkBox.Triggers.Add(notEditableTrigger);

@@ -3,10 +3,7 @@ using WelsaNia.Controls;
 using WelsaNia.Converter;
 using WelsaNia.Extensions;
 using WelsaNia.Fonts;
-using SPMobile.Localization;
-using SPMobile.Repositories.UserRepositories;
 using WelsaNia.Resources;
-using WelsaNia.Resources.Themes;
 using WelsaNia.Views.Controls.BaseControls;
 using Syncfusion.SfRangeSlider.XForms;
 using Syncfusion.XForms.Shimmer;
@@ -19,13 +16,15 @@ using Xamarin.Forms.Xaml;
 
 namespace WelsaNia.Views.Controls.EditorControls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TextBox : StackLayout, IEditorControl
     {
-        public TextBox()
-        {
-            InitializeComponent();
-        }
+        /// <summary>
+        /// The entry and the two icon buttons of the input row; created and named in
+        /// InitializeComponent.
+        /// </summary>
+        private BaseEntry TextBoxEntry;
+        private SPButton ButtonClear;
+        private SPButton ButtonPassword;
 
         /// <summary>
         /// Binds to a property of the nearest enclosing TextBox rather than the BindingContext, so
@@ -315,7 +314,7 @@ namespace WelsaNia.Views.Controls.EditorControls
             BindableLayout.SetItemTemplate(errorsLayout, errorTemplate);
             Children.Add(errorsLayout);
 
-            var nameScope = new NameScope();
+            INameScope nameScope = new NameScope();
             NameScope.SetNameScope(this, nameScope);
             nameScope.RegisterName("TextBoxEntry", TextBoxEntry);
             nameScope.RegisterName("ButtonClear", ButtonClear);
@@ -349,5 +348,63 @@ namespace WelsaNia.Views.Controls.EditorControls
             button.SetValue(SPButton.ContentProperty, content);
             return button;
         }
+
+        /// <summary>
+        /// Loaders of the item templates of the warning and error lists. parentValues and root
+        /// are set by InitializeComponent; each item's label comes from the message templates
+        /// below.
+        /// </summary>
+        private sealed class ValidationWarningTemplate
+        {
+            internal object[] parentValues;
+            internal TextBox root;
+
+            internal object LoadDataTemplate()
+            {
+                return CreateWarningItemTemplate().CreateContent();
+            }
+        }
+
+        private sealed class ValidationErrorTemplate
+        {
+            internal object[] parentValues;
+            internal TextBox root;
+
+            internal object LoadDataTemplate()
+            {
+                return _errorItemTemplate.CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// Every item in the warnings list becomes its own label, for example "Too long" shows as
+        /// "• Too long".
+        /// </summary>
+        static DataTemplate CreateWarningItemTemplate() {
+            return new DataTemplate(() => {
+                var label = new WelsaNia.Controls.SPMLabel();
+                label.SetBinding(WelsaNia.Controls.SPMLabel.TextProperty, new Binding(".", stringFormat: "• {0}"));
+                // A dynamic resource is used so the warning color follows the "WarningColor" entry
+                // whenever the resources change.
+                label.SetDynamicResource(Label.TextColorProperty, "WarningColor");
+                // Sized from the created label so the named Micro size fits that control on each
+                // platform.
+                label.FontSize = Device.GetNamedSize(NamedSize.Micro, label);
+                return label;
+            });
+        }
+
+        static readonly DataTemplate _errorItemTemplate = new DataTemplate(() =>
+        {
+            var label = new SPMLabel();
+            // Path "." binds each message object itself, so StringFormat prefixes it with a
+            // bullet; for example "Required" displays as "• Required".
+            label.SetBinding(SPMLabel.TextProperty, new Binding { StringFormat = "• {0}", Path = "." });
+            // A dynamic resource lets a later change to "ErrorColor" recolour messages already on
+            // screen.
+            label.SetDynamicResource(Label.TextColorProperty, "ErrorColor");
+            label.FontSize = Device.GetNamedSize(NamedSize.Micro, label);
+            return label;
+        });
     }
 }

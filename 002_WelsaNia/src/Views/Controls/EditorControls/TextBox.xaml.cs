@@ -3,10 +3,7 @@ using WelsaNia.Controls;
 using WelsaNia.Fonts;
 using WelsaNia.Resources;
 using WelsaNia.Tools;
-using WelsaNia.Views.Controls.Base;
 using WelsaNia.Views.Controls.BaseControls;
-using SPMobile.ViewModels;
-using WelsaNia.Views.General;
 using NorbeRio;
 using System;
 using System.Collections.Generic;
@@ -15,33 +12,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Constants = WelsaNia.Resources.Constants;
-using ValueType = SPiModel.DataField.ValueType;
+using ValueType = NorbeRio.DataField.ValueType;
 using WelsaNia.Locales;
 
 namespace WelsaNia.Views.Controls.EditorControls
 {
-	/// <summary>
-	/// Codiert die Möglichkeiten für die Anzeige des Clear Buttons
-	/// </summary>
-	public enum ClearButtonVisibilityTypes
-	{
-		/// <summary>
-		/// Nie anzeigen
-		/// </summary>
-		Never,
-		/// <summary>
-		/// Immer anzeigen
-		/// </summary>
-		Always,
-		/// <summary>
-		/// Anzeigen, wenn Text in Eingabefeld ist
-		/// </summary>
-		WhileTextIsNotEmpty,
-		/// <summary>
-		/// Anzeigen, wenn im Eingabefeld gearbeitet wird
-		/// </summary>
-		WhileEditing
-	}
 	/// <summary>
 	/// Implementation eines SPiView TextBox Controls
 	/// </summary>
@@ -1331,6 +1306,15 @@ namespace WelsaNia.Views.Controls.EditorControls
 			TextBoxEntry.CursorPosition = position;
 		}
 
+		/// <summary>
+		/// Lässt das Eingabefeld kurz pulsieren, z. B. wenn eine Suche mit seinem Text gelaufen ist
+		/// </summary>
+		public async System.Threading.Tasks.Task ExecuteAnimation()
+		{
+			await this.ScaleTo(1.03, 100, Easing.CubicOut);
+			await this.ScaleTo(1, 100, Easing.CubicIn);
+		}
+
 		#endregion
 
 		#region Event Handlers
@@ -1372,7 +1356,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 			// Without help text no popup is shown at all.
 			if (string.IsNullOrEmpty(HelpText))
 				return;
-			Popup.ShowPopup(new ContentView()
+			Tools.Popup.ShowPopup(new ContentView()
 			{
 				Padding = 4,
 				Content = new SPMLabel()

@@ -1,4 +1,3 @@
-using QuaveNo.Models;
 using WelsaNia.Controls;
 using WelsaNia.Fonts;
 using WelsaNia.Locales;

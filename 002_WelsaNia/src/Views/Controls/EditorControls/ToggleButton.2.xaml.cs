@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SPiModel.OData;
 using WelsaNia.Resources;
 using WelsaNia.Tools;
 using WelsaNia.Locales;
@@ -99,7 +98,7 @@ namespace WelsaNia.Views.Controls.EditorControls
                 }
             };
 
-            Popup.ShowPopup(content, sender as View, Syncfusion.XForms.PopupLayout.RelativePosition.AlignBottom);
+            Tools.Popup.ShowPopup(content, sender as View, Syncfusion.XForms.PopupLayout.RelativePosition.AlignBottom);
         }
 
         private void ToggleItem_Clicked(object sender, EventArgs e)

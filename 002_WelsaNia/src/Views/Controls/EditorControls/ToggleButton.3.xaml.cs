@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace WelsaNia.Views.Controls.EditorControls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ToggleButton : StackLayout, IEditorControl
     {
 		/// <summary>
@@ -17,18 +16,6 @@ namespace WelsaNia.Views.Controls.EditorControls
 		/// </summary>
 		private SPScrollView ToggleScrollView;
 		private StackLayout ShimmerView;
-
-		//--------------------------------
-
-		ToggleButton root;
-
-		public ToggleButton()
-        {
-            InitializeComponent();
-			// Keeps a reference to this control after the layout is built.
-			root = this;
-
-		}
 
 		// Binding to a property of the binding context of the surrounding toggle button
 		private static Binding AncestorBinding(string path, IValueConverter converter = null)
@@ -203,11 +190,102 @@ namespace WelsaNia.Views.Controls.EditorControls
 			Children.Add(errorsLayout);
 		}
 
-		// Click event on the help/info
-		public void Info_Click(object sender, EventArgs e)
-		{
-			// Title and HelpText come from members not shown in this file.
-			Mvvm.AppShell.Current.DisplayAlert(Title, HelpText, "Ok");
-		}
+		// Builders of the option, warning and error items that InitializeComponent uses as
+		// item templates
+		private object CreateOptionTemplate() => CreateItemTemplate().CreateContent();
+		private object CreateWarningTemplate() => warningMessageTemplate.CreateContent();
+		private object CreateErrorTemplate() => errorMessageTemplate.CreateContent();
+
+        /// <summary>
+        /// Each generated button finds its ToggleButton through FindAncestor bindings, so they
+        /// resolve only once the button sits inside this control's visual tree.
+        /// </summary>
+        private DataTemplate CreateItemTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var itemButton = new SPButton();
+                itemButton.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0.0));
+                itemButton.SetBinding(SPButton.TextProperty, "DisplayText");
+                // Every button shares one click handler, which tells them apart by the tapped
+                // button.
+                itemButton.Clicked += ToggleItem_Clicked;
+
+                var enabledBinding = new MultiBinding
+                {
+                    Converter = (IMultiValueConverter)FindTemplateResource("AllTrueConverter")
+                };
+                // A button is enabled only when both Enabled is true and ReadOnly, inverted, is
+                // true, so the control must be enabled and editable.
+                enabledBinding.Bindings.Add(new Binding("Enabled",
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ToggleButton))));
+                enabledBinding.Bindings.Add(new Binding("ReadOnly",
+                    converter: (IValueConverter)FindTemplateResource("InverseBooleanConverter"),
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ToggleButton))));
+                itemButton.SetBinding(SPButton.IsEnabledProperty, enabledBinding);
+
+                var colorBinding = new MultiBinding
+                {
+                    Converter = (IMultiValueConverter)FindTemplateResource("ToggleButtonConverter"),
+                    ConverterParameter = "BackgroundColor"
+                };
+                // The button's own BindingContext is the choice it shows; the converter compares
+                // it with the control's SelectedItem to pick the colour for the chosen or unchosen
+                // state.
+                colorBinding.Bindings.Add(new Binding("BindingContext", source: RelativeBindingSource.Self));
+                colorBinding.Bindings.Add(new Binding("SelectedItem",
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ToggleButton))));
+                itemButton.SetBinding(SPButton.ColorProperty, colorBinding);
+
+                var textColorBinding = new MultiBinding
+                {
+                    Converter = (IMultiValueConverter)FindTemplateResource("ToggleButtonConverter"),
+                    ConverterParameter = "TextColor"
+                };
+                textColorBinding.Bindings.Add(new Binding("BindingContext", source: RelativeBindingSource.Self));
+                textColorBinding.Bindings.Add(new Binding("SelectedItem",
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ToggleButton))));
+                itemButton.SetBinding(SPButton.TextColorProperty, textColorBinding);
+
+                return itemButton;
+            });
+        }
+
+        /// <summary>
+        /// Looks in this control's own resources first and then in the application's, returning
+        /// null when neither has the key, so a missing converter would then be set to null.
+        /// </summary>
+        private object FindTemplateResource(string key)
+        {
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+                return value;
+            if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
+                return value;
+            return null;
+        }
+
+        // Item templates for the bulleted warning and error message lists
+        private readonly DataTemplate warningMessageTemplate = CreateMessageTemplate("WarningColor");
+        private readonly DataTemplate errorMessageTemplate = CreateMessageTemplate("ErrorColor");
+
+        /// <summary>
+        /// Each call builds a separate template, so warning and error lists differ only in the
+        /// colour resource key passed in.
+        /// </summary>
+        private static DataTemplate CreateMessageTemplate(string colorResourceKey)
+        {
+            return new DataTemplate(() =>
+            {
+                var label = new SPMLabel();
+                // Binds to the item itself, so each message string shows with a bullet prefix,
+                // e.g. "Required" becomes "• Required".
+                label.SetBinding(SPMLabel.TextProperty, new Binding(".", stringFormat: "• {0}"));
+                // A dynamic resource, so the label recolours when the theme dictionary swaps the
+                // key's value.
+                label.SetDynamicResource(Label.TextColorProperty, colorResourceKey);
+                label.FontSize = Device.GetNamedSize(NamedSize.Micro, label);
+                return label;
+            });
+        }
 	}
 }

@@ -293,7 +293,7 @@ namespace WelsaNia.Views.Controls.EditorControls
                 }
                 // Value is derived from SelectedItem and has no bindable property of its own, so
                 // listeners must be told it changed.
-                bindable.OnPropertyChanged(nameof(Value));
+                toggleButton.OnPropertyChanged(nameof(Value));
                 toggleButton.Validate(true);
             }
         }

@@ -13,6 +13,11 @@ namespace WelsaNia.Views.Main.Contact
 	{
 		private sealed partial class lo
 		{
+			// The chain of ancestors, nearest first, searched for static resources, and the view
+			// whose handlers the card's taps call.
+			internal object[] parentValues;
+			internal ContactView root;
+
 			internal object LoadDataTemplate()
 			{
 				var rootLayout = new StackLayout
@@ -204,6 +209,45 @@ namespace WelsaNia.Views.Main.Contact
 				if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
 					return value;
 				throw new KeyNotFoundException("StaticResource not found for key " + key);
+			}
+		}
+
+		/// <summary>
+		/// One row of a contact's responsible subjects: the subject's title and path, small.
+		/// </summary>
+		private sealed partial class lp
+		{
+			internal object[] parentValues;
+			internal ContactView root;
+
+			internal object LoadDataTemplate()
+			{
+				var rowLayout = new StackLayout
+				{
+					Padding = new Thickness(0.0),
+					Spacing = 5.0
+				};
+				NameScope.SetNameScope(rowLayout, new NameScope());
+
+				var textLayout = new StackLayout
+				{
+					HorizontalOptions = LayoutOptions.FillAndExpand,
+					VerticalOptions = LayoutOptions.FillAndExpand,
+					Spacing = 5.0
+				};
+
+				var titleLabel = new SPMLabel();
+				titleLabel.SetBinding(SPMLabel.TextProperty, new Binding("Title"));
+				titleLabel.SetBinding(Label.FontSizeProperty, new Binding("FontSize_Micro", source: Constants.Current));
+				textLayout.Children.Add(titleLabel);
+
+				var pathLabel = new SPMLabel();
+				pathLabel.SetBinding(SPMLabel.TextProperty, new Binding("Path"));
+				pathLabel.SetBinding(Label.FontSizeProperty, new Binding("FontSize_Micro", source: Constants.Current));
+				textLayout.Children.Add(pathLabel);
+
+				rowLayout.Children.Add(textLayout);
+				return rowLayout;
 			}
 		}
 	}

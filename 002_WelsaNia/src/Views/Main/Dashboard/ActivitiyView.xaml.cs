@@ -13,7 +13,6 @@ using NorbeRio;
 using WelsaNia.Converter;
 using WelsaNia.Locales;
 using WelsaNia.Tools;
-using SPMobile.Trace;
 using WelsaNia.Views.Shared;
 
 namespace WelsaNia.Views.Main.Dashboard
@@ -214,7 +213,7 @@ namespace WelsaNia.Views.Main.Dashboard
                 {
                     var busCasePage = new BusinessCasePage();
 
-                    await SPMobile.App.Current.PushModal(busCasePage);
+                    await App.Current.PushModal(busCasePage);
                     await busCasePage.Initialize(item.Id);
                 }
             }

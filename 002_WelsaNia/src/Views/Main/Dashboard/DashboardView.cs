@@ -6,6 +6,11 @@ using Xamarin.Forms.Internals;
 namespace WelsaNia.Views.Main.Dashboard {
     public partial class DashboardView : ContentView {
         private sealed partial class la {
+            // The chain of ancestors, nearest first, searched for static resources, and the view
+            // whose handlers the card calls.
+            internal object[] parentValues;
+            internal DashboardView root;
+
             /// <summary>
             /// Builds the visual tree for one dashboard card and returns the outer StackLayout as
             /// the template root; elements are created outside-in but attached inside-out at the
@@ -16,16 +21,16 @@ namespace WelsaNia.Views.Main.Dashboard {
                 // Gives each generated card its own name scope so names inside one card do not
                 // clash with those of sibling cards.
                 NameScope.SetNameScope (stackLayout3, new NameScope ());
-                stackLayout3.SetValue (Layout.PaddingProperty, new Thickness (10));
+                stackLayout3.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (10));
                 stackLayout3.SetValue (StackLayout.SpacingProperty, 0d);
 
                 var frame = new Frame ();
-                frame.SetValue (Layout.PaddingProperty, new Thickness (10));
+                frame.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (10));
                 frame.SetValue (Frame.HasShadowProperty, true);
                 frame.SetValue (Frame.CornerRadiusProperty, 3f);
 
                 var stackLayout2 = new StackLayout ();
-                stackLayout2.SetValue (Layout.PaddingProperty, new Thickness (0));
+                stackLayout2.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 stackLayout2.SetValue (StackLayout.SpacingProperty, 0d);
                 stackLayout2.SetValue (View.HorizontalOptionsProperty, LayoutOptions.FillAndExpand);
                 stackLayout2.SetValue (View.VerticalOptionsProperty, LayoutOptions.FillAndExpand);
@@ -39,20 +44,20 @@ namespace WelsaNia.Views.Main.Dashboard {
                 sPContent.SetValue (SPContent.HorizontalOptionsProperty, LayoutOptions.FillAndExpand);
                 sPContent.SetValue (SPContent.VerticalOptionsProperty, LayoutOptions.FillAndExpand);
                 sPContent.SetValue (SPContent.HeaderContentPaddingProperty, new Thickness (0, 10));
-                sPContent.SetValue (Layout.PaddingProperty, new Thickness (0));
+                sPContent.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 sPContent.SetValue (SPContent.ExpandableProperty, false);
 
                 var stackLayout1 = new StackLayout ();
                 stackLayout1.SetValue (View.HorizontalOptionsProperty, LayoutOptions.FillAndExpand);
                 stackLayout1.SetValue (View.VerticalOptionsProperty, LayoutOptions.FillAndExpand);
-                stackLayout1.SetValue (Layout.PaddingProperty, new Thickness (0));
+                stackLayout1.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 stackLayout1.SetValue (StackLayout.SpacingProperty, 10d);
 
                 var sPDisplayForm = new SPDisplayForm ();
                 // Each section is hidden while its source property is null, using the
                 // IsNotNullBooleanConverter resource.
                 sPDisplayForm.SetBinding (VisualElement.IsVisibleProperty, new Binding ("HeaderForm", converter: (IValueConverter)FindStaticResource ("IsNotNullBooleanConverter")));
-                sPDisplayForm.SetValue (Layout.PaddingProperty, new Thickness (0));
+                sPDisplayForm.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 // The form's data binding is applied only through a trigger that fires while
                 // IsVisible is true, so a hidden section never receives a null form.
                 sPDisplayForm.Triggers.Add (CreateVisibleTrigger (typeof (SPDisplayForm), SPDisplayForm.DataFormProperty, "HeaderForm"));
@@ -60,19 +65,19 @@ namespace WelsaNia.Views.Main.Dashboard {
 
                 var sPDisplayForm1 = new SPDisplayForm ();
                 sPDisplayForm1.SetBinding (VisualElement.IsVisibleProperty, new Binding ("Form", converter: (IValueConverter)FindStaticResource ("IsNotNullBooleanConverter")));
-                sPDisplayForm1.SetValue (Layout.PaddingProperty, new Thickness (0));
+                sPDisplayForm1.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 sPDisplayForm1.Triggers.Add (CreateVisibleTrigger (typeof (SPDisplayForm), SPDisplayForm.DataFormProperty, "Form"));
                 stackLayout1.Children.Add (sPDisplayForm1);
 
                 var sPDataGridForm = new SPDataGridForm ();
                 sPDataGridForm.SetBinding (VisualElement.IsVisibleProperty, new Binding ("Grid", converter: (IValueConverter)FindStaticResource ("IsNotNullBooleanConverter")));
-                sPDataGridForm.SetValue (Layout.PaddingProperty, new Thickness (0));
+                sPDataGridForm.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 sPDataGridForm.Triggers.Add (CreateVisibleTrigger (typeof (SPDataGridForm), SPDataGridForm.DataGridProperty, "Grid"));
                 stackLayout1.Children.Add (sPDataGridForm);
 
                 var sPDisplayForm2 = new SPDisplayForm ();
                 sPDisplayForm2.SetBinding (VisualElement.IsVisibleProperty, new Binding ("FooterForm", converter: (IValueConverter)FindStaticResource ("IsNotNullBooleanConverter")));
-                sPDisplayForm2.SetValue (Layout.PaddingProperty, new Thickness (0));
+                sPDisplayForm2.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 sPDisplayForm2.Triggers.Add (CreateVisibleTrigger (typeof (SPDisplayForm), SPDisplayForm.DataFormProperty, "FooterForm"));
                 stackLayout1.Children.Add (sPDisplayForm2);
 
@@ -80,7 +85,7 @@ namespace WelsaNia.Views.Main.Dashboard {
                 // The converter receives "GroupByButtonTitle" as its parameter; the grouped result
                 // becomes the item source of the child list.
                 stackLayout.SetBinding (BindableLayout.ItemsSourceProperty, new Binding ("Children", converter: (IValueConverter)FindStaticResource ("DashboardFormConverter"), converterParameter: "GroupByButtonTitle"));
-                stackLayout.SetValue (Layout.PaddingProperty, new Thickness (0));
+                stackLayout.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 stackLayout.SetValue (StackLayout.SpacingProperty, 0d);
 
                 var itemTemplate = new lb ();
@@ -139,6 +144,33 @@ namespace WelsaNia.Views.Main.Dashboard {
                 // A missing key fails while the template is being built, not when a converter
                 // runs, so every key used here must exist on an ancestor or the application.
                 throw new InvalidOperationException ($"StaticResource not found for key {key}");
+            }
+        }
+
+        /// <summary>
+        /// One button of a dashboard card: a group of child forms sharing a button title (Key),
+        /// which opens them through DashboardForm_Clicked.
+        /// </summary>
+        private sealed partial class lb {
+            internal object[] parentValues;
+            internal DashboardView root;
+
+            internal object LoadDataTemplate () {
+                var sPContent = new SPContent ();
+                NameScope.SetNameScope (sPContent, new NameScope ());
+                sPContent.SetBinding (SPContent.ValueProperty, new Binding ("."));
+                sPContent.Header_Clicked += root.DashboardForm_Clicked;
+                sPContent.SetBinding (SPContent.HeaderTextProperty, new Binding ("Key"));
+                sPContent.SetDynamicResource (SPContent.HeaderTextColorProperty, "TextColorDark");
+                sPContent.SetDynamicResource (SPContent.HeaderIconColorProperty, "PrimaryColor");
+                sPContent.SetValue (SPContent.HorizontalOptionsProperty, LayoutOptions.FillAndExpand);
+                sPContent.SetBinding (SPContent.HeaderTextSizeProperty, new Binding ("FontSize_Normal", source: WelsaNia.Resources.Constants.Current));
+                sPContent.SetValue (SPContent.HeaderIconProperty, Fonts.IconFontCode.ArrowRight);
+                sPContent.SetValue (SPContent.HeaderIconIsVisibleProperty, true);
+                sPContent.SetValue (SPContent.HeaderSeparatorIsVisibleProperty, true);
+                sPContent.SetDynamicResource (SPContent.HeaderSeparatorColorProperty, "LightSeparatorColor");
+                sPContent.SetValue (SPContent.ExpandableProperty, false);
+                return sPContent;
             }
         }
     }

@@ -2,13 +2,10 @@ using NorbeRio;
 using NorbeRio.BusinessCase;
 using WelsaNia.Controls;
 using WelsaNia.Converter;
-using SPMobile.Events;
 using WelsaNia.Locales;
-using SPMobile.ParentViews;
 using WelsaNia.Resources;
 using WelsaNia.Tools;
 using WelsaNia.ViewModel;
-using WelsaNia.Views.Main.Settings;
 using WelsaNia.Views.Shared;
 using Syncfusion.SfTabView;
 using System;
@@ -151,7 +148,7 @@ namespace WelsaNia.Views.Main.Dashboard
             SetBinding(IsBusinessCaseViewChangeableProperty,
                 new Binding("BusinessCaseMode", BindingMode.Default, new IsEqualConverter(), 2, source: Constants.Current));
             // The carousel layout is the starting layout for every mode other than List.
-            IsBusinessCaseCarouselView = Constants.Current.BusinessCaseMode != SPiBusinessCaseViewMode.List;
+            IsBusinessCaseCarouselView = Constants.Current.BusinessCaseMode != (int)SPiBusinessCaseViewMode.List;
 
             ViewModel.PropertyChanged += ViewModel_PropertyChanged;
         }

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using NorbeRio.VBScript;
 using WelsaNia.Web;
 using WelsaNia.Tools;
-using SPMobile.Models;
 using WelsaNia.Controls;
 using System;
 using WelsaNia.ViewModel;
@@ -23,7 +22,7 @@ namespace WelsaNia.Views.Main.Dashboard
         /// <summary>
         /// Form of current report.
         /// </summary>
-        public Controls.Form.SPMFormEdit Form
+        public WelsaNia.Controls.Form.SPMFormEdit Form
         {
             get
             {
@@ -35,7 +34,7 @@ namespace WelsaNia.Views.Main.Dashboard
                     if (form == null || form.CurrentDataForm.DataFormId != this.ReportForm.Input.DataFormId)
                     {
                         ReportForm report = (ReportForm)ViewModel.CurrentViewSource;
-                        form = new Controls.Form.SPMFormEdit(report.Input, null, DataField.CaptionStyle.All);
+                        form = new WelsaNia.Controls.Form.SPMFormEdit(report.Input, null, DataField.CaptionStyle.All);
                     }
                 }
                 else
@@ -66,7 +65,7 @@ namespace WelsaNia.Views.Main.Dashboard
         /// <summary>
         /// Storage of form.
         /// </summary>
-        private Controls.Form.SPMFormEdit form;
+        private WelsaNia.Controls.Form.SPMFormEdit form;
 
         public ReportFormView()
         {

@@ -317,9 +317,9 @@ namespace WelsaNia.Views.Main.DocumentTransfer
                 Sign = new DocumentTransferSign()
                 {
                     Sign = ViewModel.SendDocumentTransfer.Sign,
-                    WhoSigns = ViewModel.SendDocumentTransfer.WhoSignsItem?.Value,
+                    WhoSigns = (DocumentTransferSignWhoSigns?)ViewModel.SendDocumentTransfer.WhoSignsItem?.Value,
                     PartnerEmail = ViewModel.SendDocumentTransfer.PartnerEmail,
-                    Quality = ViewModel.SendDocumentTransfer.SignQualityItem?.Value,
+                    Quality = (DocumentTransferSignQuality?)ViewModel.SendDocumentTransfer.SignQualityItem?.Value,
                 },
             };
         }

@@ -60,28 +60,25 @@ namespace WelsaNia.Views.Main.MessageExchange
                                 file = await FileManager.PickFile();
                                 // Perform action after file was chosen
                                 CreateFile();
-                            },
-                            showAlsoWhenDisconnected: true
+                            }
                         ),
                         new ActionPopupItem(
                             StringLocator.Current.T("Andere.Mobile.FilePicker.FileOrPDF.Image"), 
                             async () => {
                                 file = await FileManager.PickImage(true);
                                 CreateFile();
-                            },
-                            showAlsoWhenDisconnected: true
+                            }
                         ),
                         new ActionPopupItem(
                             StringLocator.Current.T("Andere.Mobile.FilePicker.FileOrPDF.Camera"), 
                             async () => {
                                 file = await FileManager.TakePhoto(true);
                                 CreateFile();
-                            },
-                            showAlsoWhenDisconnected: true
+                            }
                         )
                     };
 
-                    Tools.Popup.ShowAction(StringLocator.Current.T("Andere.Mobile.FilePicker.FileOrPDF.Titel"), actionItems: actionItems);
+                    Tools.Popup.ShowAction(StringLocator.Current.T("Andere.Mobile.FilePicker.FileOrPDF.Titel"), items: actionItems);
 
                     // Runs after each picker action completes; a cancelled pick or empty file
                     // (null, no name, or zero bytes) adds nothing.

@@ -3,7 +3,6 @@ using NorbeRio;
 using Xamarin.Forms;
 using NorbeRio.MessageExchange;
 using NorbeRio.StorageFile;
-using SPiModel.SyncReference;
 using WelsaNia.ViewModel;
 using WelsaNia.Tools;
 using WelsaNia.Web;

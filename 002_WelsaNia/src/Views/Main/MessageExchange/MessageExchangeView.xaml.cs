@@ -1,8 +1,6 @@
 using Acr.UserDialogs;
-using SPiModel.FreigabeEinzeln;
 using NorbeRio.MessageExchange;
 using NorbeRio.StorageFile;
-using SPiModel.Workflow;
 using WelsaNia.Controls;
 using WelsaNia.Locales;
 using WelsaNia.Resources;

@@ -45,7 +45,7 @@ namespace WelsaNia.Views.Main.Profile
         {
             // Each button's binding context is its editor item from the Editors list; any other
             // context is ignored.
-            if (((Controls.SPButton)sender).BindingContext is MobileSettingsEditor mobileSettings)
+            if (((WelsaNia.Controls.SPButton)sender).BindingContext is MobileSettingsEditor mobileSettings)
                 await ViewModel.StartWizard(mobileSettings);
         }
 
@@ -53,7 +53,7 @@ namespace WelsaNia.Views.Main.Profile
         {
             // Busy is set before the await and cleared after it; an exception from the step call
             // leaves the button busy.
-            Controls.SPButton btn = sender as Controls.SPButton;
+            WelsaNia.Controls.SPButton btn = sender as WelsaNia.Controls.SPButton;
             btn.IsBusy = true;
             await ViewModel.GetPreviousWizardStep();
             btn.IsBusy = false;
@@ -61,7 +61,7 @@ namespace WelsaNia.Views.Main.Profile
 
         private async void Next_Clicked(object sender, System.EventArgs eventArgs)
         {
-            Controls.SPButton btn = sender as Controls.SPButton;
+            WelsaNia.Controls.SPButton btn = sender as WelsaNia.Controls.SPButton;
             btn.IsBusy = true;
             await ViewModel.GetNextWizardStep();
             btn.IsBusy = false;

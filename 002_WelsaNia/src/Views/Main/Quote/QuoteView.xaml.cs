@@ -1,14 +1,5 @@
-using WelsaNia.Components.Base;
-using WelsaNia.Components.Main.Quote;
-using WelsaNia.Components.Main.Sale;
-using WelsaNia.Containers.CellFactory;
-using WelsaNia.Pages.Base;
 using WelsaNia.Resources;
 using WelsaNia.Services;
-using WelsaNia.Support;
-using WelsaNia.Support.Animations;
-using WelsaNia.Support.Enums;
-using WelsaNia.UIRepository;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

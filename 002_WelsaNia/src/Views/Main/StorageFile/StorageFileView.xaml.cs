@@ -1,7 +1,7 @@
 using System;
 using Acr.UserDialogs;
 using NorbeRio;
-using SPiModel.Notification;
+using static NorbeRio.Notification;
 using WelsaNia.ViewModel;
 using WelsaNia.Tools;
 using WelsaNia.Web;
