@@ -12,7 +12,7 @@ namespace Syncfusion.XForms.TabView
     public class SfTabView : Layout<SfTabItem>
     {
         public static readonly BindableProperty SelectedIndexProperty =
-            BindableProperty.Create(nameof(SelectedIndex), typeof(int), typeof(SfTabView), 0, BindingMode.TwoWay,
+            BindableProperty.Create(nameof(SelectedIndex), typeof(int), typeof(SfTabView), -1, BindingMode.TwoWay,
                 propertyChanged: (bindable, oldValue, newValue) => ((SfTabView)bindable).OnSelectedIndexChanged());
 
         public static readonly BindableProperty VisibleHeaderCountProperty =

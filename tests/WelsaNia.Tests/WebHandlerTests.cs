@@ -3,12 +3,9 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
-using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
+using DeviceStandIn;
 using WelsaNia.Web;
-using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace WelsaNia.Tests
@@ -20,18 +17,11 @@ namespace WelsaNia.Tests
     {
         public WebHandlerTests()
         {
-            // SecureStorage asks Device.RuntimePlatform, which needs platform services; the store
-            // itself lives in a file of the app data folder, kept apart for the tests.
+            // SecureStorage asks Device.RuntimePlatform, which needs the headless platform; the
+            // store itself lives in a file of the app data folder, kept apart for the tests.
             if (Environment.GetEnvironmentVariable("APP_DATA_DIRECTORY") == null)
                 Environment.SetEnvironmentVariable("APP_DATA_DIRECTORY", Path.Combine(Path.GetTempPath(), "WelsaNia.Tests." + Guid.NewGuid().ToString("N")));
-            try
-            {
-                _ = Device.PlatformServices;
-            }
-            catch (InvalidOperationException)
-            {
-                Device.PlatformServices = new AndroidPlatformServices();
-            }
+            HeadlessForms.Init();
         }
 
         [Fact]
@@ -76,26 +66,6 @@ namespace WelsaNia.Tests
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             return await received;
-        }
-
-        private class AndroidPlatformServices : IPlatformServices
-        {
-            public bool IsInvokeRequired => false;
-            public OSAppTheme RequestedTheme => OSAppTheme.Unspecified;
-            public string RuntimePlatform => Device.Android;
-            public void BeginInvokeOnMainThread(Action action) => action();
-            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
-            public Ticker CreateTicker() => throw new NotSupportedException();
-            public string GetHash(string input) => throw new NotSupportedException();
-            public string GetMD5Hash(string input) => throw new NotSupportedException();
-            public Color GetNamedColor(string name) => throw new NotSupportedException();
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => throw new NotSupportedException();
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => throw new NotSupportedException();
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-            public void OpenUriAction(Uri uri) => throw new NotSupportedException();
-            public void QuitApplication() => throw new NotSupportedException();
-            public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
         }
     }
 }

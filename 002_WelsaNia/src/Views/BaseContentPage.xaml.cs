@@ -51,14 +51,14 @@ namespace WelsaNia.Views
             set => SetValue(SPContentInvisibleProperty, value);
         }
 
-        public static readonly BindableProperty ShowNavigationProperty = BindableProperty.Create(nameof(ShowNavigationProperty), typeof(bool), typeof(BaseContentPage), true);
+        public static readonly BindableProperty ShowNavigationProperty = BindableProperty.Create(nameof(ShowNavigation), typeof(bool), typeof(BaseContentPage), true);
         public bool ShowNavigation
         {
             get => (bool)GetValue(ShowNavigationProperty);
             set => SetValue(ShowNavigationProperty, value);
         }
 
-        public static readonly BindableProperty SafeFooterAreaColorProperty = BindableProperty.Create(nameof(SafeFooterAreaColorProperty), typeof(Color), typeof(BaseContentPage));
+        public static readonly BindableProperty SafeFooterAreaColorProperty = BindableProperty.Create(nameof(SafeFooterAreaColor), typeof(Color), typeof(BaseContentPage));
         public Color SafeFooterAreaColor
         {
             get => (Color)GetValue(SafeFooterAreaColorProperty);
@@ -86,7 +86,7 @@ namespace WelsaNia.Views
             }
         }
 
-        public static readonly BindableProperty NavigationBackButtonProperty = BindableProperty.Create(nameof(NavigationBackButtonProperty), typeof(bool), typeof(BaseContentPage), false, BindingMode.TwoWay, null,
+        public static readonly BindableProperty NavigationBackButtonProperty = BindableProperty.Create(nameof(NavigationBackButton), typeof(bool), typeof(BaseContentPage), false, BindingMode.TwoWay, null,
             (bindable, oldValue, newValue) => { NavigationBackButtonPropertyChanged(bindable, oldValue, newValue); });
         private static void NavigationBackButtonPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
@@ -100,7 +100,7 @@ namespace WelsaNia.Views
             set => SetValue(NavigationBackButtonProperty, value);
         }
 
-        public static readonly BindableProperty LogoutButtonIsVisibleProperty = BindableProperty.Create(nameof(LogoutButtonIsVisibleProperty), typeof(bool), typeof(BaseContentPage), false);
+        public static readonly BindableProperty LogoutButtonIsVisibleProperty = BindableProperty.Create(nameof(LogoutButtonIsVisible), typeof(bool), typeof(BaseContentPage), false);
         public bool LogoutButtonIsVisible
         {
             get => (bool)GetValue(LogoutButtonIsVisibleProperty);
