@@ -9,6 +9,7 @@ namespace WelsaNia.Locales
         public const string Filter = "Andere.Mobile.Filter";
         public const string DataGrid_Show_All = "Andere.Mobile.DataGrid.Show_All";
         public const string DataGrid_Show_Opens = "Andere.Mobile.DataGrid.Show_Opens";
-        public const string MessageBox_NotSupported = "Andere.Mobile.MessageBox.NotSupported";
+        // Shown for an activity that opens only in the web portal, as on the dashboard.
+        public const string MessageBox_NotSupported = "Andere.Mobile.Activity.OnlyWeb";
     }
 }

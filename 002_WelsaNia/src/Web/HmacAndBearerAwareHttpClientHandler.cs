@@ -31,7 +31,15 @@ namespace WelsaNia.Web
             {
                 foreach (var cookie in customCookies)
                 {
-                    CookieContainer.Add(request.RequestUri, new Cookie(cookie.Key, cookie.Value));
+                    try
+                    {
+                        CookieContainer.Add(request.RequestUri, new Cookie(cookie.Key, cookie.Value));
+                    }
+                    catch (CookieException)
+                    {
+                        // A value that is no valid cookie (e.g. one holding a comma) is left out
+                        // rather than failing every request.
+                    }
                 }
             }
 
