@@ -203,9 +203,11 @@ namespace DeviceStandIn
                 }
                 if (now > 30000)
                     break;
+                if (Environment.GetEnvironmentVariable("TS_DEBUG") != null && now % 500 < 50) Console.Error.WriteLine($"[settle {now}] haswork={Ui.HasWork} busy={Ui.Busy}");
                 if (Ui.HasWork)
                     continue;
                 var screen = Ui.Invoke(() => Build());
+                if (Environment.GetEnvironmentVariable("TS_DEBUG") != null) Console.Error.WriteLine($"[settle {now}] busy={Ui.Busy} changed={screen.Text != last} loading={screen.Loading}");
                 if (screen.Text != last)
                 {
                     last = screen.Text;
@@ -452,7 +454,7 @@ namespace DeviceStandIn
             }
 
             // Draws the content one level in, then puts the mark before its first line.
-            void Marked(string mark, Action content)
+            void Marked(string mark, Action content, string empty = null)
             {
                 int start = lines.Count;
                 indent++;
@@ -460,7 +462,7 @@ namespace DeviceStandIn
                 indent--;
                 string pad = new string(' ', indent * 2);
                 if (lines.Count == start)
-                    lines.Add(pad + mark + "(empty)");
+                    lines.Add(pad + mark + "(" + (empty ?? "empty") + ")");
                 else
                     lines[start] = pad + mark + lines[start].TrimStart();
             }
@@ -519,6 +521,7 @@ namespace DeviceStandIn
                 if (element is VisualElement visual && !visual.IsVisible)
                 {
                     CreateWebRenderers(element);
+                    if (Environment.GetEnvironmentVariable("TS_DEBUG") != null) { Line("(hidden " + element.GetType().Name + ")"); indent++; foreach (var c in Children(element)) { if (c is VisualElement cv && !cv.IsVisible) continue; Content(c); } indent--; }
                     return;
                 }
                 if (!seen.Add(element))
@@ -527,7 +530,7 @@ namespace DeviceStandIn
                 var view = element as View;
                 var tap = view != null && view.IsEnabled ? view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() : null;
                 if (tap != null && targets != null)
-                    Marked(Number(() => tap.SendTapped(view)), () => Content(element));
+                    Marked(Number(() => tap.SendTapped(view)), () => Content(element), "tap area: " + element.GetType().Name);
                 else
                     Content(element);
             }
@@ -605,6 +608,7 @@ namespace DeviceStandIn
                 {
                     var text = string.Concat(label.FormattedText.Spans.Select(s => s.Text));
                     Line(text);
+                    IconName(label);
                     foreach (var span in label.FormattedText.Spans)
                     {
                         var spanTap = span.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
@@ -617,6 +621,19 @@ namespace DeviceStandIn
                 if (label.TextType == TextType.Html)
                     plain = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(plain, @"<br\s*/?>|</p>", "\n", RegexOptions.IgnoreCase), "<[^>]*>", ""));
                 Line(plain);
+                IconName(label);
+            }
+
+            // A label that shows only an icon glyph: the name of its icon, where it has an Icon property.
+            void IconName(Label label)
+            {
+                string shown = Regex.Replace(label.FormattedText != null && label.FormattedText.Spans.Count > 0
+                    ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text ?? "", "[\uE000-\uF8FF\\s]", "");
+                if (shown.Length > 0)
+                    return;
+                var icon = Property(label.GetType(), "Icon")?.GetValue(label);
+                if (icon != null && !(icon is Enum && Convert.ToInt64(icon) == 0) && label.TextColor != Color.Transparent)
+                    Line("(icon " + icon + ")");
             }
 
             static string Caption(string text) => string.IsNullOrEmpty(text) ? "" : text + ": ";
