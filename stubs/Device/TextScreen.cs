@@ -203,11 +203,17 @@ namespace DeviceStandIn
                 }
                 if (now > 30000)
                     break;
-                if (Environment.GetEnvironmentVariable("TS_DEBUG") != null && now % 500 < 50) Console.Error.WriteLine($"[settle {now}] haswork={Ui.HasWork} busy={Ui.Busy}");
                 if (Ui.HasWork)
                     continue;
-                var screen = Ui.Invoke(() => Build());
-                if (Environment.GetEnvironmentVariable("TS_DEBUG") != null) Console.Error.WriteLine($"[settle {now}] busy={Ui.Busy} changed={screen.Text != last} loading={screen.Loading}");
+                Screen screen;
+                try
+                {
+                    screen = Ui.Invoke(() => Build());
+                }
+                catch (Exception e)
+                {
+                    screen = new Screen { Text = e.ToString() };
+                }
                 if (screen.Text != last)
                 {
                     last = screen.Text;
@@ -521,7 +527,6 @@ namespace DeviceStandIn
                 if (element is VisualElement visual && !visual.IsVisible)
                 {
                     CreateWebRenderers(element);
-                    if (Environment.GetEnvironmentVariable("TS_DEBUG") != null) { Line("(hidden " + element.GetType().Name + ")"); indent++; foreach (var c in Children(element)) { if (c is VisualElement cv && !cv.IsVisible) continue; Content(c); } indent--; }
                     return;
                 }
                 if (!seen.Add(element))
@@ -530,7 +535,7 @@ namespace DeviceStandIn
                 var view = element as View;
                 var tap = view != null && view.IsEnabled ? view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() : null;
                 if (tap != null && targets != null)
-                    Marked(Number(() => tap.SendTapped(view)), () => Content(element), "tap area: " + element.GetType().Name);
+                    Marked(Number(() => tap.SendTapped(view)), () => Content(element), "tap area: " + element.GetType().Name + ImageName(element));
                 else
                     Content(element);
             }
@@ -634,6 +639,16 @@ namespace DeviceStandIn
                 var icon = Property(label.GetType(), "Icon")?.GetValue(label);
                 if (icon != null && !(icon is Enum && Convert.ToInt64(icon) == 0) && label.TextColor != Color.Transparent)
                     Line("(icon " + icon + ")");
+            }
+
+            // An image's file or address, so that an icon-only tap area can be told apart.
+            static string ImageName(Element element)
+            {
+                var source = Property(element.GetType(), "Source")?.GetValue(element);
+                string name = source is FileImageSource file ? file.File : source is UriImageSource uri ? uri.Uri?.ToString() : source?.ToString();
+                if (name == source?.GetType().ToString())
+                    name = null;
+                return string.IsNullOrEmpty(name) ? "" : " " + name;
             }
 
             static string Caption(string text) => string.IsNullOrEmpty(text) ? "" : text + ": ";

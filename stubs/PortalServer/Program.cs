@@ -155,6 +155,13 @@ app.MapPost("/api/Identity/signout", (HttpContext context) =>
 });
 
 app.MapGet("/api/Mobile/version", () => Json("6.2.15000.0"));
+// The demo portal's app settings, asked before the start checks: maintenance mode while the window is on.
+app.MapGet("/api/Mobile/demo/appsettings/{appIdentifier}", (string appIdentifier) => Json(new Dictionary<string, object>
+{
+    ["MaintenanceMode"] = portal.Seed.MaintenanceWindow.Enabled,
+    ["MaintenanceModeTitel"] = portal.Seed.MaintenanceWindow.Title,
+    ["MaintenanceModeText"] = portal.Seed.MaintenanceWindow.Text,
+}));
 app.MapGet("/api/Mobile/maintenancewindow", () => Json(portal.Seed.MaintenanceWindow));
 app.MapPost("/api/Mobile/addorupdatedevice", async (HttpRequest request) =>
 {

@@ -82,7 +82,7 @@ namespace WelsaNia.Resources
         {
             get
             {
-                return "https://demo.portal.example";
+                return GetResource<string>("DemoUrl");
             }
         }
 
