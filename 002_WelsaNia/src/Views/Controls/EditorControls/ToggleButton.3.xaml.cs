@@ -24,7 +24,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 			// ancestor, so the control follows whatever context its host sets.
 			return new Binding(path,
 				converter: converter,
-				source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ToggleButton)));
+				source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ToggleButton)));
 		}
 
 		// Builds the layout of the control
