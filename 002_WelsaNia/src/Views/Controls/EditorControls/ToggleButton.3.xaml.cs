@@ -17,11 +17,11 @@ namespace WelsaNia.Views.Controls.EditorControls
 		private SPScrollView ToggleScrollView;
 		private StackLayout ShimmerView;
 
-		// Binding to a property of the binding context of the surrounding toggle button
+		// Binding to a property of the surrounding toggle button
 		private static Binding AncestorBinding(string path, IValueConverter converter = null)
 		{
-			// Every binding resolves against the binding context of the nearest ToggleButton
-			// ancestor, so the control follows whatever context its host sets.
+			// Every binding resolves against the nearest ToggleButton ancestor, so the parts
+			// follow the control's own properties.
 			return new Binding(path,
 				converter: converter,
 				source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ToggleButton)));
