@@ -198,7 +198,6 @@ namespace WelsaNia
             try
             {
                 await WebClient.Current.IdentityService.SignOut();
-                await WebClient.Current.MobileService.SignOutSession();
             }
             catch (Exception e)
             {
