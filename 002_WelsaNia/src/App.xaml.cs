@@ -122,6 +122,12 @@ namespace WelsaNia
 
         public Task SetMainPage()
         {
+            // Without a session (the error page's buttons before sign-in) the start page shows.
+            if (!IsAuthenticated)
+            {
+                return ShowPage(() => new WelcomePage());
+            }
+
             LoginState = LoginStates.Default;
 
             return ShowPage(() => new Views.Main.MainPage(), SignalRClient.Start);
