@@ -203,6 +203,8 @@ namespace WelsaNia
             Exception signOutError = null;
             try
             {
+                // The mobile session ends first, while the access token still counts.
+                await WebClient.Current.MobileService.SignOutSession();
                 await WebClient.Current.IdentityService.SignOut();
             }
             catch (Exception e)

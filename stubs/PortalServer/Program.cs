@@ -194,10 +194,11 @@ app.MapGet("/api/Mobile/getdevicetags", () =>
     lock (portal.Lock)
         return Json(new[] { $"user:{portal.User.UserName}", $"language:{portal.User.Language}" });
 });
-app.MapPost("/api/Mobile/signout-session", (HttpContext context) =>
+// Ends the device's session: its refresh tokens go; the access token lasts until the identity sign-out.
+app.MapPost("/api/Mobile/signout-session", () =>
 {
     lock (portal.Lock)
-        portal.AccessTokens.Remove(Bearer(context));
+        portal.RefreshTokens.Clear();
     return Results.Ok();
 });
 

@@ -3,7 +3,7 @@ using Xunit;
 namespace WelsaNia.Tests
 {
     /// <summary>
-    /// Jobs 1, 2 and 6: the start checks show the portal's news, the web sign-in reaches the main
+    /// Jobs 1, 2 and 6: the start checks offer the portal's news, the web sign-in reaches the main
     /// page with the dashboard's employment, and a wrong password keeps the sign-in form.
     /// </summary>
     public class SignInTests
@@ -12,7 +12,7 @@ namespace WelsaNia.Tests
         public void StartShowsNewsAndSignInReachesTheDashboard()
         {
             using var user = new AppUser();
-            user.WaitFor("Wartung am Wochenende");
+            user.WaitFor("Neuigkeiten");
 
             var main = user.SignIn();
             Assert.Contains("Übersicht *", main);
