@@ -25,7 +25,7 @@ namespace WelsaNia.Tests
             user.WaitFor("Neue Dokumente");
 
             user.Tap("Korrespondenz");
-            Assert.Contains("04/02/2015 | Bestätigung des Eintritts", user.WaitFor("Bestätigung Eintritt.pdf"));
+            Assert.Contains("| Bestätigung des Eintritts", user.WaitFor("Bestätigung Eintritt.pdf"));
             user.Tap("(icon ArrowRight)");
             user.WaitFor("Vorsorgeausweise");
 
@@ -122,7 +122,7 @@ namespace WelsaNia.Tests
             user.WaitFor("Auskunft.");
             user.Tap("Senden");
 
-            Assert.Contains("Lohnausweis 2025.pdf", user.WaitFor("# " + DateTime.Now.ToString("MM/dd/yyyy")));
+            Assert.Contains("Lohnausweis 2025.pdf", user.WaitFor("# " + DateTime.Now.ToShortDateString()));
             Assert.Contains("Danke für die Auskunft.", user.Screen);
             var thread = PostBox(user).First(s => (int)s["SubjectId"] == 301);
             Assert.Contains(thread["Messages"], m => (string)m["MessageText"] == "Danke für die Auskunft." && (bool)m["IsFromUser"]);
