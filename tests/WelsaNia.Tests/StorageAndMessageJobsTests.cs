@@ -14,8 +14,11 @@ namespace WelsaNia.Tests
     /// Jobs 11, 12 and 13: browsing the storage files, reading a message thread, and sending a new
     /// message or a reply; what the portal then holds is asked over HTTP with a token of its own.
     /// </summary>
-    public class StorageAndMessageJobsTests
+    public class StorageAndMessageJobsTests : IDisposable
     {
+        /// <summary>The next launch loads the portal's constants and start news again, as a new process does.</summary>
+        public void Dispose() => Resources.Constants.Current.Initialized = false;
+
         [Fact]
         public void StorageFilesShowFoldersAndSearchAndAnOpenedNewFileIsRead()
         {
