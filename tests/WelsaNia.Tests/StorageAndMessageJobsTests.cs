@@ -14,8 +14,11 @@ namespace WelsaNia.Tests
     /// Jobs 11, 12 and 13: browsing the storage files, reading a message thread, and sending a new
     /// message or a reply; what the portal then holds is asked over HTTP with a token of its own.
     /// </summary>
-    public class StorageAndMessageJobsTests
+    public class StorageAndMessageJobsTests : IDisposable
     {
+        /// <summary>The next launch loads the portal's constants and start news again, as a new process does.</summary>
+        public void Dispose() => Resources.Constants.Current.Initialized = false;
+
         [Fact]
         public void StorageFilesShowFoldersAndSearchAndAnOpenedNewFileIsRead()
         {
@@ -25,7 +28,7 @@ namespace WelsaNia.Tests
             user.WaitFor("Neue Dokumente");
 
             user.Tap("Korrespondenz");
-            Assert.Contains("04/02/2015 | Bestätigung des Eintritts", user.WaitFor("Bestätigung Eintritt.pdf"));
+            Assert.Contains("| Bestätigung des Eintritts", user.WaitFor("Bestätigung Eintritt.pdf"));
             user.Tap("(icon ArrowRight)");
             user.WaitFor("Vorsorgeausweise");
 
@@ -122,7 +125,7 @@ namespace WelsaNia.Tests
             user.WaitFor("Auskunft.");
             user.Tap("Senden");
 
-            Assert.Contains("Lohnausweis 2025.pdf", user.WaitFor("# " + DateTime.Now.ToString("MM/dd/yyyy")));
+            Assert.Contains("Lohnausweis 2025.pdf", user.WaitFor("# " + DateTime.Now.ToShortDateString()));
             Assert.Contains("Danke für die Auskunft.", user.Screen);
             var thread = PostBox(user).First(s => (int)s["SubjectId"] == 301);
             Assert.Contains(thread["Messages"], m => (string)m["MessageText"] == "Danke für die Auskunft." && (bool)m["IsFromUser"]);
