@@ -14,8 +14,18 @@ namespace WelsaNia.Tests
     /// Jobs 3, 16, 17 and 21: quick login with the fingerprint, the settings wizards of the Profil
     /// tab, the app's own settings (language, biometrics, remove account) and logging out.
     /// </summary>
-    public class ProfileJobsTests
+    public class ProfileJobsTests : IDisposable
     {
+        /// <summary>
+        /// The app keeps its language and its loaded start data in statics that outlive each test's
+        /// app; the next app starts as after a fresh launch.
+        /// </summary>
+        public void Dispose()
+        {
+            Locales.StringLocator.Sprache = "D";
+            Resources.Constants.Current.Initialized = false;
+        }
+
         [Fact]
         public void SettingsWizardsChangeWhatThePortalHolds()
         {
@@ -58,26 +68,18 @@ namespace WelsaNia.Tests
         public void LanguageChangesTheAppAndThePortal()
         {
             using var user = OnProfileTab();
-            try
-            {
-                Tap(user, "Sprache der App", "Ändern");
-                user.WaitFor("Français");
-                user.Tap("Français");
-                var profile = user.WaitFor("Langue de l'app");
-                Assert.Contains("Aperçu", profile);
-                Assert.Contains("Supprimer le compte", profile);
-                Assert.Equal("F", (string)JObject.Parse(Portal(user, "/api/Identity/userinfo").Content.ReadAsStringAsync().Result)["Language"]);
 
-                // The start page comes again in the chosen language.
-                Restart(user);
-                Assert.Contains("Se connecter", user.WaitFor("Bienvenue sur le portail de prévoyance"));
-            }
-            finally
-            {
-                // The app keeps its language in statics that outlive this test's app.
-                Locales.StringLocator.Sprache = "D";
-                Resources.Constants.Current.Initialized = false;
-            }
+            Tap(user, "Sprache der App", "Ändern");
+            user.WaitFor("Français");
+            user.Tap("Français");
+            var profile = user.WaitFor("Langue de l'app");
+            Assert.Contains("Aperçu", profile);
+            Assert.Contains("Supprimer le compte", profile);
+            Assert.Equal("F", (string)JObject.Parse(Portal(user, "/api/Identity/userinfo").Content.ReadAsStringAsync().Result)["Language"]);
+
+            // The start page comes again in the chosen language.
+            Restart(user);
+            Assert.Contains("Se connecter", user.WaitFor("Bienvenue sur le portail de prévoyance"));
         }
 
         [Fact]
