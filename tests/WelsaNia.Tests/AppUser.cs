@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -59,6 +60,18 @@ namespace WelsaNia.Tests
             DeviceConsole.Output = text => { lock (output) output.Append(text).Append('\n'); };
             DeviceConsole.Input = () => input.Take();
             Constants.Current.BaseUrl = Url;
+            // A phone starts the app in a new process; this test process keeps the app's statics,
+            // so the constants load again, the language is German and the view models and the
+            // hub connection start empty, as they would there.
+            Constants.Current.Initialized = false;
+            Locales.StringLocator.Sprache = "D";
+            HeadlessForms.Init();
+            Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
+            {
+                ViewModel.ViewModelLocator.Initialize();
+                ViewModel.ViewModelLocator.Cleanup();
+            }).Wait();
+            typeof(Web.SignalR.SignalRClient).GetField("connection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
             screen = new Thread(() => DeviceStandIn.Launcher.Program.Main(new string[0])) { IsBackground = true };
             screen.Start();

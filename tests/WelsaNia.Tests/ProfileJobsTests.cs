@@ -14,18 +14,8 @@ namespace WelsaNia.Tests
     /// Jobs 3, 16, 17 and 21: quick login with the fingerprint, the settings wizards of the Profil
     /// tab, the app's own settings (language, biometrics, remove account) and logging out.
     /// </summary>
-    public class ProfileJobsTests : IDisposable
+    public class ProfileJobsTests
     {
-        /// <summary>
-        /// The app keeps its language and its loaded start data in statics that outlive each test's
-        /// app; the next app starts as after a fresh launch.
-        /// </summary>
-        public void Dispose()
-        {
-            Locales.StringLocator.Sprache = "D";
-            Resources.Constants.Current.Initialized = false;
-        }
-
         [Fact]
         public void SettingsWizardsChangeWhatThePortalHolds()
         {

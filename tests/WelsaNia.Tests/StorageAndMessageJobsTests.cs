@@ -14,15 +14,12 @@ namespace WelsaNia.Tests
     /// Jobs 11, 12 and 13: browsing the storage files, reading a message thread, and sending a new
     /// message or a reply; what the portal then holds is asked over HTTP with a token of its own.
     /// </summary>
-    public class StorageAndMessageJobsTests : IDisposable
+    public class StorageAndMessageJobsTests
     {
-        /// <summary>The next launch loads the portal's constants and start news again, as a new process does.</summary>
-        public void Dispose() => Resources.Constants.Current.Initialized = false;
-
         [Fact]
         public void StorageFilesShowFoldersAndSearchAndAnOpenedNewFileIsRead()
         {
-            using var user = Start();
+            using var user = new AppUser();
             user.SignIn();
             user.Tap("Dokumente");
             user.WaitFor("Neue Dokumente");
@@ -48,7 +45,7 @@ namespace WelsaNia.Tests
         [Fact]
         public void AThreadShowsItsMessagesOpensItsAttachmentAndIsRead()
         {
-            using var user = Start();
+            using var user = new AppUser();
             user.SignIn();
             user.Tap("Services");
             user.WaitFor("Frage zum Vorsorgeausweis");
@@ -72,7 +69,7 @@ namespace WelsaNia.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "%PDF Beleg Einkauf");
 
-            using var user = Start();
+            using var user = new AppUser();
             user.SignIn();
             user.Tap("Services");
             user.WaitFor("Neue Nachricht");
@@ -113,7 +110,7 @@ namespace WelsaNia.Tests
         [Fact]
         public void AReplyIsAddedToTheThreadOnThePortal()
         {
-            using var user = Start();
+            using var user = new AppUser();
             user.SignIn();
             user.Tap("Services");
             user.WaitFor("Frage zum Vorsorgeausweis");
@@ -129,17 +126,6 @@ namespace WelsaNia.Tests
             Assert.Contains("Danke für die Auskunft.", user.Screen);
             var thread = PostBox(user).First(s => (int)s["SubjectId"] == 301);
             Assert.Contains(thread["Messages"], m => (string)m["MessageText"] == "Danke für die Auskunft." && (bool)m["IsFromUser"]);
-        }
-
-        /// <summary>
-        /// Launches the app. The test process keeps the app's static view models from an earlier
-        /// launch (an open thread, a loaded post box); a phone's new process starts without them.
-        /// </summary>
-        private static AppUser Start()
-        {
-            var user = new AppUser();
-            Xamarin.Forms.Device.InvokeOnMainThreadAsync(ViewModel.ViewModelLocator.Cleanup).Wait();
-            return user;
         }
 
         private static string After(string screen, string marker) => screen.Substring(screen.IndexOf(marker, StringComparison.Ordinal));
