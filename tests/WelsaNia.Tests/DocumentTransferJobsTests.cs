@@ -12,11 +12,15 @@ namespace WelsaNia.Tests
 {
     /// <summary>
     /// Jobs 14 and 15: under Services › Dokumente senden the person lists the document transfers,
-    /// opens the original and the signed document and deletes a transfer; and sends a new one with
-    /// a picked file and a signature, seeing the portal's field errors on the way.
+    /// opens one (its notification is then read), its original and its signed document, and deletes
+    /// it; and sends a new one with a picked file and a signature, seeing the portal's field errors
+    /// on the way.
     /// </summary>
-    public class DocumentTransferJobsTests
+    public class DocumentTransferJobsTests : IDisposable
     {
+        /// <summary>The start page's news counts as shown for the whole test process; a next test's phone has not shown it.</summary>
+        public void Dispose() => Resources.Constants.Current.PopupNewsShowed.Clear();
+
         [Fact]
         public void ListOpenOriginalAndSignedDocumentAndDelete()
         {
@@ -27,6 +31,8 @@ namespace WelsaNia.Tests
 
             user.Tap("Arztzeugnis November");
             Assert.Contains("Erhalten, besten Dank.", user.WaitFor("Originaldokument"));
+            using var portal = Portal(user);
+            Assert.DoesNotContain("Dokument angenommen", portal.GetStringAsync(user.Url + "/api/Notification").Result);
 
             user.Tap("Originaldokument");
             Assert.Contains("Arztzeugnis.pdf", Popup(user));
@@ -37,7 +43,6 @@ namespace WelsaNia.Tests
 
             user.Tap("Löschen");
             Assert.DoesNotContain("Arztzeugnis", user.WaitFor("0 Dokumente"));
-            using var portal = Portal(user);
             Assert.Empty(Dashboard(user, portal)["DocumentTransfers"]);
             Assert.Equal(HttpStatusCode.NotFound, portal.GetAsync(user.Url + "/api/DocumentTransfer/501/original-document").Result.StatusCode);
         }
