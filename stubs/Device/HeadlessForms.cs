@@ -1,10 +1,11 @@
 // Stand-in for the part of Xamarin.Forms.Platform.Android's Forms.Init that makes Xamarin.Forms
 // usable: Device.PlatformServices (UI thread, timers, hashes, named font sizes, native sizes,
-// opening URIs, isolated storage), Device.Info, the idiom, the flow direction, and the
-// DependencyService entries that Forms itself asks for. Nothing is drawn; no console is needed, so
-// tests can call Init as well.
+// opening URIs, isolated storage), Device.Info, the idiom, the flow direction, the regional
+// format, and the DependencyService entries that Forms itself asks for. Nothing is drawn; no
+// console is needed, so tests can call Init as well.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
@@ -38,6 +39,12 @@ namespace DeviceStandIn
             {
                 if (ui != null)
                     return;
+                // The phone's regional format: Swiss dates (dd.MM.yyyy, as the portal writes
+                // them, so a date field reads its value back); everything else invariant.
+                var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+                culture.DateTimeFormat.ShortDatePattern = "dd.MM.yyyy";
+                culture.DateTimeFormat.DateSeparator = ".";
+                CultureInfo.DefaultThreadCurrentCulture = culture;
                 ui = new UiThread();
                 Device.PlatformServices = new PlatformServices(ui);
                 Device.Info = new HeadlessDeviceInfo();

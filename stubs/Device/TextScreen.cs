@@ -27,6 +27,7 @@ namespace DeviceStandIn
         static readonly ModalNavigation navigation = new ModalNavigation();
         static readonly ConditionalWeakTable<VisualElement, object> natives = new ConditionalWeakTable<VisualElement, object>();
         static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        static readonly ConditionalWeakTable<ScrollView, object> scrolling = new ConditionalWeakTable<ScrollView, object>();
         static Application app;
         static List<Page> appeared = new List<Page>();
         static bool subscribed;
@@ -524,7 +525,8 @@ namespace DeviceStandIn
                     return;
                 if (element is WebView)
                     Native((VisualElement)element);
-                if (element is VisualElement visual && !visual.IsVisible)
+                // Not shown: hidden, or fully transparent (a view stacked under the one shown).
+                if (element is VisualElement visual && (!visual.IsVisible || visual.Opacity <= 0))
                 {
                     CreateWebRenderers(element);
                     return;
@@ -542,6 +544,8 @@ namespace DeviceStandIn
 
             void Content(Element element)
             {
+                if (element is ScrollView scrollView)
+                    Scrolls(scrollView);
                 switch (element)
                 {
                     case Label label:
@@ -605,6 +609,24 @@ namespace DeviceStandIn
                 Popup(element);
                 foreach (var child in Children(element))
                     Walk(child);
+            }
+
+            // A shown scroll view scrolls when the app asks, as its renderer would, and reports the
+            // scroll finished (ScrollToAsync waits for that); all its content is printed anyway.
+            static void Scrolls(ScrollView view)
+            {
+                if (scrolling.TryGetValue(view, out _))
+                    return;
+                scrolling.Add(view, null);
+                var controller = (IScrollViewController)view;
+                controller.ScrollToRequested += (sender, e) =>
+                {
+                    var to = e.Mode == ScrollToMode.Element
+                        ? controller.GetScrollPositionForElement((VisualElement)e.Element, e.Position)
+                        : new Point(e.ScrollX, e.ScrollY);
+                    controller.SetScrolledPosition(to.X, to.Y);
+                    controller.SendScrollFinished();
+                };
             }
 
             void LabelText(Label label)
