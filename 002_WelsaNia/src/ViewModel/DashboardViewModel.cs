@@ -432,6 +432,11 @@ namespace WelsaNia.ViewModel
             Anstellungen = new List<Anstellung>();
             SecureNews = null;
             ActivityFilter = null;
+
+            // The next session starts on the overview, not on the view this one left open.
+            dashboardViews.Clear();
+            foreach (var name in new[] { "Title", "NavigationBackButton", "CurrentViewSource", "CurrentView", "CurrentViewInt" })
+                OnPropertyChanged(name);
         }
     }
 }

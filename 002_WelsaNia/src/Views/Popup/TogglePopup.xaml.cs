@@ -71,6 +71,8 @@ namespace WelsaNia.Views.Popup
             // so the lists come from each item's own IsToggled.
             if (sender is SwitchButton swc && swc.BindingContext is TogglePopupItem Item)
             {
+                // IsToggled is bound one way, so the item learns the switch's new state here.
+                Item.IsToggled = swc.IsToggled;
                 ItemToggled?.Invoke(Item, SelectedItems, UnSelectedItems);
             }
         }

@@ -569,6 +569,9 @@ namespace WelsaNia.Views.Shared
                         await lastStepView.EditorFocus(keyboardOpen: false);
                     });
                 }
+
+                // As after booking: the page is usable again for the next step.
+                base.IsBusy = false;
             }
         }
 

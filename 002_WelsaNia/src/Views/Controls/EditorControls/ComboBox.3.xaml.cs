@@ -28,7 +28,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 
             Binding ParentBinding(string path, IValueConverter converter = null) =>
                 new Binding(path, converter: converter,
-                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ComboBox)));
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ComboBox)));
 
             Spacing = 0;
             HorizontalOptions = LayoutOptions.FillAndExpand;

@@ -6,8 +6,9 @@ using Xamarin.Forms;
 namespace WelsaNia.Views.Controls.EditorControls
 {
     /// <summary>
-    /// A yes/no field: the caption beside a switch. Value is IsToggled. A toggle by the user
-    /// validates and raises Validating; a change through IsToggled or SetValue raises nothing.
+    /// A yes/no field: the caption beside a switch, its validation messages below. Value is
+    /// IsToggled. A toggle by the user validates and raises Validating; a change through IsToggled
+    /// or SetValue raises nothing.
     /// </summary>
     public class SwitchButton : StackLayout, IEditorControl
     {
@@ -32,11 +33,29 @@ namespace WelsaNia.Views.Controls.EditorControls
             row.Children.Add(captionLabel);
             row.Children.Add(toggleSwitch);
             Children.Add(row);
+            Children.Add(Messages(nameof(ValidationWarnings), "Warning"));
+            Children.Add(Messages(nameof(ValidationErrors), "Error"));
 
             this.SetDynamicResource(CaptionColorProperty, nameof(Constants.TextColorDark));
         }
 
         public event Validating_EventHandler Validating;
+
+        // The messages below the switch, one bold line each in the theme's colour, as the other
+        // editors show them.
+        private StackLayout Messages(string property, string color)
+        {
+            var messages = new StackLayout { Padding = new Thickness(0), Spacing = 2 };
+            messages.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(property, source: this));
+            BindableLayout.SetItemTemplate(messages, new DataTemplate(() =>
+            {
+                var label = new Label { FontAttributes = FontAttributes.Bold, FontSize = Constants.Current.FontSize_Micro };
+                label.SetBinding(Label.TextProperty, ".");
+                label.SetDynamicResource(Label.TextColorProperty, color);
+                return label;
+            }));
+            return messages;
+        }
 
         private void Switch_Toggled(object sender, ToggledEventArgs e)
         {
