@@ -1,6 +1,7 @@
 // Stand-in for Syncfusion.SfPdfViewer.XForms.SfPdfViewer: a view that keeps the PDF stream and
-// the settings it is given. It renders nothing; a print request is shown on the device stand-in's
-// text screen, a search keeps its text.
+// the settings it is given. It draws no page; what a person would read on the pages is its
+// Content, a label with the document's text, which the device stand-in's text screen shows. A
+// print request is shown there too, a search keeps its text.
 using System.IO;
 using DeviceStandIn;
 using Xamarin.Forms;
@@ -10,7 +11,23 @@ namespace Syncfusion.SfPdfViewer.XForms
     public class SfPdfViewer : View
     {
         public static readonly BindableProperty InputFileStreamProperty =
-            BindableProperty.Create(nameof(InputFileStream), typeof(Stream), typeof(SfPdfViewer), null, BindingMode.TwoWay);
+            BindableProperty.Create(nameof(InputFileStream), typeof(Stream), typeof(SfPdfViewer), null, BindingMode.TwoWay,
+                propertyChanged: (bindable, oldValue, newValue) => ((SfPdfViewer)bindable).Load((Stream)newValue));
+
+        readonly Label pages = new Label();
+
+        public SfPdfViewer()
+        {
+            pages.Parent = this;
+        }
+
+        /// <summary>Stand-in only: the text of the open document's pages, line by line.</summary>
+        public View Content => pages;
+
+        void Load(Stream pdf)
+        {
+            pages.Text = pdf == null ? null : PdfText.Read(pdf);
+        }
 
         public Stream InputFileStream
         {
