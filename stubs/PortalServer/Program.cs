@@ -665,13 +665,15 @@ BusinessCaseEditor Editor(CaseRecord c)
         Subject = new BusinessCaseSubject { Icon = employment?.Icon, Titel = employment?.Titel, Subtitel = employment?.Subtitel },
         Name = type.Name, Title = type.Title, Icon = type.Icon, WebOnly = type.WebOnly,
         CurrentStep = c.CurrentStep, StepCount = type.Steps.Count, IsFirstStep = c.CurrentStep == 1, IsLastStep = isLast,
-        IsReadOnly = !open, CanBook = open && type.Book, CanDelete = open, CanNext = open && !isLast,
+        IsReadOnly = !open, CanBook = open && type.Book, CanDelete = Deletable(c), CanNext = open && !isLast,
         PreviousStepEditors = Enumerable.Range(1, c.CurrentStep - 1).Select(Step).ToList(),
         CurrentStepEditor = Step(c.CurrentStep),
         OpenActivities = Dashboard(employment).Activities.Where(a => a.IsOpen && a.Id != c.Id).ToList(),
     };
 }
 CaseRecord Case(int id) => portal.Seed.BusinessCases.FirstOrDefault(c => c.Id == id && c.Status != BusinessCaseStatus.Deleted);
+// An open case, or one transmitted and not yet processed (the person withdraws it), can be deleted.
+bool Deletable(CaseRecord c) => c.Status is BusinessCaseStatus.Created or BusinessCaseStatus.Transmitted;
 IResult NotOpen() => BadRequest(new ErrorMessage { Message = "The business case is not open.", TraceId = Guid.NewGuid().ToString() });
 IResult FormErrors(VBScriptOnChangedResult result) => Results.Text(Forms.OnChangeBody(null, result), "application/json; charset=utf-8", null, 400);
 
@@ -773,7 +775,7 @@ app.MapPost("/api/BusinessCase/delete/{id:int}", (int id) =>
         var c = Case(id);
         if (c == null)
             return NotFound("Business case");
-        if (c.Status != BusinessCaseStatus.Created)
+        if (!Deletable(c))
             return NotOpen();
         c.Status = BusinessCaseStatus.Deleted;
         c.ModifiedDate = DateTime.Now;
