@@ -28,6 +28,7 @@ namespace WelsaNia.Tests
         public const string Password = "Portal-2026";
 
         private static readonly string Root = FindRoot();
+        private static bool launched;
         private readonly Process portal;
         private readonly BlockingCollection<string> input = new BlockingCollection<string>();
         private readonly StringBuilder output = new StringBuilder();
@@ -59,6 +60,19 @@ namespace WelsaNia.Tests
             DeviceConsole.Output = text => { lock (output) output.Append(text).Append('\n'); };
             DeviceConsole.Input = () => input.Take();
             Constants.Current.BaseUrl = Url;
+
+            // The settings and view models live as long as the process, which on the phone ends
+            // with the app: an app started after an earlier one in this process starts with them
+            // reset, as the app resets them itself when its language changes.
+            if (launched)
+            {
+                Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
+                {
+                    Constants.Current.Initialized = false;
+                    WelsaNia.ViewModel.ViewModelLocator.Cleanup();
+                }).Wait();
+            }
+            launched = true;
 
             screen = new Thread(() => DeviceStandIn.Launcher.Program.Main(new string[0])) { IsBackground = true };
             screen.Start();
