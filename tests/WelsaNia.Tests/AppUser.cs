@@ -29,6 +29,7 @@ namespace WelsaNia.Tests
         public const string Password = "Portal-2026";
 
         private static readonly string Root = FindRoot();
+        private static bool launched;
         private readonly Process portal;
         private readonly BlockingCollection<string> input = new BlockingCollection<string>();
         private readonly StringBuilder output = new StringBuilder();
@@ -72,6 +73,19 @@ namespace WelsaNia.Tests
                 ViewModel.ViewModelLocator.Cleanup();
             }).Wait();
             typeof(Web.SignalR.SignalRClient).GetField("connection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
+            // The settings and view models live as long as the process, which on the phone ends
+            // with the app: an app started after an earlier one in this process starts with them
+            // reset, as the app resets them itself when its language changes.
+            if (launched)
+            {
+                Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
+                {
+                    Constants.Current.Initialized = false;
+                    WelsaNia.ViewModel.ViewModelLocator.Cleanup();
+                }).Wait();
+            }
+            launched = true;
 
             screen = new Thread(() => DeviceStandIn.Launcher.Program.Main(new string[0])) { IsBackground = true };
             screen.Start();
