@@ -29,7 +29,6 @@ namespace WelsaNia.Tests
         public const string Password = "Portal-2026";
 
         private static readonly string Root = FindRoot();
-        private static bool launched;
         private readonly Process portal;
         private readonly BlockingCollection<string> input = new BlockingCollection<string>();
         private readonly StringBuilder output = new StringBuilder();
@@ -62,30 +61,19 @@ namespace WelsaNia.Tests
             DeviceConsole.Input = () => input.Take();
             Constants.Current.BaseUrl = Url;
             // A phone starts the app in a new process; this test process keeps the app's statics,
-            // so the constants load again, the language is German and the view models and the
-            // hub connection start empty, as they would there.
+            // so the constants load again, the language is German and the shown news, the view
+            // models, the hub connection and the granted permissions start empty, as they would there.
             Constants.Current.Initialized = false;
-            Locales.StringLocator.Sprache = "D";
+            Constants.Current.PopupNewsShowed.Clear();
             HeadlessForms.Init();
+            Locales.StringLocator.Sprache = "D";
             Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
             {
                 ViewModel.ViewModelLocator.Initialize();
                 ViewModel.ViewModelLocator.Cleanup();
             }).Wait();
             typeof(Web.SignalR.SignalRClient).GetField("connection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-
-            // The settings and view models live as long as the process, which on the phone ends
-            // with the app: an app started after an earlier one in this process starts with them
-            // reset, as the app resets them itself when its language changes.
-            if (launched)
-            {
-                Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
-                {
-                    Constants.Current.Initialized = false;
-                    WelsaNia.ViewModel.ViewModelLocator.Cleanup();
-                }).Wait();
-            }
-            launched = true;
+            ((System.Collections.IDictionary)typeof(Xamarin.Essentials.Permissions).GetField("statuses", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 
             screen = new Thread(() => DeviceStandIn.Launcher.Program.Main(new string[0])) { IsBackground = true };
             screen.Start();

@@ -16,11 +16,8 @@ namespace WelsaNia.Tests
     /// it; and sends a new one with a picked file and a signature, seeing the portal's field errors
     /// on the way.
     /// </summary>
-    public class DocumentTransferJobsTests : IDisposable
+    public class DocumentTransferJobsTests
     {
-        /// <summary>The start page's news counts as shown for the whole test process; a next test's phone has not shown it.</summary>
-        public void Dispose() => Resources.Constants.Current.PopupNewsShowed.Clear();
-
         [Fact]
         public void ListOpenOriginalAndSignedDocumentAndDelete()
         {
