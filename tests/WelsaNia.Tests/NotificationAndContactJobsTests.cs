@@ -27,7 +27,8 @@ namespace WelsaNia.Tests
             user.Tap("Neues Dokument");
             Assert.Contains("Vorsorgeausweis 2026.pdf", user.WaitFor("Dokumente *"));
 
-            // Read on the portal elsewhere: its push reloads the open list.
+            // Read on the portal elsewhere: its push reloads the open list (the hub connection
+            // may still be on its 30-second retry after the sign-in).
             user.Tap("(icon Notification)");
             user.WaitFor("Neue Nachricht");
             using var portal = SignedInClient(user);
@@ -166,7 +167,7 @@ namespace WelsaNia.Tests
 
         private static string WaitUntilGone(AppUser user, string text)
         {
-            var until = DateTime.UtcNow.AddSeconds(60);
+            var until = DateTime.UtcNow.AddSeconds(120);
             while (user.Screen.Contains(text))
             {
                 if (DateTime.UtcNow > until)
