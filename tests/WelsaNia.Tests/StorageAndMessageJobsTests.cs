@@ -48,6 +48,8 @@ namespace WelsaNia.Tests
             using var user = new AppUser();
             user.SignIn();
             user.Tap("Services");
+            user.WaitFor("(icon TabMessages)");
+            user.Tap("(icon TabMessages)");
             user.WaitFor("Frage zum Vorsorgeausweis");
             Assert.True(Unread(user, 4, 301));
 
@@ -72,6 +74,8 @@ namespace WelsaNia.Tests
             using var user = new AppUser();
             user.SignIn();
             user.Tap("Services");
+            user.WaitFor("(icon TabMessages)");
+            user.Tap("(icon TabMessages)");
             user.WaitFor("Neue Nachricht");
             user.Tap("Neue Nachricht");
             user.WaitFor("Senden");
@@ -113,6 +117,8 @@ namespace WelsaNia.Tests
             using var user = new AppUser();
             user.SignIn();
             user.Tap("Services");
+            user.WaitFor("(icon TabMessages)");
+            user.Tap("(icon TabMessages)");
             user.WaitFor("Frage zum Vorsorgeausweis");
             user.Tap("Frage zum Vorsorgeausweis");
             user.WaitFor("(icon Pen)");
