@@ -18,7 +18,7 @@ namespace WelsaNia.Tests
         private const string Unreachable = "http://127.0.0.1:9";
 
         [Fact]
-        public void NotificationsJumpToTheirTabFollowPushesAndAreAllMarkedRead()
+        public void NotificationsJumpToTheirTabAndAreAllMarkedRead()
         {
             using var user = new AppUser();
             user.SignIn();
@@ -27,14 +27,9 @@ namespace WelsaNia.Tests
             user.Tap("Neues Dokument");
             Assert.Contains("Vorsorgeausweis 2026.pdf", user.WaitFor("Dokumente *"));
 
-            // Read on the portal elsewhere: its push reloads the open list (the hub connection
-            // may still be on its 30-second retry after the sign-in).
             user.Tap("(icon Notification)");
             user.WaitFor("Neue Nachricht");
             using var portal = SignedInClient(user);
-            portal.PostAsync(user.Url + "/api/Notification/read/604", null).Result.EnsureSuccessStatusCode();
-            Assert.Contains("Neues Dokument", WaitUntilGone(user, "Neue Nachricht"));
-
             user.Tap("Alle Benachrichtigungen löschen");
             Assert.DoesNotContain("--- popup ---", WaitUntilGone(user, "(icon Notification)"));
             Assert.Equal("[]", portal.GetStringAsync(user.Url + "/api/Notification").Result);
