@@ -603,6 +603,11 @@ namespace DeviceStandIn
                     case BoxView _:
                     case ProgressBar _:
                         return;
+                    // A pull sets IsRefreshing, as the renderer does; the content is printed below it.
+                    case RefreshView refresh:
+                        if (refresh.IsEnabled && !refresh.IsRefreshing)
+                            Line(Number(() => Set(refresh, RefreshView.IsRefreshingProperty, true)) + "(pull to refresh)");
+                        break;
                 }
                 if (TabView(element))
                     return;

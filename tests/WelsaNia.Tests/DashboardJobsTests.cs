@@ -50,10 +50,18 @@ namespace WelsaNia.Tests
             user.Tap("Nein");
             user.WaitFor("=== MainPage");
 
+            // A case deleted from the list is gone from it.
+            user.Tap("20.11.2026");
+            user.WaitFor("Löschen");
+            user.Tap("Löschen");
+            user.WaitFor("Gelöscht am " + Today);
+            user.Tap("Zurück");
+            Assert.DoesNotContain("20.11.2026", user.WaitFor("1 Aktivitäten"));
+
             // Back on the overview, the latest activities are still listed.
             user.Tap("(icon Back)");
             user.WaitFor("Vorsorgeportal");
-            user.WaitFor("20.11.2026");
+            user.WaitFor("01.12.2026");
         }
 
         [Fact]
@@ -74,6 +82,14 @@ namespace WelsaNia.Tests
             form = user.WaitFor("Entwicklung des Altersguthabens");
             Assert.Contains("412,600.00", form);
             Assert.Contains("Voraussichtliches Altersguthaben mit 65 (CHF)", form);
+
+            // The account statement shows its header, its rows and their total.
+            user.Tap("(icon Back)");
+            user.WaitFor("Vorsorgeportal");
+            user.Tap("Anzeigen");
+            form = user.WaitFor("Sparbeitrag März");
+            Assert.Contains("Betrag (CHF)", form);
+            Assert.Contains("7,437.50", form);
         }
 
         [Fact]

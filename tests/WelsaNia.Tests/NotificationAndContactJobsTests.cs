@@ -132,7 +132,7 @@ namespace WelsaNia.Tests
             Assert.Contains("Anmelden", user.WaitFor("=== WelcomePage"));
         }
 
-        private static HttpClient SignedInClient(AppUser user)
+        internal static HttpClient SignedInClient(AppUser user)
         {
             var http = new HttpClient();
             var page = http.PostAsync(user.Url + "/?client=spm", new FormUrlEncodedContent(new Dictionary<string, string>

@@ -1,10 +1,12 @@
+using System;
 using Xunit;
 
 namespace WelsaNia.Tests
 {
     /// <summary>
     /// Jobs 1, 2 and 6: the start checks offer the portal's news, the web sign-in reaches the main
-    /// page with the dashboard's employment, and a wrong password keeps the sign-in form.
+    /// page with the dashboard's employment (refreshed by a pull, kept when switched and a case of it
+    /// is left), and a wrong password keeps the sign-in form.
     /// </summary>
     public class SignInTests
     {
@@ -17,6 +19,26 @@ namespace WelsaNia.Tests
             var main = user.SignIn();
             Assert.Contains("Übersicht *", main);
             Assert.Contains("Muster AG", user.WaitFor("Muster AG"));
+
+            // The other employment is chosen; a case started on the portal meanwhile shows after a pull.
+            user.Tap("Muster AG");
+            user.WaitFor("Beispiel GmbH");
+            user.Tap("Beispiel GmbH");
+            user.WaitFor("Beispiel GmbH\n(icon Expanded)");
+            var today = DateTime.Today.ToString("dd.MM.yyyy");
+            using var portal = NotificationAndContactJobsTests.SignedInClient(user);
+            portal.GetAsync(user.Url + "/api/BusinessCase/start/102/Adressaenderung").Result.EnsureSuccessStatusCode();
+            user.Tap("(pull to refresh)");
+            user.WaitFor(today);
+
+            // It stays chosen after one of its cases is left: the dashboard lists both its cases.
+            user.Tap("Neue Wohnadresse melden");
+            user.WaitFor("=== BusinessCasePage");
+            user.Tap("Zurück");
+            user.WaitFor("Nein");
+            user.Tap("Nein");
+            StorageAndMessageJobsTests.Eventually(() => user.Screen.Contains("=== MainPage") && user.Screen.Split(today).Length == 3);
+            Assert.DoesNotContain("01.12.2026", user.Screen);
         }
 
         [Fact]

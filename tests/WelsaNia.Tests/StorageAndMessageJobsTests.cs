@@ -149,7 +149,7 @@ namespace WelsaNia.Tests
             throw new Xunit.Sdk.XunitException($"No line \"{text}\" to tap:\n{user.Screen}");
         }
 
-        private static void Eventually(Func<bool> condition)
+        internal static void Eventually(Func<bool> condition)
         {
             var until = DateTime.UtcNow.AddSeconds(30);
             while (!condition())

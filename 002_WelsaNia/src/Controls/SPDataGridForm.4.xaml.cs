@@ -179,13 +179,12 @@ namespace WelsaNia.Controls
 
       private static Binding ScrollableBinding(IValueConverter converter = null, object converterParameter = null)
       {
-        // The source is the nearest ancestor whose BindingContext is an SPDataGridForm, not the
-        // cell's own context, so the binding path resolves against the grid rather than the row
-        // item.
+        // The source is the nearest SPDataGridForm ancestor, not the cell's own context, so the
+        // binding path resolves against the grid rather than the row item.
         return new Binding("Scrollable",
           converter: converter,
           converterParameter: converterParameter,
-          source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(SPDataGridForm)));
+          source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(SPDataGridForm)));
       }
 
       private IValueConverter DataGridConverter()

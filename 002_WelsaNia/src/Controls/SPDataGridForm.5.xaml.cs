@@ -1,34 +1,9 @@
 namespace WelsaNia.Controls
 {
-    using Locales;
-    using Plugin.LatestVersion;
-    using SPMobile.Interface;
-    using WelsaNia.Resources;
-    using WelsaNia.Services;
-    using WelsaNia.Services.TimePicker;
-    using SPMobile.Utils;
-    using SPModel;
-    using SPModel.Constant;
-    using SPModel.EntityClass;
-    using SPModel.EntityClass.Device;
-    using SPModel.EntityClass.Widget;
-    using SPModel.Model;
-    using SPModel.Model.Report;
-    using System.Timers;
-    using Syncfusion.Licensing;
-    using Syncfusion.XForms.Buttons;
     using Xamarin.Forms;
-    using Xamarin.Forms.Xaml;
-    using static SPMobile.LineWorkingAssignment.WorkingProjectListForm;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SPDataGridForm : ContentView
     {
-        public SPDataGridForm()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Looks in this view's own resources first, then falls back to the application's
         /// resources. If neither defines the key, the application lookup throws, so one of them
@@ -96,7 +71,7 @@ namespace WelsaNia.Controls
                 rowsGrid.SetBinding(Grid.RowDefinitionsProperty, "RowDefinitions");
                 rowsGrid.SetBinding(BindableLayout.ItemsSourceProperty, "Rows");
                 rowsGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-                BindableLayout.SetItemTemplate(rowsGrid, CreateRowTemplate());
+                BindableLayout.SetItemTemplate(rowsGrid, new DataTemplate(CreateRowTemplate));
                 bodyLayout.Children.Add(rowsGrid);
 
                 var resultLayout = new StackLayout
@@ -127,7 +102,7 @@ namespace WelsaNia.Controls
                     "GridRowDefinitions",
                     source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(SPDataGridForm))));
                 resultGrid.SetBinding(BindableLayout.ItemsSourceProperty, "ResultRow.Fields");
-                BindableLayout.SetItemTemplate(resultGrid, CreateResultFieldTemplate());
+                BindableLayout.SetItemTemplate(resultGrid, CreateNumberCellTemplate());
                 resultLayout.Children.Add(resultGrid);
 
                 bodyLayout.Children.Add(resultLayout);

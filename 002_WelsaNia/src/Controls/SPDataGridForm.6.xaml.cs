@@ -1,19 +1,11 @@
-using SPMD.Shared.Extensions.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
-using Xamarin.Forms.Xaml;
 
 namespace WelsaNia.Controls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SPDataGridForm : ContentView
     {
         readonly object focusedViewLock = new object();
-
-        public SPDataGridForm()
-        {
-            InitializeComponent();
-        }
 
         View CreateRowTemplate()
         {
@@ -57,8 +49,8 @@ namespace WelsaNia.Controls
                 new Binding("GridRowDefinitions",
                     source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(SPDataGridForm))));
             fieldsGrid.SetBinding(BindableLayout.ItemsSourceProperty, "Fields");
-            // Each item in Fields gets a view built by CreateFieldTemplate.
-            BindableLayout.SetItemTemplate(fieldsGrid, new DataTemplate(CreateFieldTemplate));
+            // Each item in Fields gets a view built by CreateNumberCellTemplate.
+            BindableLayout.SetItemTemplate(fieldsGrid, CreateNumberCellTemplate());
             rowLayout.Children.Add(fieldsGrid);
 
             return rowLayout;

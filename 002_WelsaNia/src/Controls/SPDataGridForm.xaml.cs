@@ -131,6 +131,8 @@ namespace WelsaNia.Controls
         public SPDataGridForm()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(columnGrid, new DataTemplate(new SortHeaderTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(rowGroupStack, CreateGroupTemplate());
 
             // IsViewChangeable is bound through IsEqualConverter with parameter 2 against
             // Constants.GridScrollableMode.
@@ -158,6 +160,16 @@ namespace WelsaNia.Controls
                         ColumnCount = 12;
                 }
             };
+        }
+
+        /// <summary>
+        /// Builds the column headers; their taps go to root, and resources are looked up in
+        /// parentValues before the application's.
+        /// </summary>
+        private sealed partial class SortHeaderTemplate
+        {
+            internal SPDataGridForm root;
+            internal object[] parentValues;
         }
 
         #region - Methods -

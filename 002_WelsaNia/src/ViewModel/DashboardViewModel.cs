@@ -376,14 +376,12 @@ namespace WelsaNia.ViewModel
 
         public async Task LoadAnstellung(int anstid = -1, bool propertyChanged = true)
         {
-            // This local shadows the field and is null at this point, so the first branch below
-            // never runs; anstid -1 always means the first employment.
             Anstellung anstellung = null;
             if (Anstellungen.Count() > 0)
             {
-                if (anstid == -1 && anstellung != null)
+                if (anstid == -1 && this.anstellung != null)
                 {
-                    anstid = anstellung.AnstID;
+                    anstid = this.anstellung.AnstID;
                 }
                 else if (anstid == -1)
                 {

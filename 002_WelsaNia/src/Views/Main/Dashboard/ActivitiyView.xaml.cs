@@ -94,7 +94,7 @@ namespace WelsaNia.Views.Main.Dashboard
 
             ViewModel.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler((o, e) =>
             {
-                if(e.PropertyName == nameof(ViewModel.CurrentView) && ViewModel.CurrentView == DashboardViewModel.DashboardViews.Activity)
+                if((e.PropertyName == nameof(ViewModel.CurrentView) || e.PropertyName == nameof(ViewModel.Activities)) && ViewModel.CurrentView == DashboardViewModel.DashboardViews.Activity)
                 {
                     this.LoadActivities();
                 }
