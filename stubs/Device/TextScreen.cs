@@ -1,7 +1,8 @@
 // Stand-in for the phone's screen and touch input under Xamarin.Forms' Android platform: it keeps
 // the app's page and modal stack as the platform does (appearing and disappearing included),
 // prints the page on top as text, numbering what can be tapped or typed into, and reads
-// `tap N`, `type N text`, `back` and `quit` from standard input. A tap does what the Android
+// `tap N`, `type N text`, `back` and `quit` from standard input, and the commands that the
+// launcher adds for the phone around the app (`Commands`). A tap does what the Android
 // renderer would do (SendClicked, SendTapped, a list row's tapped path, a tab's selection).
 // Forms' own alerts, action sheets and prompts are printed and answered through DeviceConsole.
 using System;
@@ -38,6 +39,9 @@ namespace DeviceStandIn
         static Func<bool> waitUntil;
 
         static UiThread Ui => HeadlessForms.Ui;
+
+        /// <summary>More commands by their use ("open N"); each gets the rest of the line and runs on the UI thread.</summary>
+        public static Dictionary<string, Action<string>> Commands { get; } = new Dictionary<string, Action<string>>();
 
         /// <summary>Shows the app: its main page (and modals on top) become the screen, and the app's OnStart is raised.</summary>
         public static void Load(Application application)
@@ -165,7 +169,13 @@ namespace DeviceStandIn
                 }
                 return false;
             }
-            DeviceConsole.Print("(commands: tap N, type N text, back, quit)");
+            var command = Commands.FirstOrDefault(c => c.Key.Split(' ')[0] == verb).Value;
+            if (command != null)
+            {
+                Ui.Run(() => command(line.Substring(verb.Length).Trim()));
+                return false;
+            }
+            DeviceConsole.Print($"(commands: tap N, type N text, back, {string.Concat(Commands.Keys.Select(k => k + ", "))}quit)");
             return false;
         }
 

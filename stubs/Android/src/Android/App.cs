@@ -225,6 +225,13 @@ namespace Android.App
         public bool ShowWhen { get; internal set; }
 
         public PendingIntent ContentIntent { get; internal set; }
+
+        /// <summary>What the status bar shows of it: the title and the text.</summary>
+        public override string ToString()
+        {
+            var text = BigText ?? Text;
+            return Title + (string.IsNullOrEmpty(text) ? "" : ": " + text);
+        }
     }
 
     public enum NotificationImportance
@@ -285,8 +292,7 @@ namespace Android.App
             }
 
             posted[id] = notification;
-            var text = notification.BigText ?? notification.Text;
-            DeviceConsole.Print($"[notification {id}] {notification.Title}" + (string.IsNullOrEmpty(text) ? "" : ": " + text));
+            DeviceConsole.Print($"[notification {id}] {notification}");
         }
 
         public void Cancel(int id) => posted.Remove(id);

@@ -1,6 +1,7 @@
 // Stand-in for WindowsAzure.Messaging (Xamarin.Azure.NotificationHubs.Android): the client of the
 // Azure notification hub that registers the device's push token with tags. No hub is reachable
-// from here; the stand-in keeps each hub's registrations in memory, by hub path and token.
+// from here; the stand-in keeps each hub's registrations in memory, by hub path and token, and
+// prints each registration (hub, token, tags) on the device stand-in's screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,6 +62,7 @@ namespace WindowsAzure.Messaging
 
                 var registration = new Registration(Guid.NewGuid().ToString(), pnsHandle, tags);
                 registrations[pnsHandle] = registration;
+                DeviceStandIn.DeviceConsole.Print($"[notification hub {notificationHubPath}] registered {pnsHandle}, tags: {string.Join(", ", registration.Tags)}");
                 return registration;
             }
         }

@@ -4,7 +4,8 @@
 // Android's order. An intent that names no activity of the app goes to another app: it is printed.
 // Starts asked for inside a lifecycle callback run after that callback returns, as on a phone.
 // Everything runs on the phone's UI thread (the device stand-in's): a start asked for on another
-// thread is posted there.
+// thread is posted there. The home button puts the app in the background until one of its
+// activities is started again (a tapped notification, a new start).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,6 +32,7 @@ namespace DeviceStandIn
         static readonly List<Activity> stack = new List<Activity>();
         static readonly Queue<Intent> pending = new Queue<Intent>();
         static int busy;
+        static bool background;
 
         internal static event Action<Activity> Resumed;
 
@@ -69,6 +71,29 @@ namespace DeviceStandIn
             }
         }
 
+        /// <summary>The home button: the top activity is paused and stopped, and stays so.</summary>
+        public static void Home()
+        {
+            var top = Current;
+            if (top == null)
+            {
+                return;
+            }
+
+            background = true;
+            if (top.State == ActivityState.Resumed)
+            {
+                Pause(top);
+            }
+
+            if (top.State == ActivityState.Paused)
+            {
+                Stop(top);
+            }
+
+            DeviceConsole.Print("[home screen] the app is in the background");
+        }
+
         internal static void Start(Context from, Intent intent)
         {
             if (OffUiThread())
@@ -88,6 +113,7 @@ namespace DeviceStandIn
                 throw new ArgumentException(intent.ComponentType + " is not an activity.");
             }
 
+            background = false;
             pending.Enqueue(intent);
             Settle();
         }
@@ -125,7 +151,7 @@ namespace DeviceStandIn
                     }
 
                     var top = Current;
-                    if (top != null && top.State != ActivityState.Resumed)
+                    if (top != null && top.State != ActivityState.Resumed && !background)
                     {
                         BringUp(top);
                         continue;
