@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -30,9 +31,9 @@ namespace WelsaNia.Tools
             // iOS Simulator -> SecureStorage does not work
             if (Device.RuntimePlatform == Device.iOS && DeviceInfo.DeviceType == DeviceType.Virtual)
                 App.Current.Properties[key] = value;
-            // On Device
+            // On Device; a string array (the push tags) is kept as JSON, so To reads it back
             else
-                await Xamarin.Essentials.SecureStorage.SetAsync(key, $"{value}");
+                await Xamarin.Essentials.SecureStorage.SetAsync(key, value is string[] ? JsonConvert.SerializeObject(value) : $"{value}");
         }
 
         public static void Set(string key, object value) {
@@ -104,6 +105,7 @@ namespace WelsaNia.Tools
 
         public static T To<T>(object obj) {
             Type type = typeof(T);
+            if (type == typeof(string[]) && obj is string json) return JsonConvert.DeserializeObject<T>(json);
             // Nullable<T> is converted through its underlying type, because Convert.ChangeType
             // cannot target Nullable directly.
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>)) {
