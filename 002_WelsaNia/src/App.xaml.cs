@@ -1,11 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.AppCenter.Crashes;
+using NorbeRio;
 using NorbeRio.Identity;
 using WelsaNia.Controls;
 using WelsaNia.Locales;
+using WelsaNia.Services;
 using WelsaNia.ViewModel;
 using WelsaNia.Views;
+using WelsaNia.Views.Main;
 using WelsaNia.Views.Pages.Shared;
 using WelsaNia.Views.Shared;
 using WelsaNia.Web;
@@ -63,6 +68,11 @@ namespace WelsaNia
         public Page CurrentPage => MainPage?.Navigation.ModalStack.LastOrDefault() ?? MainPage;
 
         public BaseContentPage CurrentContentPage => CurrentPage as BaseContentPage;
+
+        /// <summary>
+        /// The tapped push that is opened once the main page shows.
+        /// </summary>
+        private NotificationItem pushedNotification;
 
         public App()
         {
@@ -130,7 +140,54 @@ namespace WelsaNia
 
             LoginState = LoginStates.Default;
 
-            return ShowPage(() => new Views.Main.MainPage(), SignalRClient.Start);
+            return ShowPage(() => new Views.Main.MainPage(), () =>
+            {
+                SignalRClient.Start();
+                RegisterDevice();
+                OpenPushedNotification();
+            });
+        }
+
+        /// <summary>
+        /// A tapped push (its action data "type" and "id") goes where a tap on the same
+        /// notification in the bell's list goes: at once on the main page, else after the sign-in.
+        /// </summary>
+        public void OpenNotification(IDictionary<string, string> action)
+        {
+            pushedNotification = action != null && action.TryGetValue("type", out var type) && Enum.TryParse(type, out Notification.NotificationReferenceType referenceType)
+                && action.TryGetValue("id", out var id) && int.TryParse(id, out var referenceId)
+                ? new NotificationItem(new Notification { ReferenceType = referenceType, ReferenceInt = referenceId })
+                : null;
+            if (CurrentContentPage is Views.Main.MainPage)
+            {
+                OpenPushedNotification();
+            }
+        }
+
+        private async void OpenPushedNotification()
+        {
+            var notificationItem = pushedNotification;
+            pushedNotification = null;
+            if (notificationItem != null)
+            {
+                await NotificationView.Open(notificationItem);
+            }
+        }
+
+        /// <summary>
+        /// Registers the device for pushes under the signed-in user's tags.
+        /// </summary>
+        private async void RegisterDevice()
+        {
+            try
+            {
+                var tags = await WebClient.Current.MobileService.GetDeviceTags();
+                await DependencyService.Get<INotificationDeviceRegistration>().DeviceRegistration(tags.ToArray());
+            }
+            catch (Exception e)
+            {
+                Crashes.TrackError(e);
+            }
         }
 
         public void SetLoginPage()

@@ -45,9 +45,9 @@ namespace WelsaNia.Droid
 
             CreateNotificationChannel();
 
-            TakeExtras(Intent);
-
             LoadApplication(new App());
+
+            TakeExtras(Intent);
         }
 
         protected override void OnNewIntent(Intent intent)
@@ -97,6 +97,7 @@ namespace WelsaNia.Droid
             {
                 NotificationMessage = message;
                 NotificationAction = NotificationHelper.TakeAction();
+                App.Current.OpenNotification(NotificationAction);
             }
         }
 

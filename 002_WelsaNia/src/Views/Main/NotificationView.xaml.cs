@@ -144,95 +144,104 @@ namespace WelsaNia.Views.Main
 
                     if (notificationItem != null)
                     {
-                        // The popup is closed before navigating so that the target screen is not
-                        // covered by the panel.
-                        Tools.Popup.Dismiss();
-                        Notification.NotificationReferenceType notificationReferenceType = notificationItem.ReferenceType;
-                        switch (notificationReferenceType)
-                        {
-                            case Notification.NotificationReferenceType.Execution:
-                                int gfId = notificationItem.ReferenceId;
-                                BusinessCasePage businessCasePage = new BusinessCasePage();
-                                // The page is pushed first and initialized after, so it appears
-                                // immediately while its data loads.
-                                await App.Current.PushModal(businessCasePage, true);
-                                await businessCasePage.Initialize(gfId);
-                                break;
-                            case Notification.NotificationReferenceType.StorageFile:
-                                // StorageFile, MessageExchange and DocumentTransfer only switch
-                                // tabs on MainPage; from any other page these taps just close the
-                                // panel.
-                                if (App.Current.CurrentContentPage is MainPage)
-                                {
-                                    (App.Current.CurrentContentPage as MainPage).SelectedTab = MainPage.TabPages.Dokumente;
-                                    await ViewModelLocator.Current.DocumentsContent.Navigate(-1);
-                                    await ViewModelLocator.Current.DocumentsContent.RefreshData();
-                                }
-                                break;
-                            case Notification.NotificationReferenceType.MessageExchange:
-                                if (App.Current.CurrentContentPage is MainPage)
-                                {
-                                    MainPage overviewPage = App.Current.CurrentContentPage as MainPage;
-                                    try
-                                    {
-                                        // Messages are refreshed before the lookup, because a new
-                                        // message from the notification may not be in the loaded
-                                        // post box yet. If no subject contains the message id, the
-                                        // current selection is left unchanged.
-                                        await ViewModelLocator.Current.MessagesContent.RefreshData();
-                                        int messageId = notificationItem.ReferenceId;
-                                        MessageExchangeDisplay selectedDisplay = ViewModelLocator.Current.MessagesContent.PostBox.MessageSubjects.FirstOrDefault(x => x.Messages.Any(y => y.Id == messageId));
-                                        if (selectedDisplay != null)
-                                        {
-                                            ViewModelLocator.Current.MessagesContent.SelectedSubject = selectedDisplay;
-                                        }
-
-                                        // With both features enabled, messages and transfers share
-                                        // the Services tab, so the inner tab index is set and the
-                                        // other feature's selection is cleared. Otherwise each
-                                        // feature has its own main tab.
-                                        if (Constants.Current.IsMessageExchangeEnabled && Constants.Current.IsDocumentTransferEnabled)
-                                        {
-                                            overviewPage.SelectedTab = MainPage.TabPages.Services;
-                                            ViewModelLocator.Current.ServicesContent.SelectedTabIndex = ViewModelLocator.Current.ServicesContent.MessageExchangeIndex;
-                                            ViewModelLocator.Current.DocumentTransferContent.SelectedDocumentTransfer = null;
-                                        }
-                                        else
-                                        {
-                                            overviewPage.SelectedTab = MainPage.TabPages.Nachrichten;
-                                        }
-                                    }
-                                    catch (Exception notificationMessageException)
-                                    {
-                                        await App.Current.HandleException(notificationMessageException);
-                                    }
-                                }
-                                break;
-                            case Notification.NotificationReferenceType.DocumentTransfer:
-                                if (App.Current.CurrentContentPage is MainPage)
-                                {
-                                    MainPage overviewPage = App.Current.CurrentContentPage as MainPage;
-                                    await ViewModelLocator.Current.DocumentTransferContent.RefreshData();
-                                    // If no transfer has this id, the selection becomes null.
-                                    ViewModelLocator.Current.DocumentTransferContent.SelectedDocumentTransfer = ViewModelLocator.Current.DocumentTransferContent.Dashboard.DocumentTransfers.FirstOrDefault(x => x.DocumentTransferId == notificationItem.ReferenceId);
-                                    if (Constants.Current.IsMessageExchangeEnabled && Constants.Current.IsDocumentTransferEnabled)
-                                    {
-                                        overviewPage.SelectedTab = MainPage.TabPages.Services;
-                                        ViewModelLocator.Current.ServicesContent.SelectedTabIndex = ViewModelLocator.Current.ServicesContent.DocumentTransferIndex;
-                                        ViewModelLocator.Current.MessagesContent.SelectedSubject = null;
-                                    }
-                                    else
-                                    {
-                                        overviewPage.SelectedTab = MainPage.TabPages.DokumentenTransfer;
-                                    }
-                                }
-                                break;
-                            default:
-                                break;
-                        }
+                        await Open(notificationItem);
                     }
                 }
             };
+        }
+
+        /// <summary>
+        /// Goes where the notification is about, as a tap on it in the list does; a tapped push
+        /// comes here too (App.OpenNotification).
+        /// </summary>
+        public static async System.Threading.Tasks.Task Open(NotificationItem notificationItem)
+        {
+            // The popup is closed before navigating so that the target screen is not
+            // covered by the panel.
+            Tools.Popup.Dismiss();
+            Notification.NotificationReferenceType notificationReferenceType = notificationItem.ReferenceType;
+            switch (notificationReferenceType)
+            {
+                case Notification.NotificationReferenceType.Execution:
+                    int gfId = notificationItem.ReferenceId;
+                    BusinessCasePage businessCasePage = new BusinessCasePage();
+                    // The page is pushed first and initialized after, so it appears
+                    // immediately while its data loads.
+                    await App.Current.PushModal(businessCasePage, true);
+                    await businessCasePage.Initialize(gfId);
+                    break;
+                case Notification.NotificationReferenceType.StorageFile:
+                    // StorageFile, MessageExchange and DocumentTransfer only switch
+                    // tabs on MainPage; from any other page these taps just close the
+                    // panel.
+                    if (App.Current.CurrentContentPage is MainPage)
+                    {
+                        (App.Current.CurrentContentPage as MainPage).SelectedTab = MainPage.TabPages.Dokumente;
+                        await ViewModelLocator.Current.DocumentsContent.Navigate(-1);
+                        await ViewModelLocator.Current.DocumentsContent.RefreshData();
+                    }
+                    break;
+                case Notification.NotificationReferenceType.MessageExchange:
+                    if (App.Current.CurrentContentPage is MainPage)
+                    {
+                        MainPage overviewPage = App.Current.CurrentContentPage as MainPage;
+                        try
+                        {
+                            // Messages are refreshed before the lookup, because a new
+                            // message from the notification may not be in the loaded
+                            // post box yet. If no subject contains the message id, the
+                            // current selection is left unchanged.
+                            await ViewModelLocator.Current.MessagesContent.RefreshData();
+                            int messageId = notificationItem.ReferenceId;
+                            MessageExchangeDisplay selectedDisplay = ViewModelLocator.Current.MessagesContent.PostBox.MessageSubjects.FirstOrDefault(x => x.Messages.Any(y => y.Id == messageId));
+                            if (selectedDisplay != null)
+                            {
+                                ViewModelLocator.Current.MessagesContent.SelectedSubject = selectedDisplay;
+                            }
+
+                            // With both features enabled, messages and transfers share
+                            // the Services tab, so the inner tab index is set and the
+                            // other feature's selection is cleared. Otherwise each
+                            // feature has its own main tab.
+                            if (Constants.Current.IsMessageExchangeEnabled && Constants.Current.IsDocumentTransferEnabled)
+                            {
+                                overviewPage.SelectedTab = MainPage.TabPages.Services;
+                                ViewModelLocator.Current.ServicesContent.SelectedTabIndex = ViewModelLocator.Current.ServicesContent.MessageExchangeIndex;
+                                ViewModelLocator.Current.DocumentTransferContent.SelectedDocumentTransfer = null;
+                            }
+                            else
+                            {
+                                overviewPage.SelectedTab = MainPage.TabPages.Nachrichten;
+                            }
+                        }
+                        catch (Exception notificationMessageException)
+                        {
+                            await App.Current.HandleException(notificationMessageException);
+                        }
+                    }
+                    break;
+                case Notification.NotificationReferenceType.DocumentTransfer:
+                    if (App.Current.CurrentContentPage is MainPage)
+                    {
+                        MainPage overviewPage = App.Current.CurrentContentPage as MainPage;
+                        await ViewModelLocator.Current.DocumentTransferContent.RefreshData();
+                        // If no transfer has this id, the selection becomes null.
+                        ViewModelLocator.Current.DocumentTransferContent.SelectedDocumentTransfer = ViewModelLocator.Current.DocumentTransferContent.Dashboard.DocumentTransfers.FirstOrDefault(x => x.DocumentTransferId == notificationItem.ReferenceId);
+                        if (Constants.Current.IsMessageExchangeEnabled && Constants.Current.IsDocumentTransferEnabled)
+                        {
+                            overviewPage.SelectedTab = MainPage.TabPages.Services;
+                            ViewModelLocator.Current.ServicesContent.SelectedTabIndex = ViewModelLocator.Current.ServicesContent.DocumentTransferIndex;
+                            ViewModelLocator.Current.MessagesContent.SelectedSubject = null;
+                        }
+                        else
+                        {
+                            overviewPage.SelectedTab = MainPage.TabPages.DokumentenTransfer;
+                        }
+                    }
+                    break;
+                default:
+                    break;
+            }
         }
 
         /// <summary>
