@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -64,29 +62,6 @@ namespace WelsaNia.Tests
         }
 
         [Fact]
-        public async Task APushInTheBackgroundIsShownAndItsTapReachesMainActivity()
-        {
-            Launch();
-
-            await Device.InvokeOnMainThreadAsync(() =>
-            {
-                App.IsInForeground = false;
-                Push.Deliver(new Dictionary<string, string> { ["title"] = "Post", ["message"] = "A new message", ["actiondata.id"] = "5" });
-            });
-
-            var posted = StatusBar.Notifications.Where(n => n.Value.Title == "Post").ToList();
-            var notification = Assert.Single(posted);
-            Assert.Equal("A new message", notification.Value.Text);
-
-            await Device.InvokeOnMainThreadAsync(() => StatusBar.Tap(notification.Key));
-
-            Assert.IsType<MainActivity>(Activities.Current);
-            Assert.Equal("A new message", MainActivity.Instance.NotificationMessage);
-            Assert.Equal("5", MainActivity.Instance.NotificationAction["id"]);
-            Assert.True(App.IsInForeground);
-        }
-
-        [Fact]
         public async Task TheWebViewHandsThePagesBridgeCallToTheApp()
         {
             Launch();
@@ -130,6 +105,47 @@ namespace WelsaNia.Tests
             finally
             {
                 listener.Stop();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The Android head's push jobs, through the launcher and the text screen; apart from the
+    /// tests above, which share one launch.
+    /// </summary>
+    public class AndroidPushJobTests
+    {
+        /// <summary>
+        /// Jobs A2 and A3: after the sign-in the phone registers for pushes with the user's tags,
+        /// again on a new token; a push in the background is posted, and its tap brings the app
+        /// back on the message it is about.
+        /// </summary>
+        [Fact]
+        public void APushRegistersWithTheUsersTagsAndItsTapOpensItsMessage()
+        {
+            using var user = new AppUser();
+            user.SignIn();
+            user.WaitFor("Altersguthaben");
+            foreach (var token in new[] { "T1", "T2" })
+            {
+                user.Send("token " + token);
+                WaitForOutput(user, $"registered {token}, tags: user:anna.muster, language:D");
+            }
+
+            user.Send("home");
+            user.Send("push title=Postfach message=Neue Nachricht actiondata.type=MessageExchange actiondata.id=402");
+            WaitForOutput(user, "] Postfach: Neue Nachricht");
+            user.Send("open 1");
+            user.WaitFor("Der Einkauf ist nun verbucht");
+        }
+
+        private static void WaitForOutput(AppUser user, string text)
+        {
+            var until = DateTime.UtcNow.AddSeconds(30);
+            while (!user.Output.Contains(text))
+            {
+                Assert.True(DateTime.UtcNow < until, $"The device does not print \"{text}\":\n{user.Output}");
+                Thread.Sleep(100);
             }
         }
     }
