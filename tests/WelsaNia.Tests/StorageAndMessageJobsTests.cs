@@ -90,14 +90,21 @@ namespace WelsaNia.Tests
             user.WaitFor("Einkauf 2027");
             user.Type("Nachricht:", "Ich möchte 2027 einkaufen.");
             user.WaitFor("2027 einkaufen.");
+            void Pick(string shown)
+            {
+                user.WaitFor("Foto aufnehmen");
+                user.Send("tap " + NumberOfLine(user, "Datei"));
+                user.WaitFor("(pick a file)");
+                user.Send(file);
+                user.WaitFor(shown);
+            }
             user.Tap("Datei hinzufügen");
             user.WaitFor("(permission)");
             user.Send("y");
-            user.WaitFor("Foto aufnehmen");
-            user.Send("tap " + NumberOfLine(user, "Datei"));
-            user.WaitFor("(pick a file)");
-            user.Send(file);
-            user.WaitFor("Beleg.pdf");
+            Pick("Beleg.pdf");
+            // The same file picked again is added under a free name.
+            user.Tap("Datei hinzufügen");
+            Pick("Beleg (1).pdf");
             user.Tap("Senden");
             user.WaitFor("Neue Nachricht");
             Assert.Contains("Ich möchte 2027 einkaufen.", user.WaitFor("Einkauf 2027"));
@@ -105,8 +112,8 @@ namespace WelsaNia.Tests
             var subject = PostBox(user).First(s => (string)s["SubjectText"] == "Einkauf 2027");
             var message = subject["Messages"].Single();
             Assert.Equal("Ich möchte 2027 einkaufen.", (string)message["MessageText"]);
-            var sent = message["Files"].Single();
-            Assert.Equal("Beleg.pdf", (string)sent["FileName"]);
+            Assert.Equal(new[] { "Beleg.pdf", "Beleg (1).pdf" }, message["Files"].Select(f => (string)f["FileName"]));
+            var sent = message["Files"].First();
             var content = JObject.Parse(Get(user, $"/api/StorageFile/{sent["Id"]}/content"));
             Assert.Equal("%PDF Beleg Einkauf", Get(user, $"/api/resource/file/{content["Id"]}"));
         }

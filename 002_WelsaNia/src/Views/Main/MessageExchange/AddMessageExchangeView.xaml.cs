@@ -108,8 +108,7 @@ namespace WelsaNia.Views.Main.MessageExchange
                                 Name = filename
                             };
 
-                            // The original picked path is passed alongside the de-duplicated file.
-                            ViewModel.AddFile(file.Item1, newFile);
+                            ViewModel.AddFile(filename, newFile);
                         }
                     }
                 }
