@@ -41,7 +41,7 @@ namespace WelsaNia.Tests
             using var user = new AppUser();
             user.SignIn();
             user.Tap("Kontakt");
-            user.WaitFor("Vorsorgeteam Muster AG");
+            Assert.Contains("Zuständig für\nMuster AG, Anstellung seit 01.04.2015", user.WaitFor("Vorsorgeteam Beispiel GmbH"));
             user.Tap("vorsorge@example.org");
             user.Tap("+41 44 000 00 00");
             user.Tap("Website");
