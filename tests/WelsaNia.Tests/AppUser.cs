@@ -11,6 +11,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using DeviceStandIn;
+using Newtonsoft.Json.Linq;
 using WelsaNia.Resources;
 using Xunit;
 
@@ -36,7 +37,8 @@ namespace WelsaNia.Tests
 
         public string Url { get; }
 
-        public AppUser()
+        /// <param name="seed">A change to a copy of the portal's seed file, which the portal then starts from.</param>
+        public AppUser(Action<JObject> seed = null)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -44,7 +46,16 @@ namespace WelsaNia.Tests
             listener.Stop();
 
             var server = Path.Combine(Root, "stubs", "PortalServer", "bin", "Debug", "net10.0", "PortalServer.dll");
-            portal = Process.Start(new ProcessStartInfo("dotnet", $"\"{server}\" --urls {Url}")
+            var arguments = $"\"{server}\" --urls {Url}";
+            if (seed != null)
+            {
+                var copy = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(server), "seed.json")));
+                seed(copy);
+                var path = Path.GetTempFileName();
+                File.WriteAllText(path, copy.ToString());
+                arguments += $" --seed \"{path}\"";
+            }
+            portal = Process.Start(new ProcessStartInfo("dotnet", arguments)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,

@@ -21,15 +21,15 @@ namespace WelsaNia.Tests
         {
             using var user = OnProfileTab();
 
-            // The password: one step; the portal's answer to a wrong old password is the field's error.
+            // The password: one step, masked; the portal's answer to a wrong old password is the field's error.
             Tap(user, "Ändern Sie Ihr Kennwort", "Ändern");
             user.WaitFor("Neues Kennwort wiederholen");
-            Type(user, "Bisheriges", "falsch");
-            Type(user, "Neues Kennwort*", "Neu-2027x");
-            Type(user, "Neues Kennwort wiederholen", "Neu-2027x");
+            Type(user, "Bisheriges", "falsch", masked: true);
+            Type(user, "Neues Kennwort*", "Neu-2027x", masked: true);
+            Type(user, "Neues Kennwort wiederholen", "Neu-2027x", masked: true);
             user.Tap("Weiter");
             user.WaitFor("• Das Kennwort ist falsch.");
-            Type(user, "Bisheriges", AppUser.Password);
+            Type(user, "Bisheriges", AppUser.Password, masked: true);
             user.Tap("Weiter");
             user.WaitFor("Konto entfernen");
             Assert.Contains("(toast) Die Einstellung wurde gespeichert.", user.Output);
@@ -48,10 +48,24 @@ namespace WelsaNia.Tests
             Assert.Contains("(entry) anna@neu.example", user.WaitFor("zweimal ein"));
             user.Tap("Weiter");
             user.WaitFor("Bestätigen Sie die Änderung");
-            Type(user, "Kennwort*", "Neu-2027x");
+            Type(user, "Kennwort*", "Neu-2027x", masked: true);
             user.Tap("Weiter");
             Assert.Contains("] anna@neu.example", user.WaitFor("Konto entfernen"));
             Assert.Contains("(toast) Die Einstellung wurde gespeichert.", user.Output.Substring(shown));
+        }
+
+        [Fact]
+        public void APasswordChangeThePortalRequiresEndsOnTheMainPage()
+        {
+            using var user = new AppUser(seed => seed["User"]["MustChangePassword"] = true);
+            user.SignIn();
+            user.WaitFor("Neues Kennwort wiederholen");
+            Type(user, "Bisheriges", AppUser.Password, masked: true);
+            Type(user, "Neues Kennwort*", "Neu-2027x", masked: true);
+            Type(user, "Neues Kennwort wiederholen", "Neu-2027x", masked: true);
+            user.Tap("Weiter");
+            user.WaitFor("Übersicht *");
+            Assert.True(PortalSignsIn(user, "Neu-2027x"));
         }
 
         [Fact]
@@ -92,6 +106,13 @@ namespace WelsaNia.Tests
             var token = StoredAccessToken();
             user.Tap("Profil");
             user.WaitFor("Konto entfernen");
+
+            // The entry and its dialog still name the device's fingerprint reader, to switch it back on.
+            Tap(user, "Mit Fingerabdruck anmelden", "Ändern");
+            Assert.Contains("--- popup ---\nFingerabdruck\n", user.WaitFor("--- popup ---"));
+            Tap(user, "--- popup ---", "Ja");
+            user.WaitFor("] Ja");
+
             Tap(user, "Entfernt Ihr Konto", "Konto entfernen");
             user.WaitFor("Wollen Sie das Konto von diesem Gerät entfernen?");
             Tap(user, "Wollen Sie das Konto", "Ja");
@@ -164,15 +185,15 @@ namespace WelsaNia.Tests
 
         private static void Tap(AppUser user, string above, string text) => user.Send("tap " + NumberBelow(user, above, text));
 
-        /// <summary>Types into the entry below the label and waits until the screen shows it.</summary>
-        private static void Type(AppUser user, string label, string value)
+        /// <summary>Types into the entry below the label and waits until the screen shows it (masked: as stars).</summary>
+        private static void Type(AppUser user, string label, string value, bool masked = false)
         {
             user.Send($"type {NumberBelow(user, label, "(entry)")} {value}");
-            user.WaitFor("(entry) " + value);
+            user.WaitFor("(entry) " + (masked ? new string('*', value.Length) : value));
         }
 
         /// <summary>Closes the app and starts it again from the phone's home screen; what it stored stays.</summary>
-        private static void Restart(AppUser user)
+        internal static void Restart(AppUser user)
         {
             user.Send("quit");
             while (DeviceStandIn.DeviceConsole.Input.Method.Name == "ReadForDialog")

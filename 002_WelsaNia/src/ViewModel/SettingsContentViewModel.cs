@@ -249,7 +249,7 @@ namespace WelsaNia.ViewModel
 
                 // The key selects the localized title and text for the kind of biometric the
                 // device offers.
-                var availableKey = await BiometricAuthenticator.GetAvailableKey();
+                var availableKey = await BiometricAuthenticator.GetAvailableKey(false);
                 var bioKeyEditor = Editors.FirstOrDefault(x => x.Type == "Mobile.BiometricAllowed");
 
                 // Text is only set when the entry is created; later calls just replace the yes or
@@ -414,7 +414,7 @@ namespace WelsaNia.ViewModel
 
         public async Task SetBiometricAllowed()
         {
-            var availableKey = await BiometricAuthenticator.GetAvailableKey();
+            var availableKey = await BiometricAuthenticator.GetAvailableKey(false);
 
             var titel = StringLocator.Current.T($"Andere.Mobile.Settings.Biometric.{availableKey}.Titel");
             var text = StringLocator.Current.T($"Andere.Mobile.Settings.Biometric.{availableKey}.Text");
@@ -450,10 +450,11 @@ namespace WelsaNia.ViewModel
                 var result = await WebClient.Current.SettingsService.GetNextWizardStep(CurrentSettingsEditor.Type, Editor.Id, editorCurrentForm);
                 if (result.IsFinished)
                 {
+                    var mustChangePassword = App.Current.UserInfo.MustChangePassword;
                     await App.Current.LoadUserInfo();
                     // When a required password change was just finished, the app goes to its main
                     // page instead of back to the list.
-                    if (CurrentSettingsEditor.Type == "Andere.Einstellungen.Kennwort" && App.Current.UserInfo.MustChangePassword)
+                    if (CurrentSettingsEditor.Type == "Andere.Einstellungen.Kennwort" && mustChangePassword)
                     {
                         await App.Current.SetMainPage();
                     }

@@ -1028,7 +1028,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 			nameof(IsPasswordActive),
 			typeof(bool),
 			typeof(TextBox),
-			defaultValue: false);
+			defaultValue: true);
 
 		/// <summary>
 		/// Ruft ab, ob das Control ein Password ist und die Passwortanzeige aktiv ist
