@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using NorbeRio.Identity;
 using WelsaNia.Controls;
 using WelsaNia.Locales;
+using WelsaNia.Resources;
 using WelsaNia.ViewModel;
 using WelsaNia.Views;
 using WelsaNia.Views.Pages.Shared;
@@ -69,6 +70,22 @@ namespace WelsaNia
             InitializeComponent();
 
             ViewModelLocator.Initialize();
+
+            _ = Start();
+        }
+
+        /// <summary>
+        /// Before the start page's first portal call, a session opened on another portal (see
+        /// WebClient.ConfigureSessionBaseUrl) ends and the saved configuration counts again.
+        /// </summary>
+        private async Task Start()
+        {
+            if (await Tools.SecureStorage.GetAsync<bool>("ClearTokensOnStart"))
+            {
+                WebClient.Current.ClearTokens();
+            }
+
+            await Constants.Current.LoadDeveloperConfiguration();
 
             MainPage = new WelcomePage();
         }

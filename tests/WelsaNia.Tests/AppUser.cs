@@ -73,7 +73,8 @@ namespace WelsaNia.Tests
             Constants.Current.BaseUrl = Url;
             // A phone starts the app in a new process; this test process keeps the app's statics,
             // so the constants load again, the language is German and the shown news, the view
-            // models, the hub connection and the granted permissions start empty, as they would there.
+            // models, the hub connection and the granted permissions start empty and the app data
+            // folder is the new one, as they would there.
             Constants.Current.Initialized = false;
             Constants.Current.PopupNewsShowed.Clear();
             HeadlessForms.Init();
@@ -85,6 +86,7 @@ namespace WelsaNia.Tests
             }).Wait();
             typeof(Web.SignalR.SignalRClient).GetField("connection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             ((System.Collections.IDictionary)typeof(Xamarin.Essentials.Permissions).GetField("statuses", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            typeof(Xamarin.Essentials.FileSystem).GetField("appDataDirectory", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
             screen = new Thread(() => DeviceStandIn.Launcher.Program.Main(new string[0])) { IsBackground = true };
             screen.Start();

@@ -10,7 +10,7 @@ using Xunit;
 namespace WelsaNia.Tests
 {
     /// <summary>
-    /// Jobs 4, 5, 18, 19 and 20: the start page's language, help and news; the error page's retry
+    /// Jobs 4, 5, 18, 19 and 20: the start page's language, help, news and configuration; the error page's retry
     /// and report; notifications with their push; contact details; linked resources.
     /// </summary>
     public class NotificationAndContactJobsTests
@@ -90,6 +90,22 @@ namespace WelsaNia.Tests
             user.WaitFor("Deutsch");
             user.Tap("Deutsch");
             Assert.Contains("Anmelden", user.WaitFor("Willkommen im Vorsorgeportal"));
+
+            // A saved configuration counts after a restart too, where the built-in address (here
+            // one that can't be reached) would otherwise be used again.
+            CloseStartNews(user);
+            user.Tap("(tap area: StackLayout)");
+            user.WaitFor("BaseUrl");
+            user.Tap("Ändern");
+            user.WaitFor("=== WelcomePage");
+            user.Tap("(tap area: StackLayout)");
+            user.WaitFor("BaseUrl");
+            Constants.Current.BaseUrl = Unreachable;
+            ProfileJobsTests.Restart(user);
+            user.WaitFor("=== WelcomePage");
+            CloseStartNews(user);
+            user.Tap("(tap area: StackLayout)");
+            Assert.Contains("(entry) " + user.Url, user.WaitFor("BaseUrl"));
         }
 
         [Fact]
