@@ -192,12 +192,16 @@ namespace WelsaNia.Tests
             user.WaitFor("(entry) " + (masked ? new string('*', value.Length) : value));
         }
 
-        /// <summary>Closes the app and starts it again from the phone's home screen; what it stored stays.</summary>
+        /// <summary>
+        /// Closes the app and starts it again from the phone's home screen; what it stored stays,
+        /// the view models start empty as in a new process.
+        /// </summary>
         internal static void Restart(AppUser user)
         {
             user.Send("quit");
             while (DeviceStandIn.DeviceConsole.Input.Method.Name == "ReadForDialog")
                 Thread.Sleep(50);
+            Xamarin.Forms.Device.InvokeOnMainThreadAsync(WelsaNia.ViewModel.ViewModelLocator.Cleanup).Wait();
             new Thread(() => DeviceStandIn.Launcher.Program.Main(new string[0])) { IsBackground = true }.Start();
         }
 
