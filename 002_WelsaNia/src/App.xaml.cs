@@ -7,6 +7,7 @@ using NorbeRio;
 using NorbeRio.Identity;
 using WelsaNia.Controls;
 using WelsaNia.Locales;
+using WelsaNia.Resources;
 using WelsaNia.Services;
 using WelsaNia.ViewModel;
 using WelsaNia.Views;
@@ -79,6 +80,22 @@ namespace WelsaNia
             InitializeComponent();
 
             ViewModelLocator.Initialize();
+
+            _ = Start();
+        }
+
+        /// <summary>
+        /// Before the start page's first portal call, a session opened on another portal (see
+        /// WebClient.ConfigureSessionBaseUrl) ends and the saved configuration counts again.
+        /// </summary>
+        private async Task Start()
+        {
+            if (await Tools.SecureStorage.GetAsync<bool>("ClearTokensOnStart"))
+            {
+                WebClient.Current.ClearTokens();
+            }
+
+            await Constants.Current.LoadDeveloperConfiguration();
 
             MainPage = new WelcomePage();
         }

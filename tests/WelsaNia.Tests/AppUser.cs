@@ -11,6 +11,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using DeviceStandIn;
+using Newtonsoft.Json.Linq;
 using WelsaNia.Resources;
 using Xunit;
 
@@ -36,7 +37,8 @@ namespace WelsaNia.Tests
 
         public string Url { get; }
 
-        public AppUser()
+        /// <param name="seed">A change to a copy of the portal's seed file, which the portal then starts from.</param>
+        public AppUser(Action<JObject> seed = null)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -44,7 +46,16 @@ namespace WelsaNia.Tests
             listener.Stop();
 
             var server = Path.Combine(Root, "stubs", "PortalServer", "bin", "Debug", "net10.0", "PortalServer.dll");
-            portal = Process.Start(new ProcessStartInfo("dotnet", $"\"{server}\" --urls {Url}")
+            var arguments = $"\"{server}\" --urls {Url}";
+            if (seed != null)
+            {
+                var copy = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(server), "seed.json")));
+                seed(copy);
+                var path = Path.GetTempFileName();
+                File.WriteAllText(path, copy.ToString());
+                arguments += $" --seed \"{path}\"";
+            }
+            portal = Process.Start(new ProcessStartInfo("dotnet", arguments)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -62,7 +73,8 @@ namespace WelsaNia.Tests
             Constants.Current.BaseUrl = Url;
             // A phone starts the app in a new process; this test process keeps the app's statics,
             // so the constants load again, the language is German and the shown news, the view
-            // models, the hub connection and the granted permissions start empty, as they would there.
+            // models, the hub connection and the granted permissions start empty and the app data
+            // folder is the new one, as they would there.
             Constants.Current.Initialized = false;
             Constants.Current.PopupNewsShowed.Clear();
             HeadlessForms.Init();
@@ -74,6 +86,7 @@ namespace WelsaNia.Tests
             }).Wait();
             typeof(Web.SignalR.SignalRClient).GetField("connection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             ((System.Collections.IDictionary)typeof(Xamarin.Essentials.Permissions).GetField("statuses", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            typeof(Xamarin.Essentials.FileSystem).GetField("appDataDirectory", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
             screen = new Thread(() => DeviceStandIn.Launcher.Program.Main(new string[0])) { IsBackground = true };
             screen.Start();

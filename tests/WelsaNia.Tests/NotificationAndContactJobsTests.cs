@@ -10,7 +10,7 @@ using Xunit;
 namespace WelsaNia.Tests
 {
     /// <summary>
-    /// Jobs 4, 5, 18, 19 and 20: the start page's language, help and news; the error page's retry
+    /// Jobs 4, 5, 18, 19 and 20: the start page's language, help, news and configuration; the error page's retry
     /// and report; notifications with their push; contact details; linked resources.
     /// </summary>
     public class NotificationAndContactJobsTests
@@ -41,7 +41,7 @@ namespace WelsaNia.Tests
             using var user = new AppUser();
             user.SignIn();
             user.Tap("Kontakt");
-            user.WaitFor("Vorsorgeteam Muster AG");
+            Assert.Contains("Zuständig für\nMuster AG, Anstellung seit 01.04.2015", user.WaitFor("Vorsorgeteam Beispiel GmbH"));
             user.Tap("vorsorge@example.org");
             user.Tap("+41 44 000 00 00");
             user.Tap("Website");
@@ -90,6 +90,22 @@ namespace WelsaNia.Tests
             user.WaitFor("Deutsch");
             user.Tap("Deutsch");
             Assert.Contains("Anmelden", user.WaitFor("Willkommen im Vorsorgeportal"));
+
+            // A saved configuration counts after a restart too, where the built-in address (here
+            // one that can't be reached) would otherwise be used again.
+            CloseStartNews(user);
+            user.Tap("(tap area: StackLayout)");
+            user.WaitFor("BaseUrl");
+            user.Tap("Ändern");
+            user.WaitFor("=== WelcomePage");
+            user.Tap("(tap area: StackLayout)");
+            user.WaitFor("BaseUrl");
+            Constants.Current.BaseUrl = Unreachable;
+            ProfileJobsTests.Restart(user);
+            user.WaitFor("=== WelcomePage");
+            CloseStartNews(user);
+            user.Tap("(tap area: StackLayout)");
+            Assert.Contains("(entry) " + user.Url, user.WaitFor("BaseUrl"));
         }
 
         [Fact]
