@@ -48,6 +48,8 @@ namespace PortalServer
         public string[] Areas { get; set; }
         public bool MustChangePassword { get; set; }
         public bool HasOfferModule { get; set; }
+        /// <summary>The Base32 secret of two-factor sign-in; null: the password alone signs in.</summary>
+        public string TwoFactorSecret { get; set; }
         /// <summary>Values the settings editors show and change, e.g. Email, MobilNr.</summary>
         public Dictionary<string, string> Values { get; set; } = new();
     }
@@ -153,6 +155,9 @@ namespace PortalServer
         /// <summary>Fields named after the user's Values; they show the current value.</summary>
         public DataForm CurrentValues { get; set; }
         public List<SettingsStep> Steps { get; set; }
+        /// <summary>A page of the portal (path) that the app opens instead of a wizard, and the resource it links.</summary>
+        public string RedirectUri { get; set; }
+        public int ResourceId { get; set; }
     }
 
     public class SettingsStep
@@ -169,6 +174,8 @@ namespace PortalServer
         public int CurrentStep { get; set; } = 1;
         public List<DataForm> Forms { get; set; }
         public bool IsFinished { get; set; }
+        /// <summary>The new two-factor secret a QRCode field hands to the authenticator app; null when there is none.</summary>
+        public string Secret { get; set; }
     }
 
     public class ResourceRecord
@@ -205,6 +212,9 @@ namespace PortalServer
 
         public Dictionary<string, DateTime> AccessTokens { get; } = new();
         public HashSet<string> RefreshTokens { get; } = new();
+        /// <summary>The web sessions (cookie PortalSession) that sign-ins opened, and sign-ins waiting for their code.</summary>
+        public HashSet<string> Sessions { get; } = new();
+        public HashSet<string> PendingSignIns { get; } = new();
         public Dictionary<Guid, DeviceInfo> Devices { get; } = new();
         public Dictionary<Guid, Blob> Blobs { get; } = new();
         public Dictionary<Guid, DataForm> FormsById { get; } = new();
@@ -329,7 +339,12 @@ namespace PortalServer
         }).ToList();
 
         public bool IsUnread(Notification.NotificationReferenceType type, int id) =>
-            Seed.Notifications.Any(n => n.ReadDate == null && n.ReferenceType == type && n.ReferenceInt == id);
+            Seed.Notifications.Any(n => n.ReadDate == null && Refers(n, type, id));
+
+        /// <summary>Whether the notification is about the item; a message's notification names the message, so it is about its subject.</summary>
+        public bool Refers(Notification n, Notification.NotificationReferenceType type, int id) =>
+            n.ReferenceType == type && (n.ReferenceInt == id || type == Notification.NotificationReferenceType.MessageExchange
+                && Seed.MessageSubjects.Any(s => s.SubjectId == id && s.Messages.Any(m => m.Id == n.ReferenceInt)));
 
         /// <summary>Marks matching unread notifications read; true if any was.</summary>
         public bool MarkRead(Func<Notification, bool> match)

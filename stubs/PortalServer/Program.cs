@@ -63,7 +63,7 @@ void AddError(Dictionary<string, string[]> errors, string key, string text) =>
 string[] anonymous =
 {
     "/api/identity/ping", "/api/identity/userinfo", "/api/mobile/version", "/api/mobile/addorupdatedevice",
-    "/api/mobile/maintenancewindow", "/api/mobile/refreshtoken", "/api/layout/", "/api/news/startpage",
+    "/api/mobile/maintenancewindow", "/api/mobile/refreshtoken", "/api/mobile/demo/appsettings", "/api/layout/", "/api/news/startpage",
 };
 app.Use(async (context, next) =>
 {
@@ -88,9 +88,23 @@ string LoginText(string lang, string key) =>
     portal.Seed.Bundles.Where(b => b.STID == 0 && (b.Language == lang || b.Language == "D"))
         .OrderBy(b => b.Language == lang ? 0 : 1)
         .Select(b => b.Dictionary.TryGetValue(key, out var v) ? v : null).FirstOrDefault(v => v != null) ?? key;
-string LoginForm(string lang, string userName, string error)
+// The sign-in page: the password form, or the code step of a two-factor sign-in, whose link hands
+// the secret to the authenticator app, whose code signs in.
+string LoginForm(string lang, string userName, string error, string pending = null)
 {
     Func<string, string> e = WebUtility.HtmlEncode;
+    var fields = pending == null ? $"""
+        <label for="username">{e(LoginText(lang, "Andere.Login.Benutzername"))}</label>
+        <input type="text" id="username" name="username" value="{e(userName ?? "")}">
+        <label for="password">{e(LoginText(lang, "Andere.Login.Kennwort"))}</label>
+        <input type="password" id="password" name="password">
+        """ : $"""
+        <p>{e(LoginText(lang, "Andere.Login.Code.Text"))}</p>
+        <p><a href="{e(Totp.Url(portal.User.UserName, portal.User.TwoFactorSecret))}">{e(LoginText(lang, "Button.Open2FAApp"))}</a></p>
+        <input type="hidden" name="pending" value="{e(pending)}">
+        <label for="code">{e(LoginText(lang, "Andere.Login.Code"))}</label>
+        <input type="text" id="code" name="code">
+        """;
     return $"""
         <!DOCTYPE html>
         <html><head><meta charset="utf-8"><title>{e(LoginText(lang, "Andere.Login.Titel"))}</title></head>
@@ -98,10 +112,7 @@ string LoginForm(string lang, string userName, string error)
         <h1>{e(LoginText(lang, "Andere.Login.Titel"))}</h1>
         {(error == null ? "" : $"<p class=\"error\">{e(error)}</p>")}
         <form method="post">
-        <label for="username">{e(LoginText(lang, "Andere.Login.Benutzername"))}</label>
-        <input type="text" id="username" name="username" value="{e(userName ?? "")}">
-        <label for="password">{e(LoginText(lang, "Andere.Login.Kennwort"))}</label>
-        <input type="password" id="password" name="password">
+        {fields}
         <button type="submit">{e(LoginText(lang, "Andere.Login.Anmelden"))}</button>
         </form>
         </body></html>
@@ -109,17 +120,31 @@ string LoginForm(string lang, string userName, string error)
 }
 
 app.MapGet("/", (HttpRequest request) => Results.Content(LoginForm(LoginLanguage(request), null, null), "text/html; charset=utf-8"));
-app.MapPost("/", async (HttpRequest request) =>
+app.MapPost("/", async (HttpRequest request, HttpResponse response) =>
 {
     var lang = LoginLanguage(request);
     var form = request.HasFormContentType ? await request.ReadFormAsync() : null;
-    string userName = form?["username"], password = form?["password"];
+    string userName = form?["username"], password = form?["password"], pending = form?["pending"];
     lock (portal.Lock)
     {
-        if (userName != portal.User.UserName || password != portal.User.Password)
+        if (pending != null && !portal.PendingSignIns.Contains(pending))
+            return Results.Content(LoginForm(lang, null, null), "text/html; charset=utf-8");
+        if (pending != null && !Totp.Check(portal.User.TwoFactorSecret, form["code"]))
+            return Results.Content(LoginForm(lang, null, LoginText(lang, "Andere.Login.Code.Fehler"), pending), "text/html; charset=utf-8");
+        if (pending == null && (userName != portal.User.UserName || password != portal.User.Password))
             return Results.Content(LoginForm(lang, userName, LoginText(lang, "Andere.Login.Fehler")), "text/html; charset=utf-8");
+        if (pending == null && portal.User.TwoFactorSecret != null)
+        {
+            portal.PendingSignIns.Add(pending = Portal.NewToken());
+            return Results.Content(LoginForm(lang, null, null, pending), "text/html; charset=utf-8");
+        }
+        portal.PendingSignIns.Remove(pending);
         if (new[] { "D", "F", "I", "E" }.Contains(lang) && request.Query.ContainsKey("lang"))
             portal.User.Language = lang;
+        // The web session's cookie, which the portal's own pages (a settings editor's RedirectUri) take.
+        var session = Portal.NewToken();
+        portal.Sessions.Add(session);
+        response.Cookies.Append("PortalSession", session, new CookieOptions { HttpOnly = true });
         var tokens = portal.IssueTokens();
         var message = JsonConvert.SerializeObject(new { accessToken = tokens.AccessToken, refreshToken = tokens.RefreshToken });
         return Results.Content($"""
@@ -150,18 +175,27 @@ app.MapPost("/api/Identity/signout", (HttpContext context) =>
     {
         portal.AccessTokens.Remove(Bearer(context));
         portal.RefreshTokens.Clear();
+        portal.Sessions.Clear();
     }
+    // The user's live connections end with the session (the portal has one user).
+    foreach (var connection in EventHub.Connections.Values)
+        connection.Abort();
     return Results.Ok();
 });
 
 app.MapGet("/api/Mobile/version", () => Json("6.2.15000.0"));
-// The demo portal's app settings, asked before the start checks: maintenance mode while the window is on.
-app.MapGet("/api/Mobile/demo/appsettings/{appIdentifier}", (string appIdentifier) => Json(new Dictionary<string, object>
+// The demo portal's app settings, asked before sign-in and the start checks: maintenance mode while the window is active.
+app.MapGet("/api/Mobile/demo/appsettings/{appIdentifier}", (string appIdentifier, string language) =>
 {
-    ["MaintenanceMode"] = portal.Seed.MaintenanceWindow.Enabled,
-    ["MaintenanceModeTitel"] = portal.Seed.MaintenanceWindow.Title,
-    ["MaintenanceModeText"] = portal.Seed.MaintenanceWindow.Text,
-}));
+    var lang = (language ?? portal.Seed.Descriptor.DefaultLanguage).ToUpperInvariant();
+    return Json(new Dictionary<string, object>
+    {
+        ["MaintenanceMode"] = portal.Seed.MaintenanceWindow.IsCurrentlyActive,
+        ["MaintenanceModeTitel"] = portal.Seed.MaintenanceWindow.Title ?? LoginText(lang, "Andere.Wartungsmodus.Aktuell.Titel"),
+        ["MaintenanceModeText"] = portal.Seed.MaintenanceWindow.Text ?? LoginText(lang, "Andere.Wartungsmodus.Aktuell.Text"),
+        ["MaintenanceModeButton"] = LoginText(lang, "Andere.Mobile.Wartungsmodus.Button"),
+    });
+});
 app.MapGet("/api/Mobile/maintenancewindow", () => Json(portal.Seed.MaintenanceWindow));
 app.MapPost("/api/Mobile/addorupdatedevice", async (HttpRequest request) =>
 {
@@ -355,7 +389,7 @@ app.MapPost("/api/Notification/readall", () => MarkRead(n => true));
 app.MapPost("/api/Notification/readalloftype/{type}", (string type) =>
     Enum.TryParse<Notification.NotificationReferenceType>(type, true, out var t) ? MarkRead(n => n.ReferenceType == t) : NotFound("Type"));
 app.MapPost("/api/Notification/readbyresourceid/{type}/{id:int}", (string type, int id) =>
-    Enum.TryParse<Notification.NotificationReferenceType>(type, true, out var t) ? MarkRead(n => n.ReferenceType == t && n.ReferenceInt == id) : NotFound("Type"));
+    Enum.TryParse<Notification.NotificationReferenceType>(type, true, out var t) ? MarkRead(n => portal.Refers(n, t, id)) : NotFound("Type"));
 
 // ---------------------------------------------------------------- StorageFile
 
@@ -836,6 +870,8 @@ DataForm CurrentValues(SettingsDefinition definition)
     foreach (var field in form.Fields)
         if (portal.User.Values.TryGetValue(field.Name ?? "", out var value))
             field.Value = value;
+        else if (field.Name == "ZweiFaktor")
+            field.Value = $"{portal.User.TwoFactorSecret != null}";
     return form;
 }
 WizardEditorBase WizardEditor(SettingsWizard wizard)
@@ -849,8 +885,9 @@ WizardEditorBase WizardEditor(SettingsWizard wizard)
         CurrentStepErrors = new List<string>(), StepTitles = definition.Steps.Select(s => s.Title).ToList(),
     };
 }
-// Field names carry the rules: a *Wiederholen field repeats the field before it, Kennwort/AltesKennwort is the current password.
-void CheckSettingsFields(DataForm form, VBScriptOnChangedResult result)
+// Field names carry the rules: a *Wiederholen field repeats the field before it, Kennwort/AltesKennwort is the current
+// password, Code is the authenticator app's code for the wizard's new secret.
+void CheckSettingsFields(DataForm form, VBScriptOnChangedResult result, string secret)
 {
     foreach (var field in form.Fields.Where(f => f.Name != null && !f.IsEmptyValue()))
     {
@@ -862,17 +899,20 @@ void CheckSettingsFields(DataForm form, VBScriptOnChangedResult result)
             errors.Add(portal.T("Andere.Validierung.KennwortFalsch"));
         if (field.Name == "NeuesKennwort" && text.Length < 8)
             errors.Add(string.Format(portal.T("Andere.Validierung.MinLaenge"), 8));
-        if (field.Name == "Email" && !text.Contains('@'))
+        if (field.Name.EndsWith("Email") && !text.Contains('@'))
             errors.Add(portal.T("Andere.Validierung.UngueltigerWert"));
+        if (field.Name == "Code" && !Totp.Check(secret, text))
+            errors.Add(portal.T("Andere.Login.Code.Fehler"));
     }
 }
 
-app.MapGet("/api/Settings/editors", () =>
+app.MapGet("/api/Settings/editors", (HttpRequest request) =>
 {
     lock (portal.Lock)
         return Json(portal.Seed.SettingsEditors.Select(d => new SettingsEditor
         {
             Type = d.Type, Title = d.Title, Description = d.Description, ButtonText = d.ButtonText, CurrentValues = CurrentValues(d),
+            RedirectUri = d.RedirectUri == null ? null : $"{request.Scheme}://{request.Host}{d.RedirectUri}",
         }).ToList());
 });
 app.MapPost("/api/Settings/{type}/startwizard", (string type) =>
@@ -889,6 +929,9 @@ app.MapPost("/api/Settings/{type}/startwizard", (string type) =>
             foreach (var field in form.Fields.Where(f => !(f.Name ?? "").Contains("Kennwort")))
                 if (portal.User.Values.TryGetValue(field.Name ?? "", out var value))
                     field.Value = value;
+            // A QRCode field hands a new two-factor secret to the authenticator app.
+            foreach (var field in form.Fields.Where(f => f.Type == DataField.FieldType.QRCode))
+                field.Tag = Totp.Url(portal.User.UserName, wizard.Secret ??= Totp.NewSecret());
             portal.FormsById[form.DataFormId] = form;
         }
         portal.Wizards[wizard.Id] = wizard;
@@ -905,7 +948,7 @@ app.MapPost("/api/Settings/{type}/{wizardId:guid}/next", async (string type, Gui
         var form = wizard.Forms[wizard.CurrentStep - 1];
         Forms.Apply(portal, form, posted);
         var (_, result) = Forms.Check(portal, form);
-        CheckSettingsFields(form, result);
+        CheckSettingsFields(form, result, wizard.Secret);
         if (!result.IsValidForm)
             return FormErrors(result);
         if (wizard.CurrentStep < wizard.Forms.Count)
@@ -913,9 +956,10 @@ app.MapPost("/api/Settings/{type}/{wizardId:guid}/next", async (string type, Gui
             wizard.CurrentStep++;
             return Json(WizardEditor(wizard));
         }
-        // The last step: the values become the user's.
+        // The last step: the values (and a new two-factor secret) become the user's.
         wizard.IsFinished = true;
-        foreach (var field in wizard.Forms.SelectMany(f => f.Fields).Where(f => f.Name != null && f.Enabled))
+        portal.User.TwoFactorSecret = wizard.Secret ?? portal.User.TwoFactorSecret;
+        foreach (var field in wizard.Forms.SelectMany(f => f.Fields).Where(f => f.Name != null && f.Enabled && f.Name != "Code" && f.Type != DataField.FieldType.QRCode))
         {
             if (field.Name == "NeuesKennwort")
             {
@@ -927,6 +971,31 @@ app.MapPost("/api/Settings/{type}/{wizardId:guid}/next", async (string type, Gui
         }
         portal.Wizards.Remove(wizardId);
         return Json(WizardEditor(wizard));
+    }
+});
+// A settings editor's own page (its RedirectUri) for the web session of a sign-in (else the sign-in page): the
+// editor's text and a link to its resource, whose click asks the app to open it (jsBridge, onResourceClicked).
+app.MapGet("/einstellungen/{name}", (HttpRequest request) =>
+{
+    Func<string, string> e = WebUtility.HtmlEncode;
+    lock (portal.Lock)
+    {
+        var definition = portal.Seed.SettingsEditors.FirstOrDefault(d => d.RedirectUri == request.Path.Value);
+        if (definition == null)
+            return NotFound("Page");
+        if (!portal.Sessions.Contains(request.Cookies["PortalSession"] ?? ""))
+            return Results.Redirect("/?client=spm");
+        var resource = Resource(definition.ResourceId, portal.User.Language);
+        var click = JsonConvert.SerializeObject(new { action = "onResourceClicked", resourceId = resource.Id, language = portal.User.Language });
+        return Results.Content($"""
+            <!DOCTYPE html>
+            <html><head><meta charset="utf-8"><title>{e(definition.Title)}</title></head>
+            <body>
+            <h1>{e(definition.Title)}</h1>
+            <p>{e(definition.Description)}</p>
+            <p><a href="#" onclick="jsBridge.invokeAction('{e(click)}')">{e(resource.FileName ?? resource.Url ?? resource.Mail ?? resource.Tel)}</a></p>
+            </body></html>
+            """, "text/html; charset=utf-8");
     }
 });
 app.MapPost("/api/Settings/{type}/{wizardId:guid}/back", (string type, Guid wizardId) =>
@@ -947,13 +1016,18 @@ app.MapGet("/api/resource/file/{id:guid}", (Guid id) =>
     lock (portal.Lock)
         return portal.Blobs.TryGetValue(id, out var blob) ? Results.Bytes(blob.Bytes, blob.ContentType) : NotFound("File");
 });
+// A resource in the language, else in the portal's default language, else in any.
+ResourceRecord Resource(int id, string language)
+{
+    var items = portal.Seed.Resources.Where(r => r.Id == id).ToList();
+    return items.FirstOrDefault(r => string.Equals(r.Language, language, StringComparison.OrdinalIgnoreCase))
+        ?? items.FirstOrDefault(r => r.Language == portal.Seed.Descriptor.DefaultLanguage) ?? items.FirstOrDefault();
+}
 app.MapGet("/api/resource/{id:int}/{language}", (int id, string language) =>
 {
     lock (portal.Lock)
     {
-        var items = portal.Seed.Resources.Where(r => r.Id == id).ToList();
-        var item = items.FirstOrDefault(r => string.Equals(r.Language, language, StringComparison.OrdinalIgnoreCase))
-            ?? items.FirstOrDefault(r => r.Language == portal.Seed.Descriptor.DefaultLanguage) ?? items.FirstOrDefault();
+        var item = Resource(id, language);
         if (item == null)
             return NotFound("Resource");
         return Json(new ResourceContent
@@ -969,4 +1043,18 @@ app.Run();
 /// <summary>The hub the app listens on for "notify" (one EventType as an int). It invokes nothing on it.</summary>
 public class EventHub : Hub
 {
+    /// <summary>The open connections, which a sign-out closes.</summary>
+    public static readonly System.Collections.Concurrent.ConcurrentDictionary<string, HubCallerContext> Connections = new();
+
+    public override Task OnConnectedAsync()
+    {
+        Connections[Context.ConnectionId] = Context;
+        return base.OnConnectedAsync();
+    }
+
+    public override Task OnDisconnectedAsync(Exception exception)
+    {
+        Connections.TryRemove(Context.ConnectionId, out _);
+        return base.OnDisconnectedAsync(exception);
+    }
 }
