@@ -1,7 +1,7 @@
 // Stand-in for the part of Xamarin.Forms.Platform.Android's Forms.Init that makes Xamarin.Forms
 // usable: Device.PlatformServices (UI thread, timers, hashes, named font sizes, native sizes,
 // opening URIs, isolated storage), Device.Info, the idiom, the flow direction, the regional
-// format, and the DependencyService entries that Forms itself asks for. Nothing is drawn; no
+// format, the phone's language, and the DependencyService entries that Forms itself asks for. Nothing is drawn; no
 // console is needed, so tests can call Init as well.
 using System;
 using System.Collections.Generic;
@@ -45,6 +45,9 @@ namespace DeviceStandIn
                 culture.DateTimeFormat.ShortDatePattern = "dd.MM.yyyy";
                 culture.DateTimeFormat.DateSeparator = ".";
                 CultureInfo.DefaultThreadCurrentCulture = culture;
+                // The phone's language: Swiss German, unless the environment names one (LANG, LC_ALL).
+                if (CultureInfo.CurrentUICulture.Equals(CultureInfo.InvariantCulture))
+                    CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("de-CH");
                 ui = new UiThread();
                 Device.PlatformServices = new PlatformServices(ui);
                 Device.Info = new HeadlessDeviceInfo();

@@ -16,8 +16,8 @@ namespace DeviceStandIn
         /// <summary>Submits the page's form with this index (as a click on its submit button would).</summary>
         void Submit(int formIndex);
 
-        /// <summary>Loads this address (absolute, or relative to the page), as a click on a link would.</summary>
-        void Open(string url);
+        /// <summary>Clicks the page's link: its calls run (the task ends when they have), then its address loads.</summary>
+        System.Threading.Tasks.Task Open(WebLink link);
     }
 
     public static class Renderers

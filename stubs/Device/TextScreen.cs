@@ -301,6 +301,8 @@ namespace DeviceStandIn
             foreach (var page in chain)
             {
                 page.IsPlatformEnabled = true;
+                // As on the platform, a page's renderers (here: its web views') exist before it appears.
+                Builder.CreateWebRenderers(page);
                 page.SendAppearing();
             }
             appeared = chain;
@@ -991,7 +993,7 @@ namespace DeviceStandIn
                             Line((usable ? Number(null, field.Set) : "") + $"({field.Type}) {field.Label}: " + (field.Type == "password" ? Masked(field.Value, true) : field.Display));
                     }
                 foreach (var link in page.Links)
-                    Line(Number(() => Open(host, link.Url.ToString())) + "(link) " + (string.IsNullOrEmpty(link.Text) ? link.Url.ToString() : link.Text));
+                    Line(Number(() => Open(host, link)) + "(link) " + (string.IsNullOrEmpty(link.Text) ? link.Url?.ToString() : link.Text));
                 indent--;
             }
 
@@ -1002,11 +1004,11 @@ namespace DeviceStandIn
                 host.Submit(formIndex);
             }
 
-            static void Open(IWebPageHost host, string url)
+            static void Open(IWebPageHost host, WebLink link)
             {
                 var before = host.Page;
-                waitUntil = () => host.Page != before;
-                host.Open(url);
+                var calls = host.Open(link);
+                waitUntil = () => calls.IsCompleted && (link.Url == null || host.Page != before);
             }
 
             static string Describe(WebViewSource source)
@@ -1019,7 +1021,7 @@ namespace DeviceStandIn
                 }
             }
 
-            static void CreateWebRenderers(Element element)
+            internal static void CreateWebRenderers(Element element)
             {
                 if (element is WebView webView)
                     Native(webView);

@@ -1,7 +1,8 @@
 // Stand-in for what a browser engine makes of a page, for a web view that draws nothing: a small
 // hand-written HTML reader gives the page's title, its visible text, its forms with their fields
-// (which can be filled in and turned into the request a submit would send), its links, and the
-// NAME.METHOD('…') calls that its inline scripts make. No script runs, no style is applied.
+// (which can be filled in and turned into the request a submit would send), its links (and buttons
+// outside forms whose click makes a call), and the NAME.METHOD('…') calls that its inline scripts and
+// its links' onclick attributes make. No script runs, no style is applied.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -399,6 +400,8 @@ namespace DeviceStandIn
                         AddField(input, attrs);
                         break;
                     case "button":
+                        if (CurrentForm() == null)
+                            goto case "a";
                         attrs.TryGetValue("type", out var buttonType);
                         attrs.TryGetValue("value", out var buttonValue);
                         var button = NewField(string.IsNullOrEmpty(buttonType) ? "submit" : buttonType.ToLowerInvariant(), attrs, buttonValue ?? "");
@@ -422,11 +425,14 @@ namespace DeviceStandIn
                         }
                         break;
                     case "a":
-                        if (attrs.TryGetValue("href", out var href) && !string.IsNullOrWhiteSpace(href) && !href.StartsWith("#")
-                            && !href.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase) && Uri.TryCreate(Url, href.Trim(), out var target))
+                        attrs.TryGetValue("onclick", out var onclick);
+                        var clickCalls = FindScriptCalls(onclick);
+                        Uri target = null;
+                        if ((tag == "a" && attrs.TryGetValue("href", out var href) && !string.IsNullOrWhiteSpace(href) && !href.StartsWith("#")
+                            && !href.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase) && Uri.TryCreate(Url, href.Trim(), out target)) || clickCalls.Count > 0)
                         {
-                            frame.Link = new WebLink { Url = target, Text = "" };
-                            if (!Silent() && !frame.Silent)
+                            frame.Link = new WebLink { Url = target, Text = "", Calls = clickCalls };
+                            if (!Silent() && !attrs.ContainsKey("hidden") && !IsDisplayNone(attrs))
                                 links.Add(frame.Link);
                         }
                         break;
@@ -599,7 +605,10 @@ namespace DeviceStandIn
     public class WebLink
     {
         public string Text { get; internal set; }
+        /// <summary>The address a click loads; null when a click only makes its calls.</summary>
         public Uri Url { get; internal set; }
+        /// <summary>The NAME.METHOD('…') calls its onclick makes, before its address loads.</summary>
+        public IReadOnlyList<ScriptCall> Calls { get; internal set; }
     }
 
     public class ScriptCall

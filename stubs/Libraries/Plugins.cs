@@ -1,6 +1,7 @@
 // Stand-ins for Plugin.LatestVersion, Plugin.Media, Plugin.Fingerprint and
 // Plugin.FilePicker.Abstractions. The camera, the photo picker and the fingerprint reader ask on
-// the device stand-in's text screen (a photo pick takes a path; empty answer = cancelled);
+// the device stand-in's text screen (a photo pick takes a path; empty answer = cancelled; the reader
+// is missing when $FINGERPRINT_AVAILABLE is false);
 // IsUsingLatestVersion compares InstalledVersionNumber with the LatestVersionNumber it is given.
 using System;
 using System.IO;
@@ -104,8 +105,8 @@ namespace Plugin.Fingerprint
 
     public class FingerprintImplementation
     {
-        /// <summary>Whether the phone has an enrolled reader; the device stand-in may change it.</summary>
-        public bool Available { get; set; } = true;
+        /// <summary>Whether the phone has an enrolled reader: yes unless $FINGERPRINT_AVAILABLE is false; the device stand-in may change it.</summary>
+        public bool Available { get; set; } = !string.Equals(Environment.GetEnvironmentVariable("FINGERPRINT_AVAILABLE"), "false", StringComparison.OrdinalIgnoreCase);
 
         /// <summary>The kind of reader the phone has.</summary>
         public AuthenticationType Type { get; set; } = AuthenticationType.Fingerprint;

@@ -4,7 +4,8 @@
 // with the device stand-in's WebPage (text, forms, links, script calls), tells its client when a
 // page starts and finishes (asking it first whether to load a GET navigation), and where the page
 // calls NAME.METHOD('…') on an object added with AddJavascriptInterface, calls that object's
-// method exported as METHOD (before the page finishes loading, as inline scripts run). No script runs: EvaluateJavascript answers only what the page model
+// method exported as METHOD (before the page finishes loading, as inline scripts run; a link's
+// onclick calls when it is clicked). No script runs: EvaluateJavascript answers only what the page model
 // knows (the page's address and title), else null. The text screen shows and drives it through
 // IWebPageHost. Loads run off the caller's thread; the client hears of them on the UI thread.
 using System;
@@ -202,7 +203,23 @@ namespace Android.Webkit
             Go(request, request.Method == HttpMethod.Get, HistoryStep.New);
         }
 
-        void IWebPageHost.Open(string url) => Go(new HttpRequestMessage(HttpMethod.Get, Absolute(url)), true, HistoryStep.New);
+        Task IWebPageHost.Open(WebLink link)
+        {
+            // As in a browser, a click's handler runs first (its calls on the JavaScript interfaces), then the link is followed.
+            var calls = Task.Run(() =>
+            {
+                foreach (var call in link.Calls)
+                {
+                    CallInterface(call);
+                }
+            });
+            if (link.Url != null)
+            {
+                Go(new HttpRequestMessage(HttpMethod.Get, link.Url), true, HistoryStep.New);
+            }
+
+            return calls;
+        }
 
         enum HistoryStep
         {
