@@ -1,16 +1,21 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Resources;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using DeviceStandIn;
+using Newtonsoft.Json.Linq;
 using WelsaNia.Resources;
 using Xunit;
 
@@ -36,7 +41,8 @@ namespace WelsaNia.Tests
 
         public string Url { get; }
 
-        public AppUser()
+        /// <param name="changeSeed">Changes the portal's seed data for this run.</param>
+        public AppUser(Action<JObject> changeSeed = null)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -44,7 +50,16 @@ namespace WelsaNia.Tests
             listener.Stop();
 
             var server = Path.Combine(Root, "stubs", "PortalServer", "bin", "Debug", "net10.0", "PortalServer.dll");
-            portal = Process.Start(new ProcessStartInfo("dotnet", $"\"{server}\" --urls {Url}")
+            var seed = "";
+            if (changeSeed != null)
+            {
+                var data = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(server), "seed.json")));
+                changeSeed(data);
+                seed = Path.Combine(Path.GetTempPath(), "WelsaNia.Tests." + Guid.NewGuid().ToString("N") + ".json");
+                File.WriteAllText(seed, data.ToString());
+                seed = $" --seed \"{seed}\"";
+            }
+            portal = Process.Start(new ProcessStartInfo("dotnet", $"\"{server}\" --urls {Url}{seed}")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -60,6 +75,7 @@ namespace WelsaNia.Tests
             DeviceConsole.Output = text => { lock (output) output.Append(text).Append('\n'); };
             DeviceConsole.Input = () => input.Take();
             Constants.Current.BaseUrl = Url;
+            typeof(Constants).GetField("rsMgr", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Settings(Url));
             // A phone starts the app in a new process; this test process keeps the app's statics,
             // so the constants load again, the language is German and the shown news, the view
             // models, the hub connection and the granted permissions start empty, as they would there.
@@ -77,7 +93,7 @@ namespace WelsaNia.Tests
 
             screen = new Thread(() => DeviceStandIn.Launcher.Program.Main(new string[0])) { IsBackground = true };
             screen.Start();
-            WaitFor("=== WelcomePage");
+            WaitFor("=== ");
         }
 
         /// <summary>Everything the screen printed so far.</summary>
@@ -131,8 +147,8 @@ namespace WelsaNia.Tests
             throw new Xunit.Sdk.XunitException($"Nothing on the screen to tap or type at \"{text}\":\n{Screen}");
         }
 
-        /// <summary>Signs in on the portal's page as the seed user and waits for the main page.</summary>
-        public string SignIn(string password = Password)
+        /// <summary>Signs in on the portal's page as the seed user and waits for the main page (or the text).</summary>
+        public string SignIn(string password = Password, string text = null)
         {
             WaitFor("Anmelden");
             Tap("Anmelden");
@@ -142,7 +158,21 @@ namespace WelsaNia.Tests
             Type("Kennwort", password);
             WaitFor("Kennwort: *");
             Tap("(button) Anmelden");
-            return password == Password ? WaitFor("=== MainPage") : WaitFor("falsch");
+            return WaitFor(text ?? (password == Password ? "=== MainPage" : "falsch"));
+        }
+
+        /// <summary>An HTTP client signed in on the portal's page with a token of its own.</summary>
+        public HttpClient SignedInClient()
+        {
+            var http = new HttpClient();
+            var page = http.PostAsync(Url + "/?client=spm", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["username"] = UserName,
+                ["password"] = Password,
+            })).Result.Content.ReadAsStringAsync().Result;
+            var token = Regex.Match(page, "\"accessToken\":\"([^\"]+)\"").Groups[1].Value;
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            return http;
         }
 
         public void Dispose()
@@ -156,6 +186,16 @@ namespace WelsaNia.Tests
             catch (InvalidOperationException)
             {
             }
+        }
+
+        /// <summary>The app's settings, with this portal as the demo portal that answers the app settings before the start checks.</summary>
+        private sealed class Settings : ResourceManager
+        {
+            private readonly string url;
+
+            public Settings(string url) : base("WelsaNia.Resources.Configuration", typeof(App).Assembly) => this.url = url;
+
+            public override string GetString(string name, CultureInfo culture) => name == "DemoUrl" ? url : base.GetString(name, culture);
         }
 
         private void WaitForPortal()

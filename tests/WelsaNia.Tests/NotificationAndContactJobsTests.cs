@@ -1,8 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text.RegularExpressions;
 using System.Threading;
 using WelsaNia.Resources;
 using Xunit;
@@ -27,9 +23,15 @@ namespace WelsaNia.Tests
             user.Tap("Neues Dokument");
             Assert.Contains("Vorsorgeausweis 2026.pdf", user.WaitFor("Dokumente *"));
 
+            // A message's notification opens the thread that holds the message.
             user.Tap("(icon Notification)");
             user.WaitFor("Neue Nachricht");
-            using var portal = SignedInClient(user);
+            user.Tap("Neue Nachricht");
+            Assert.Contains("Der Einkauf ist nun verbucht", user.WaitFor("Lohnausweis 2025.pdf"));
+
+            user.Tap("(icon Notification)");
+            user.WaitFor("Alle Benachrichtigungen löschen");
+            using var portal = user.SignedInClient();
             user.Tap("Alle Benachrichtigungen löschen");
             Assert.DoesNotContain("--- popup ---", WaitUntilGone(user, "(icon Notification)"));
             Assert.Equal("[]", portal.GetStringAsync(user.Url + "/api/Notification").Result);
@@ -108,7 +110,7 @@ namespace WelsaNia.Tests
             ClosePopup(user);
 
             // The case was deleted on the portal: its error carries a trace id to report.
-            using var portal = SignedInClient(user);
+            using var portal = user.SignedInClient();
             portal.PostAsync(user.Url + "/api/BusinessCase/delete/1001", null).Result.EnsureSuccessStatusCode();
             user.Tap("(icon Notification)");
             user.WaitFor("Adressänderung offen");
@@ -130,19 +132,6 @@ namespace WelsaNia.Tests
             Constants.Current.BaseUrl = user.Url;
             user.Tap("Erneut versuchen");
             Assert.Contains("Anmelden", user.WaitFor("=== WelcomePage"));
-        }
-
-        private static HttpClient SignedInClient(AppUser user)
-        {
-            var http = new HttpClient();
-            var page = http.PostAsync(user.Url + "/?client=spm", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["username"] = AppUser.UserName,
-                ["password"] = AppUser.Password,
-            })).Result.Content.ReadAsStringAsync().Result;
-            var token = Regex.Match(page, "\"accessToken\":\"([^\"]+)\"").Groups[1].Value;
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-            return http;
         }
 
         /// <summary>Waits for the start checks to end and closes the news popup they show the first time.</summary>

@@ -11,8 +11,9 @@ using Xunit;
 namespace WelsaNia.Tests
 {
     /// <summary>
-    /// Jobs 3, 16, 17 and 21: quick login with the fingerprint, the settings wizards of the Profil
-    /// tab, the app's own settings (language, biometrics, remove account) and logging out.
+    /// Jobs 2, 3, 16, 17 and 21: two-factor sign-in, quick login with the fingerprint, the settings
+    /// wizards and pages of the Profil tab, the app's own settings (language, biometrics, remove
+    /// account) and logging out.
     /// </summary>
     public class ProfileJobsTests
     {
@@ -52,6 +53,48 @@ namespace WelsaNia.Tests
             user.Tap("Weiter");
             Assert.Contains("] anna@neu.example", user.WaitFor("Konto entfernen"));
             Assert.Contains("(toast) Die Einstellung wurde gespeichert.", user.Output.Substring(shown));
+        }
+
+        [Fact]
+        public void TwoFactorSignInSetUpInTheProfileAsksForTheCode()
+        {
+            using var user = OnProfileTab();
+
+            // The wizard's button hands the new secret to the authenticator app, whose code turns it on.
+            Tap(user, "Code einer Authenticator-App", "Einrichten");
+            user.WaitFor("Authenticator-App öffnen");
+            user.Tap("Authenticator-App öffnen");
+            var secret = Regex.Match(user.WaitFor("VIEW otpauth://totp/"), @"secret=(\w+)").Groups[1].Value;
+            Type(user, "Code*", PortalServer.Totp.Code(secret, DateTime.UtcNow));
+            user.Tap("Weiter");
+            user.WaitFor("Konto entfernen");
+
+            // The next sign-in asks for the code after the password; its page links the authenticator app.
+            user.Tap("(icon Logout)");
+            user.WaitFor("=== WelcomePage");
+            user.SignIn(AppUser.Password, "Geben Sie den Code");
+            user.Tap("(link) Authenticator-App öffnen");
+            user.WaitFor("VIEW otpauth://totp/Portal:anna.muster?secret=" + secret);
+            user.Type("Code:", "000000");
+            user.Tap("(button) Anmelden");
+            user.WaitFor("Der Code ist falsch.");
+            user.Type("Code:", PortalServer.Totp.Code(secret, DateTime.UtcNow));
+            user.Tap("(button) Anmelden");
+            user.WaitFor("=== MainPage");
+        }
+
+        [Fact]
+        public void ExternalAccessOpensThePortalsPageWhoseLinkOpensItsResource()
+        {
+            using var user = OnProfileTab();
+            Tap(user, "Geben Sie Ihrer Beraterin", "Öffnen");
+            user.WaitFor("(link) Hilfe.pdf");
+            user.Tap("(link) Hilfe.pdf");
+            user.WaitFor("Hilfe zum Vorsorgeportal");
+            Tap(user, "--- popup ---", "(icon Back)");
+            user.WaitFor("(link) Hilfe.pdf");
+            user.Tap("(icon Back)");
+            user.WaitFor("Konto entfernen");
         }
 
         [Fact]
@@ -117,6 +160,11 @@ namespace WelsaNia.Tests
             Assert.Null(StoredAccessToken());
             Assert.Equal(HttpStatusCode.Unauthorized, Portal(user, "/api/Person", first).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, Portal(user, "/api/Person", second).StatusCode);
+
+            // The portal closed the app's live connection: its push no longer reaches the start page.
+            using var portal = user.SignedInClient();
+            portal.PostAsync(user.Url + "/api/Notification/read/601", null).Result.EnsureSuccessStatusCode();
+            Thread.Sleep(3000);
             Assert.DoesNotContain("ExceptionPage", user.Output);
         }
 
@@ -137,6 +185,18 @@ namespace WelsaNia.Tests
             user.Send("y");
             user.WaitFor("=== MainPage");
             Assert.Contains("Muster AG", user.WaitFor("Muster AG"));
+
+            // A phone without a reader offers no quick login.
+            Plugin.Fingerprint.CrossFingerprint.Current.Available = false;
+            try
+            {
+                Restart(user);
+                Assert.DoesNotContain("Fingerabdruck", user.WaitFor("Hilfe anzeigen"));
+            }
+            finally
+            {
+                Plugin.Fingerprint.CrossFingerprint.Current.Available = true;
+            }
         }
 
         private static AppUser OnProfileTab()

@@ -51,14 +51,14 @@ namespace WelsaNia.Tests
             user.WaitFor("(icon TabMessages)");
             user.Tap("(icon TabMessages)");
             user.WaitFor("Frage zum Vorsorgeausweis");
-            Assert.True(Unread(user, 4, 301));
+            Assert.True(Unread(user, 4, 402));
 
             user.Tap("Frage zum Vorsorgeausweis");
             var thread = user.WaitFor("Lohnausweis 2025.pdf");
             Assert.Contains("Muster AG - Anstellung seit 01.04.2015", thread);
             Assert.Contains("Der Einkauf ist nun verbucht", thread);
             Assert.Contains("Den Lohnausweis lege ich bei.", thread);
-            Eventually(() => !Unread(user, 4, 301));
+            Eventually(() => !Unread(user, 4, 402));
 
             user.Tap("Lohnausweis 2025.pdf");
             Assert.Contains("Lohnausweis 2025.pdf", After(user.WaitFor("--- popup ---"), "--- popup ---"));
