@@ -100,14 +100,14 @@ namespace WelsaNia.Tests
             user.WaitFor("BaseUrl");
             user.Tap("Ändern");
             user.WaitFor("=== WelcomePage");
-            user.Tap("(tap area: StackLayout)");
-            user.WaitFor("BaseUrl");
             Constants.Current.BaseUrl = Unreachable;
             ProfileJobsTests.Restart(user);
             user.WaitFor("=== WelcomePage");
             CloseStartNews(user);
             user.Tap("(tap area: StackLayout)");
             Assert.Contains("(entry) " + user.Url, user.WaitFor("BaseUrl"));
+            user.Tap("Abbrechen");
+            user.WaitFor("=== WelcomePage");
         }
 
         [Fact]
