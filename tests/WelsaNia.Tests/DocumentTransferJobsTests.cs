@@ -28,7 +28,7 @@ namespace WelsaNia.Tests
 
             user.Tap("Arztzeugnis November");
             Assert.Contains("Erhalten, besten Dank.", user.WaitFor("Originaldokument"));
-            using var portal = Portal(user);
+            using var portal = user.SignedInClient();
             Assert.DoesNotContain("Dokument angenommen", portal.GetStringAsync(user.Url + "/api/Notification").Result);
 
             user.Tap("Originaldokument");
@@ -87,7 +87,7 @@ namespace WelsaNia.Tests
             Assert.Contains("Lohnausweis Dezember - Lohnausweis.pdf", list);
             Assert.Contains("Status: Übermittelt | Signatur: Ja", list);
 
-            using var portal = Portal(user);
+            using var portal = user.SignedInClient();
             var sent = Dashboard(user, portal)["DocumentTransfers"].Single(t => (string)t["SubjectText"] == "Lohnausweis Dezember");
             Assert.Equal(101, (int)sent["Subject"]["AnstID"]);
             Assert.Equal("Anna Muster, peter@example.org", (string)sent["Signees"]);
@@ -164,19 +164,6 @@ namespace WelsaNia.Tests
             Assert.True(at >= 0, $"The device does not ask \"{question}\":\n{user.Output.Substring(from)}");
             from = at + question.Length;
             user.Send(answer);
-        }
-
-        /// <summary>Signs in on the portal's page over HTTP, as another device would, and asks with the token.</summary>
-        private static HttpClient Portal(AppUser user)
-        {
-            var http = new HttpClient();
-            var page = http.PostAsync(user.Url + "/", new FormUrlEncodedContent(new[]
-            {
-                new System.Collections.Generic.KeyValuePair<string, string>("username", AppUser.UserName),
-                new System.Collections.Generic.KeyValuePair<string, string>("password", AppUser.Password),
-            })).Result.Content.ReadAsStringAsync().Result;
-            http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", Regex.Match(page, "\"accessToken\":\"([^\"]+)\"").Groups[1].Value);
-            return http;
         }
 
         private static JObject Dashboard(AppUser user, HttpClient portal) =>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -175,14 +174,7 @@ namespace WelsaNia.Tests
         /// <summary>Signs in on the portal's page for a token of its own and GETs the path with it.</summary>
         private static string Get(AppUser user, string path)
         {
-            using var http = new HttpClient();
-            var page = http.PostAsync(user.Url + "/", new FormUrlEncodedContent(new[]
-            {
-                new System.Collections.Generic.KeyValuePair<string, string>("username", AppUser.UserName),
-                new System.Collections.Generic.KeyValuePair<string, string>("password", AppUser.Password),
-            })).Result.Content.ReadAsStringAsync().Result;
-            var token = Regex.Match(page, "\"accessToken\":\"([^\"]+)\"").Groups[1].Value;
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            using var http = user.SignedInClient();
             var response = http.GetAsync(user.Url + path).Result;
             response.EnsureSuccessStatusCode();
             return response.Content.ReadAsStringAsync().Result;
