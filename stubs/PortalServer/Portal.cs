@@ -19,6 +19,8 @@ namespace PortalServer
     public class Seed
     {
         public SeedUser User { get; set; }
+        /// <summary>The address the sign-in hands to the app as the session's (baseUrl); null: none.</summary>
+        public string SessionBaseUrl { get; set; }
         public Dictionary<string, object> LayoutSettings { get; set; }
         public LayoutDescriptor Descriptor { get; set; }
         public List<StringBundle> Bundles { get; set; }

@@ -146,7 +146,8 @@ app.MapPost("/", async (HttpRequest request, HttpResponse response) =>
         portal.Sessions.Add(session);
         response.Cookies.Append("PortalSession", session, new CookieOptions { HttpOnly = true });
         var tokens = portal.IssueTokens();
-        var message = JsonConvert.SerializeObject(new { accessToken = tokens.AccessToken, refreshToken = tokens.RefreshToken });
+        var message = JsonConvert.SerializeObject(new { accessToken = tokens.AccessToken, refreshToken = tokens.RefreshToken, baseUrl = portal.Seed.SessionBaseUrl },
+            new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
         return Results.Content($"""
             <!DOCTYPE html>
             <html><head><meta charset="utf-8"><title>{WebUtility.HtmlEncode(LoginText(lang, "Andere.Login.Titel"))}</title></head>

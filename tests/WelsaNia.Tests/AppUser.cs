@@ -41,8 +41,8 @@ namespace WelsaNia.Tests
 
         public string Url { get; }
 
-        /// <param name="seed">A change to a copy of the portal's seed file, which the portal then starts from.</param>
-        public AppUser(Action<JObject> seed = null)
+        /// <param name="seed">A change to a copy of the portal's seed file (given the portal's URL), which the portal then starts from.</param>
+        public AppUser(Action<JObject, string> seed = null)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -54,7 +54,7 @@ namespace WelsaNia.Tests
             if (seed != null)
             {
                 var copy = JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(server), "seed.json")));
-                seed(copy);
+                seed(copy, Url);
                 var path = Path.GetTempFileName();
                 File.WriteAllText(path, copy.ToString());
                 arguments += $" --seed \"{path}\"";
@@ -190,14 +190,14 @@ namespace WelsaNia.Tests
             }
         }
 
-        /// <summary>The app's settings, with this portal as the demo portal that answers the app settings before the start checks.</summary>
+        /// <summary>The app's settings, with this portal as the built-in one and as the demo portal that answers the app settings before the start checks.</summary>
         private sealed class Settings : ResourceManager
         {
             private readonly string url;
 
             public Settings(string url) : base("WelsaNia.Resources.Configuration", typeof(App).Assembly) => this.url = url;
 
-            public override string GetString(string name, CultureInfo culture) => name == "DemoUrl" ? url : base.GetString(name, culture);
+            public override string GetString(string name, CultureInfo culture) => name == "DemoUrl" || name == "BaseUrl" ? url : base.GetString(name, culture);
         }
 
         private void WaitForPortal()

@@ -96,7 +96,7 @@ namespace WelsaNia.Tests
             // A saved configuration counts after a restart too, where the built-in address (here
             // one that can't be reached) would otherwise be used again.
             CloseStartNews(user);
-            user.Tap("(tap area: StackLayout)");
+            user.Tap("Konfigurationen ändern");
             user.WaitFor("BaseUrl");
             user.Tap("Ändern");
             user.WaitFor("=== WelcomePage");
@@ -104,10 +104,20 @@ namespace WelsaNia.Tests
             ProfileJobsTests.Restart(user);
             user.WaitFor("=== WelcomePage");
             CloseStartNews(user);
-            user.Tap("(tap area: StackLayout)");
+            user.Tap("Konfigurationen ändern");
             Assert.Contains("(entry) " + user.Url, user.WaitFor("BaseUrl"));
-            user.Tap("Abbrechen");
+
+            // A wrong address ends on the error page, whose way back resets the configuration.
+            user.Type("(entry) " + user.Url, Unreachable);
+            user.Tap("Ändern");
+            user.WaitFor("Der Server ist nicht erreichbar.");
+            user.Tap("Konfigurationen ändern");
+            user.WaitFor("Zurücksetzen");
+            user.Tap("Zurücksetzen");
             user.WaitFor("=== WelcomePage");
+            CloseStartNews(user);
+            Assert.Contains("Anmelden", user.Screen);
+            Assert.DoesNotContain("ExceptionPage", user.Screen);
         }
 
         [Fact]

@@ -58,7 +58,7 @@ namespace WelsaNia.Tests
         [Fact]
         public void APasswordChangeThePortalRequiresEndsOnTheMainPage()
         {
-            using var user = new AppUser(seed => seed["User"]["MustChangePassword"] = true);
+            using var user = new AppUser((seed, _) => seed["User"]["MustChangePassword"] = true);
             user.SignIn();
             user.WaitFor("Neues Kennwort wiederholen");
             Type(user, "Bisheriges", AppUser.Password, masked: true);
@@ -67,6 +67,8 @@ namespace WelsaNia.Tests
             user.Tap("Weiter");
             user.WaitFor("Übersicht *");
             Assert.True(PortalSignsIn(user, "Neu-2027x"));
+            user.Tap("Profil");
+            Assert.DoesNotContain("Neues Kennwort wiederholen", user.WaitFor("Konto entfernen"));
         }
 
         [Fact]

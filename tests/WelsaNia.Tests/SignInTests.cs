@@ -1,4 +1,5 @@
 using System;
+using WelsaNia.Resources;
 using Xamarin.Forms.RootCheck;
 using Xunit;
 
@@ -7,15 +8,16 @@ namespace WelsaNia.Tests
     /// <summary>
     /// Jobs 1, 2 and 6: the start checks offer the portal's news (or stop at a maintenance or on a
     /// rooted phone), the web sign-in reaches the main page with the dashboard's employment
-    /// (refreshed by a pull, kept when switched and a case of it is left), and a wrong password
-    /// keeps the sign-in form.
+    /// (refreshed by a pull, kept when switched and a case of it is left) on the session address the
+    /// sign-in names until the next start, and a wrong password keeps the sign-in form.
     /// </summary>
     public class SignInTests
     {
         [Fact]
         public void StartShowsNewsAndSignInReachesTheDashboard()
         {
-            using var user = new AppUser();
+            // The portal's sign-in names the address of the session: the same portal under another host.
+            using var user = new AppUser((seed, url) => seed["SessionBaseUrl"] = url.Replace("127.0.0.1", "localhost"));
             user.WaitFor("Neuigkeiten");
 
             var main = user.SignIn();
@@ -41,6 +43,22 @@ namespace WelsaNia.Tests
             user.Tap("Nein");
             StorageAndMessageJobsTests.Eventually(() => user.Screen.Contains("=== MainPage") && user.Screen.Split(today).Length == 3);
             Assert.DoesNotContain("01.12.2026", user.Screen);
+
+            // The next start, which reads the built-in address again as a new process does, drops the
+            // session: it asks to sign in instead of for the finger, on the built-in address.
+            var restart = user.Output.Length;
+            Constants.Current.BaseUrl = user.Url;
+            ProfileJobsTests.Restart(user);
+            Assert.DoesNotContain("Matching finger?", user.WaitFor("Hilfe anzeigen"));
+            Assert.Null(Xamarin.Essentials.SecureStorage.GetAsync("AccessToken").Result);
+            user.SignIn();
+            Assert.Contains($"(web page) Anmeldung <{user.Url}/?client=spm>", user.Output.Substring(restart));
+
+            // The session's calls go to its address: the sign-in page after the logout opens there.
+            user.Tap("(icon Logout)");
+            user.WaitFor("=== WelcomePage");
+            user.Tap("Anmelden");
+            user.WaitFor($"(web page) Anmeldung <{user.Url.Replace("127.0.0.1", "localhost")}/?client=spm>");
         }
 
         [Fact]
@@ -56,7 +74,7 @@ namespace WelsaNia.Tests
         [Fact]
         public void AMaintenanceStopsTheStartBeforeSignIn()
         {
-            using var user = new AppUser(seed => seed["MaintenanceWindow"]["Enabled"] = true);
+            using var user = new AppUser((seed, _) => seed["MaintenanceWindow"]["Enabled"] = true);
 
             var page = user.WaitFor("Das Portal wird zurzeit gewartet.");
             Assert.Contains("=== ExceptionPage", page);

@@ -456,6 +456,7 @@ namespace WelsaNia.ViewModel
                     // page instead of back to the list.
                     if (CurrentSettingsEditor.Type == "Andere.Einstellungen.Kennwort" && mustChangePassword)
                     {
+                        Editor = null;
                         await App.Current.SetMainPage();
                     }
                     else
