@@ -267,7 +267,7 @@ namespace WelsaNia.Tests
             new Thread(() => DeviceStandIn.Launcher.Program.Main(new string[0])) { IsBackground = true }.Start();
         }
 
-        private static string StoredAccessToken() => Xamarin.Essentials.SecureStorage.GetAsync("AccessToken").Result;
+        internal static string StoredAccessToken() => Xamarin.Essentials.SecureStorage.GetAsync("AccessToken").Result;
 
         private static HttpResponseMessage Portal(AppUser user, string path, string token = null)
         {

@@ -50,7 +50,7 @@ namespace WelsaNia.Tests
             Constants.Current.BaseUrl = user.Url;
             ProfileJobsTests.Restart(user);
             Assert.DoesNotContain("Matching finger?", user.WaitFor("Hilfe anzeigen"));
-            Assert.Null(Xamarin.Essentials.SecureStorage.GetAsync("AccessToken").Result);
+            Assert.Null(ProfileJobsTests.StoredAccessToken());
             user.SignIn();
             Assert.Contains($"(web page) Anmeldung <{user.Url}/?client=spm>", user.Output.Substring(restart));
 
