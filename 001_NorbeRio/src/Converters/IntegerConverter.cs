@@ -43,12 +43,20 @@ namespace NorbeRio.Converters
                     return true;
                 }
 
-                // ChangeType rounds fractional sources and throws OverflowException for values
-                // outside the int range, for example a long above 2147483647.
+                // ChangeType rounds fractional sources; a value outside the int range, for example
+                // a long above 2147483647, throws OverflowException and fails the parse.
                 if (ValueConverter.IsNumericType(value.GetType()))
                 {
-                    result = Convert.ChangeType(value, TypeCode.Int32);
-                    return true;
+                    try
+                    {
+                        result = Convert.ChangeType(value, TypeCode.Int32);
+                        return true;
+                    }
+                    catch (OverflowException)
+                    {
+                        result = null;
+                        return false;
+                    }
                 }
 
                 if (value is string s)
