@@ -189,10 +189,15 @@ namespace NorbeRio
 
         /// <summary>
         /// Values must be boxed doubles. A boxed int or a null makes Cast throw, and Average, Min
-        /// and Max throw on an empty group.
+        /// and Max give null on an empty group.
         /// </summary>
         private static object AggregateDouble(IEnumerable<object> values, DataField.AggregateType aggregateType)
         {
+            if (aggregateType != DataField.AggregateType.Summe && !values.Any())
+            {
+                return null;
+            }
+
             switch (aggregateType)
             {
                 case DataField.AggregateType.Durchschnitt:
@@ -214,10 +219,15 @@ namespace NorbeRio
 
         /// <summary>
         /// The average is truncated, so 1, 2 and 2 give 1. The sum is checked for overflow only if
-        /// the build enables checked arithmetic.
+        /// the build enables checked arithmetic. Average, Min and Max give null on an empty group.
         /// </summary>
         private static object AggregateInteger(IEnumerable<object> values, DataField.AggregateType aggregateType)
         {
+            if (aggregateType != DataField.AggregateType.Summe && !values.Any())
+            {
+                return null;
+            }
+
             switch (aggregateType)
             {
                 case DataField.AggregateType.Durchschnitt:
@@ -238,10 +248,15 @@ namespace NorbeRio
         }
 
         /// <summary>
-        /// Only Min and Max apply to dates; Summe and Durchschnitt give null.
+        /// Only Min and Max apply to dates; Summe and Durchschnitt give null, and so does an empty group.
         /// </summary>
         private static object AggregateDatum(IEnumerable<object> values, DataField.AggregateType aggregateType)
         {
+            if (!values.Any())
+            {
+                return null;
+            }
+
             switch (aggregateType)
             {
                 case DataField.AggregateType.Min:
