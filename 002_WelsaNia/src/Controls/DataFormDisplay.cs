@@ -1,5 +1,6 @@
 using NorbeRio;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
@@ -15,6 +16,8 @@ namespace WelsaNia.Controls
         /// are lost on the next run.
         /// </summary>
         public ObservableCollection<DataFieldDisplay> DisplayFields { get; private set; } = new ObservableCollection<DataFieldDisplay>();
+
+        private readonly Dictionary<DataField, int> shiftedRows = new Dictionary<DataField, int>();
 
 		public DataFormDisplay(DataForm dataForm)
 		{
@@ -43,6 +46,8 @@ namespace WelsaNia.Controls
         public void ProcessDisplayForm(int maxCol, Xamarin.Forms.Color? valueColor = null)
         {
             DisplayFields.Clear();
+            foreach (var kv in shiftedRows) { kv.Key.Row -= kv.Value; }
+            shiftedRows.Clear();
 
             // A null form or one with no fields leaves DisplayFields empty.
             if (DataForm == null || DataForm.Fields.Count <= 0) { return; }
@@ -60,14 +65,13 @@ namespace WelsaNia.Controls
             foreach (var g in DataForm.Fields.Where(x => x.Visible == true).Where(x => !String.IsNullOrEmpty(x.ControlGroup)).OrderBy(f => f.Row).ThenBy(f => f.Col).GroupBy(x => x.ControlGroup).ToList())
             {
                 // The header spans from the group's lowest Col to its highest Col + Width. That
-                // end value is used as the span, so it only equals the width when the group starts
-                // at column 0.
+                // end value minus the starting column is used as the span.
                 int groupColumn = g.Min(x => x.Col);
-                int groupColumnSpan = g.Max(x => x.Col + x.Width);
+                int groupColumnSpan = g.Max(x => x.Col + x.Width) - groupColumn;
                 int groupRow = g.Min(x => x.Row);
                 int groupRowSpan = 1;  //we will always treat this as one row
                 //every visible field that follows this group needs to move down one (that way we can expand and collapse groups leaving space for the fields below)
-                DataForm.Fields.Where(x => x.Visible == true && x.Row >= groupRow && x.Col >= groupColumn && x.Col < (groupColumn + groupColumnSpan)).ToList().ForEach(x => x.Row++);
+                DataForm.Fields.Where(x => x.Visible == true && x.Row >= groupRow && x.Col >= groupColumn && x.Col < (groupColumn + groupColumnSpan)).ToList().ForEach(x => { x.Row++; shiftedRows[x] = (shiftedRows.TryGetValue(x, out int s) ? s : 0) + 1; });
                 //add the groups set as IsGroup = true, and group caption attributes
                 DataFieldDisplay groupDisplayField = new DataFieldDisplay { IsGroup = true, IsGroupExpandable = g.Any(x => x.Collapsed), Field = new DataField { Type = DataField.FieldType.label, DataType = DataField.ValueType.Text, Label = g.First().ControlGroupLabel, Style = DataField.CaptionStyle.Bold, CaptionSize = DataField.FieldSize.XL, ControlGroup = g.First().ControlGroup, ControlGroupLabel = g.First().ControlGroupLabel}, DisplayCol = groupColumn, DisplayColSpan = groupColumnSpan, DisplayRow = groupRow, DisplayRowSpan = groupRowSpan, ValueColor = valueColor, CaptionColor=valueColor };
                 DisplayFields.Add(groupDisplayField);
