@@ -266,14 +266,14 @@ namespace WelsaNia.Controls
         }
 
         /// <summary>
-        /// Layout width feeds CalculatedWidth; rescaling here only happens when neither MaxHeight
-        /// nor MaxWidth is set, because otherwise the width in use does not depend on layout.
+        /// Layout width feeds CalculatedWidth; rescaling here only happens when MaxWidth is not
+        /// set, because otherwise the width in use does not depend on layout.
         /// </summary>
         protected override void OnSizeAllocated(double width, double height)
         {
             base.OnSizeAllocated(width, height);
             CalculatedWidth = Convert.ToInt32(width);
-            if (MaxHeight <= 0 && MaxWidth <= 0)
+            if (MaxWidth <= 0)
             {
                 ScaleImage();
             }
