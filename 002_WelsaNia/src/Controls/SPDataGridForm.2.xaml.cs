@@ -250,7 +250,7 @@ namespace WelsaNia.Controls
                 this.txtSearch.Text = string.Empty;
 
                 // Searchable is turned off only after the text has been cleared. Clearing the text
-                // raises TextChanged, and SearchEntry returns early when the text is empty.
+                // raises TextChanged, and SearchEntry marks every row as matching when the text is empty.
                 this.DataGrid.Searchable = false;
                 this.DataGrid.ResetSearchColumns();
             }
@@ -271,8 +271,8 @@ namespace WelsaNia.Controls
         /// </summary>
         public void SearchEntry()
         {
-            // An empty search text leaves every row's ContainsSearchString as it is. Clearing the
-            // box does not mark rows as matching again; it only stops further filtering.
+            // An empty search text marks every row as matching again, so clearing the box
+            // shows all rows.
             if (!string.IsNullOrEmpty(this.txtSearch.Text) && this.DataGrid.Searchable)
             {
                 this.txtSearch.FontSize = Constants.Current.FontSize_Small;
@@ -281,13 +281,9 @@ namespace WelsaNia.Controls
                 {
                     foreach (DataGridRow item2 in item.Rows)
                     {
-                        // A row with any null cell is skipped, so its ContainsSearchString keeps
-                        // whatever value it had before. Without this check, Value.ToString() would
-                        // throw on the null cell.
-                        if (item2.DataGridCells.Any(s => s.Value == null))
-                        {
-                        }
-                        else if (item2.DataGridCells.Any(s => s.Value.ToString().ToLower().Contains(this.txtSearch.Text.ToLower())))
+                        // Null cells are ignored when matching, because Value.ToString() would
+                        // throw on them.
+                        if (item2.DataGridCells.Any(s => s.Value != null && s.Value.ToString().ToLower().Contains(this.txtSearch.Text.ToLower())))
                         {
                             item2.ContainsSearchString = true;
                         }
@@ -295,6 +291,16 @@ namespace WelsaNia.Controls
                         {
                             item2.ContainsSearchString = false;
                         }
+                    }
+                }
+            }
+            else if (string.IsNullOrEmpty(this.txtSearch.Text))
+            {
+                foreach (DataGridRowGroup item in this.DataGrid.RowGroups)
+                {
+                    foreach (DataGridRow item2 in item.Rows)
+                    {
+                        item2.ContainsSearchString = true;
                     }
                 }
             }
