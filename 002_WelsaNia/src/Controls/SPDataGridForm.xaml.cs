@@ -143,23 +143,32 @@ namespace WelsaNia.Controls
 
             // Phones use 4 columns in portrait and 8 in landscape. Other devices use 8 and 12.
             // Setting ColumnCount rebuilds the grid.
-            DeviceDisplay.MainDisplayInfoChanged += (object o, DisplayInfoChangedEventArgs e) =>
+            var weakSelf = new WeakReference<SPDataGridForm>(this);
+            EventHandler<DisplayInfoChangedEventArgs> handler = null;
+            handler = (object o, DisplayInfoChangedEventArgs e) =>
             {
+                if (!weakSelf.TryGetTarget(out var self))
+                {
+                    DeviceDisplay.MainDisplayInfoChanged -= handler;
+                    return;
+                }
+
                 if (Device.Idiom == TargetIdiom.Phone)
                 {
                     if (e.DisplayInfo.Orientation == DisplayOrientation.Portrait)
-                        ColumnCount = 4;
+                        self.ColumnCount = 4;
                     else
-                        ColumnCount = 8;
+                        self.ColumnCount = 8;
                 }
                 else
                 {
                     if (e.DisplayInfo.Orientation == DisplayOrientation.Portrait)
-                        ColumnCount = 8;
+                        self.ColumnCount = 8;
                     else
-                        ColumnCount = 12;
+                        self.ColumnCount = 12;
                 }
             };
+            DeviceDisplay.MainDisplayInfoChanged += handler;
         }
 
         /// <summary>
@@ -183,7 +192,7 @@ namespace WelsaNia.Controls
 
             // Column widths are measured from the row groups and column definitions, so this step
             // must run after the three loads above.
-            if (Scrollable)
+            if (Scrollable && DataGridColumns != null)
                 MeasureColumnsWidth();
         }
 
@@ -326,8 +335,8 @@ namespace WelsaNia.Controls
                     {
                         foreach (var row in rowGroup.Rows)
                         {
-                            if (row.Fields[DataGrid.Columns.IndexOf(column.Column)].DisplayValue.Length > longestColumnText.Length)
-                                longestColumnText = row.Fields[DataGrid.Columns.IndexOf(column.Column)].DisplayValue;
+                            if (row.Fields[index].DisplayValue.Length > longestColumnText.Length)
+                                longestColumnText = row.Fields[index].DisplayValue;
                         }
                     }
 
@@ -445,9 +454,9 @@ namespace WelsaNia.Controls
                 // Asc and Desc compare the raw Value, not the display text. Default orders rows by
                 // DefaultRowIndex.
                 if (column.Sort == SPDataGridColumn.SortMode.Asc)
-                    sortGroup = group.Rows.OrderBy(x => x.Fields[column.ColumnIndex].Value).Select(x => x);
+                    sortGroup = group.Rows.OrderBy(x => x.Fields[DataGridColumns.IndexOf(column)].Value).Select(x => x);
                 else if (column.Sort == SPDataGridColumn.SortMode.Desc)
-                    sortGroup = group.Rows.OrderByDescending(x => x.Fields[column.ColumnIndex].Value).Select(x => x);
+                    sortGroup = group.Rows.OrderByDescending(x => x.Fields[DataGridColumns.IndexOf(column)].Value).Select(x => x);
                 else
                     sortGroup = group.Rows.OrderBy(x => x.DefaultRowIndex).Select(x => x);
 
