@@ -90,7 +90,7 @@ namespace WelsaNia.Controls
 					// created.
 					for (int row = 0; row <= this.DataFormDisplay.DisplayFields.Max(x => x.DisplayRow + x.DisplayRowSpan - 1); row++)
 					{
-						if (this.DataFormDisplay.DisplayFields.Any(x => x.DisplayRow >= row && (x.DisplayRow + x.DisplayRowSpan - 1) <= row))
+						if (this.DataFormDisplay.DisplayFields.Any(x => x.DisplayRow <= row && (x.DisplayRow + x.DisplayRowSpan - 1) >= row))
 							this.RowDefinitionCollection.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
 						else
 							this.RowDefinitionCollection.Add(new RowDefinition { Height = new GridLength(this.EmptyRowHeight, GridUnitType.Absolute) });
