@@ -85,14 +85,15 @@ namespace WelsaNia.Controls
                 return;
 
             // If any of these holds, the change is applied at once: -1 clears the height request
-            // so the content takes its natural size, and only the control's visibility follows
-            // expand.
+            // so the content takes its natural size, the control's own one is cleared on expand,
+            // and its visibility follows expand.
             if (!Expandable || Expanded != expand || AnimationDuration == 0 || !animated)
             {
                 Content.HeightRequest = -1;
                 Content.Opacity = 1;
                 if (expand)
                 {
+                    HeightRequest = -1;
                     IsVisible = true;
                     return;
                 }
@@ -117,7 +118,7 @@ namespace WelsaNia.Controls
                 // The target height is the content's measured height within the control's current
                 // size, margins included.
                 var height = Content.Measure(Width, Height, MeasureFlags.IncludeMargins).Request.Height;
-                new Animation(v => HeightRequest = v, Height, height).Commit(this, "Expand", rate: 16, length: (uint)this.AnimationDuration, easing: AnimationEasing);
+                new Animation(v => HeightRequest = v, Height, height).Commit(this, $"Expand.{Id}", rate: 16, length: (uint)this.AnimationDuration, easing: AnimationEasing);
             }
             else
             {
