@@ -136,7 +136,8 @@ namespace WelsaNia.Controls
                     // Once a second item arrives, the single existing item is moved to row 0, and
                     // the next item goes into row 1.
                     var gridItem = _lastGridItem.Children.Where(x => x.ClassId == "ItemLayout").FirstOrDefault();
-                    _lastGridItem.Children.Add(gridItem, 0, 0);
+                    if (gridItem != null)
+                        _lastGridItem.Children.Add(gridItem, 0, 0);
                     _rowIndex = 1;
                 }
                 var itemLayout = GetItemLayout(item);
