@@ -202,7 +202,11 @@ namespace WelsaNia.Controls
 
             if (e.PropertyName == "Source")
             {
-                CurrentUrl = await EvaluateJavascript("window.location.href;");
+                try
+                {
+                    CurrentUrl = await EvaluateJavascript("window.location.href;");
+                }
+                catch { }
             }
         }
 
