@@ -7,7 +7,7 @@ namespace WelsaNia.Converter
 {
     /// <summary>
     /// Colours a toggle button from two bound values: values[0] and values[1] are compared with
-    /// object ==, and parameter selects "BackgroundColor" or "TextColor".
+    /// object.Equals, and parameter selects "BackgroundColor" or "TextColor".
     /// </summary>
     public class ToggleButtonConverter : IMultiValueConverter
     {
@@ -25,9 +25,9 @@ namespace WelsaNia.Converter
                         case "BackgroundColor":
                             // Equal values give the dark background; otherwise the normal
                             // background.
-                            return boolean == outInt ? Color.FromHex(Constants.Current.DarkColor) : Color.FromHex(Constants.Current.BackgroundColor);
+                            return Equals(boolean, outInt) ? Color.FromHex(Constants.Current.DarkColor) : Color.FromHex(Constants.Current.BackgroundColor);
                         case "TextColor":
-                            return boolean == outInt ? Color.FromHex(Constants.Current.TextColorLight) : Color.FromHex(Constants.Current.TextColorDark);
+                            return Equals(boolean, outInt) ? Color.FromHex(Constants.Current.TextColorLight) : Color.FromHex(Constants.Current.TextColorDark);
                         default:
                             break;
                     }
