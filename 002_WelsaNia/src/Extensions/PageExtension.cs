@@ -38,9 +38,9 @@ namespace WelsaNia.Extensions
         {
             if (page.GetType() == typeof(NavigationPage))
             {
-                // Every modal entry is cast to NavigationPage here, so a modal page of any other
-                // type throws an InvalidCastException.
-                return page.Navigation.ModalStack.Any(p => ((NavigationPage)p).CurrentPage.Equals(page));
+                // Only modal entries that are NavigationPages are checked here; a modal page of any
+                // other type does not match.
+                return page.Navigation.ModalStack.Any(p => p is NavigationPage np && np.CurrentPage.Equals(page));
             }
             return page.Navigation.ModalStack.Any(p => p.Equals(page));
         }
@@ -49,9 +49,9 @@ namespace WelsaNia.Extensions
         {
             if (page.GetType() == typeof(NavigationPage))
             {
-                // Every stack entry is cast to NavigationPage here, so any other page type on the
-                // stack throws an InvalidCastException.
-                return page.Navigation.NavigationStack.Any(p => ((NavigationPage)p).CurrentPage.Equals(page));
+                // Only stack entries that are NavigationPages are checked here; any other page type
+                // on the stack does not match.
+                return page.Navigation.NavigationStack.Any(p => p is NavigationPage np && np.CurrentPage.Equals(page));
             }
             return page.Navigation.NavigationStack.Any(p => p.Equals(page));
         }
