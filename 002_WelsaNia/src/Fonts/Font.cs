@@ -133,6 +133,7 @@ namespace WelsaNia.Fonts
 				case IconFontCode.SortUp:
 				case IconFontCode.SortDown:
 				case IconFontCode.FileDownload:
+				case IconFontCode.File:
 
 				case IconFontCode.Expanded:
 				case IconFontCode.Collapsed:
