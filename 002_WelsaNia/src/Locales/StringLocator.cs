@@ -86,7 +86,7 @@ namespace WelsaNia.Locales
 					&& Constants.Current.SupportedLanguages.Length > 0 
 					&& !Constants.Current.SupportedLanguages.Contains(_sprache))
 				{
-						_sprache = Constants.Current.DefaultLanguage;
+						_sprache = string.IsNullOrEmpty(Constants.Current.DefaultLanguage) ? "D" : Constants.Current.DefaultLanguage;
 				}
 
 				return _sprache.ToUpper();
