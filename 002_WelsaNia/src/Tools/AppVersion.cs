@@ -76,7 +76,7 @@ namespace WelsaNia.Tools
                     {
                         return task.Result;
                     }
-                    else if (task.IsCanceled)
+                    else
                     {
                         getVersionTimeout = System.DateTime.Now;
                     }
