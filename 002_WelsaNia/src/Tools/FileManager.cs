@@ -214,27 +214,29 @@ namespace WelsaNia.Tools
 
             float left = 0;
             float top = 0;
-            // This branch compares the height with the page width. An image smaller than the page
-            // is centered at its natural size. A side larger than the page gives a negative offset
-            // and gets cut off.
-            if (imgwidth < width || imgheight < width)
+            // An image that fits on the page is centered at its natural size.
+            if (imgwidth <= width && imgheight <= height)
             {
                 top = (height - imgheight) / 2;
                 left = (width - imgwidth) / 2;
             }
             else if (imgheight > imgwidth)
             {
-                // Scales the image so its height fills the page, e.g. 1000x2000 on a page about
-                // 842 high gives roughly 421x842, centered horizontally.
-                imgwidth = imgwidth * Math.Min(imgheight, height) / Math.Max(imgheight, height);
-                imgheight = height;
+                // Scales the image to fit within the page, e.g. 1000x2000 on a page about
+                // 595x842 gives roughly 421x842, centered on the page.
+                float scale = Math.Min(height / imgheight, width / imgwidth);
+                imgwidth = imgwidth * scale;
+                imgheight = imgheight * scale;
                 left += (width - imgwidth) / 2;
+                top += (height - imgheight) / 2;
             }
             else
             {
-                // Scales the image so its width fills the page, then centers it vertically.
-                imgheight = imgheight * Math.Min(imgwidth, width) / Math.Max(imgwidth, width);
-                imgwidth = width;
+                // Scales the image to fit within the page, then centers it.
+                float scale = Math.Min(width / imgwidth, height / imgheight);
+                imgheight = imgheight * scale;
+                imgwidth = imgwidth * scale;
+                left += (width - imgwidth) / 2;
                 top += (height - imgheight) / 2;
             }
             graphics.DrawImage(pdfImage, left, top, imgwidth, imgheight);
