@@ -52,7 +52,7 @@ namespace WelsaNia.Tools
                             // A PDF popup's viewer and its input stream are released on close,
                             // because Show creates a new viewer and MemoryStream for every PDF
                             // item.
-                            if (CurrentPopupItem.Type == PopupType.PDF && CurrentPopupItem.View is PdfViewer pdfView) {
+                            if (CurrentPopupItem?.Type == PopupType.PDF && CurrentPopupItem.View is PdfViewer pdfView) {
                                 if (pdfView?.PdfViewerControl != null) {
                                     pdfView.PdfViewerControl.Unload();
                                     if (pdfView.InputFileStream != null) {
@@ -61,12 +61,12 @@ namespace WelsaNia.Tools
                                 }
                             }
 
-                            // While items remain queued, the close is cancelled and the next item
-                            // is shown in the same layout. The popup only really closes once the
-                            // queue is empty.
-                            if (Popups.Count > 0) {
-                                // Cleared before Show so that a Show that does nothing (suspended,
-                                // or no layout) leaves no stale current item.
+                            // While items remain queued and popups are not suspended, the close
+                            // is cancelled and the next item is shown in the same layout. The
+                            // popup only really closes once the queue is empty or suspended.
+                            if (Popups.Count > 0 && !isSuspended) {
+                                // Cleared before Show so that a Show that does nothing (no layout)
+                                // leaves no stale current item.
                                 CurrentPopupItem = null;
                                 Show();
                                 e.Cancel = true;
