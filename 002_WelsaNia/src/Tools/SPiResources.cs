@@ -64,11 +64,16 @@ namespace WelsaNia.Tools
         }
 
         /// <summary>
-        /// async void with no catch: an exception here is not observed by the caller.
+        /// async void: an exception here is not observed by the caller, so it is caught and tracked here.
         /// </summary>
         public static async void LoadResourceFile(Guid fileId) {
-            FileContent file = await WebClient.Current.ResourceService.GetResourceFileContent(fileId);
-            await FileManager.OpenFile(file.Contents, file.FileName);
+            try {
+                FileContent file = await WebClient.Current.ResourceService.GetResourceFileContent(fileId);
+                await FileManager.OpenFile(file.Contents, file.FileName);
+            }
+            catch (Exception ex) {
+                Crashes.TrackError(ex);
+            }
         }
     }
 }
