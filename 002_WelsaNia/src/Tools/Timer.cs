@@ -9,10 +9,10 @@ namespace WelsaNia.Tools
         private readonly TimeSpan _timeSpan;
         private readonly Action _callback;
         /// <summary>
-        /// Static, so all Timer instances share one token source. Creating or stopping any timer
-        /// affects the others.
+        /// Per instance, so each Timer has its own token source. Creating or stopping one timer
+        /// does not affect the others.
         /// </summary>
-        private static CancellationTokenSource _cancellationTokenSource;
+        private CancellationTokenSource _cancellationTokenSource;
 
         public Timer(TimeSpan timeSpan, Action callback)
         {
