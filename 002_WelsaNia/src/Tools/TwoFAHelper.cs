@@ -62,7 +62,11 @@ namespace WelsaNia.Tools
 
         private static string GetSecretFromUrl(string url)
         {
-            var uri = new Uri(url);
+            if (!Uri.TryCreate(url, UriKind.Absolute, out var uri))
+            {
+                return null;
+            }
+
             if (uri.PathAndQuery.ToLower().Contains("secret="))
             {
                 var queryParameters = uri.Query.Substring(uri.Query.IndexOf('?') + 1).Split('&');
