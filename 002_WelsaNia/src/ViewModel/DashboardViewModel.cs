@@ -323,6 +323,12 @@ namespace WelsaNia.ViewModel
             await LoadAnstellung(anstId);
         }
 
+        private async Task LoadAnstellungenAndNews(int anstId)
+        {
+            await LoadAnstellungen(anstId);
+            await LoadNews();
+        }
+
         public async Task LoadReport(ReportForm reportForm)
         {
             if (reportForm.IsInputNeeded)
@@ -356,18 +362,23 @@ namespace WelsaNia.ViewModel
             int anstellungId = anstellung != null ? anstellung.AnstID : -1;
             IsRefreshing = true;
             anstellung = null;
-            anstellungen = null; 
+            anstellungen = new List<Anstellung>(); 
 
-            // The tasks run in parallel; LoadAnstellung also reloads news for the selected id, so
-            // the news may be set twice.
-            await Task.WhenAll(new List<Task> {
-                App.Current.LoadUserInfo(),
-                App.StringLocatorAccessor.Initialize(),
-                LoadAnstellungen(anstellungId),
-                LoadNews(),
-                App.Current.RefreshNotifications(),
-            });
-            IsRefreshing = false;
+            // The tasks run in parallel; the news are loaded again after the employments, so the
+            // last news set are those of the selected employment.
+            try
+            {
+                await Task.WhenAll(new List<Task> {
+                    App.Current.LoadUserInfo(),
+                    App.StringLocatorAccessor.Initialize(),
+                    LoadAnstellungenAndNews(anstellungId),
+                    App.Current.RefreshNotifications(),
+                });
+            }
+            finally
+            {
+                IsRefreshing = false;
+            }
 
             // Popups are shown only after refreshing finishes, using the freshly loaded news minus
             // those already shown.
