@@ -268,10 +268,10 @@ namespace WelsaNia.ViewModel
 
                 if (notification != null)
                 {
-                    // Blocks the calling thread until the server call, the notification refresh
-                    // and the dashboard reload complete. Any failure is swallowed, so the
+                    // Starts the server call, the notification refresh and the dashboard reload
+                    // without blocking the calling thread. Any failure is swallowed, so the
                     // notification may stay unread.
-                    Task.Run(async () =>
+                    _ = ((System.Func<Task>)(async () =>
                     {
                         try
                         {
@@ -285,7 +285,7 @@ namespace WelsaNia.ViewModel
                         catch
                         {
                         }
-                    }).Wait();
+                    }))();
                 }
             }
         }
