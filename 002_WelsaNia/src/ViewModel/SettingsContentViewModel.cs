@@ -138,6 +138,10 @@ namespace WelsaNia.ViewModel
             // Runs after the merge so the local entries are added or refreshed even when the
             // server returned null. Biometric goes in at 0 before language goes in at 0, which
             // leaves language first and biometric second on a fresh list.
+            if (Editors == null)
+            {
+                Editors = new ObservableCollection<MobileSettingsEditor>();
+            }
             await AddBimoetricAllowedEditor();
             AddLanguageEditor();
 
