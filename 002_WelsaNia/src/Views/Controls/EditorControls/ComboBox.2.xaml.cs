@@ -37,7 +37,7 @@ namespace WelsaNia.Views.Controls.EditorControls
                     {
                         try
                         {
-                            if (obj1?.GetType() == value.GetType() && obj1 == value)
+                            if (obj1?.GetType() == value.GetType() && object.Equals(obj1, value))
                             {
                                 SelectedItem = (dynamic)obj1;
                                 break;
