@@ -136,7 +136,7 @@ namespace WelsaNia.Views.Controls.EditorControls
                     {
                         // Value uses ValueMember in the same way Text uses DisplayMember, but it
                         // has no fallback to the item itself.
-                        return o?.GetType().GetProperty(ValueMember).GetValue(o, null);
+                        return ValueMember is null ? null : o?.GetType().GetProperty(ValueMember)?.GetValue(o, null);
                     }
                 }
                 return null;
