@@ -50,6 +50,8 @@ namespace WelsaNia.Tests
             var file = Path.Combine(Path.GetTempPath(), "WelsaNia.Tests." + Guid.NewGuid().ToString("N"), "Lohnausweis.pdf");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "%PDF-1.4\n1 0 obj <<>> endobj\ntrailer <<>>\n%%EOF\n");
+            var word = Path.ChangeExtension(file, ".docx");
+            File.WriteAllText(word, "PK Lohnausweis");
             using var user = OpenDocumentTransfer();
             user.WaitFor("Arztzeugnis November");
             user.Tap("Dokument senden");
@@ -70,6 +72,14 @@ namespace WelsaNia.Tests
             int asked = user.Output.Length;
             user.Tap("(icon Attachment)");
             Answer(user, ref asked, "(permission)", "y");
+            user.WaitFor("Datei hinzufügen");
+            // A Word document is attached as it is; only an image is turned into a PDF.
+            user.Send($"tap {After(user, "Datei hinzufügen", "Datei")}");
+            Answer(user, ref asked, "(pick a file)", word);
+            user.WaitFor("Lohnausweis.docx");
+            user.Send($"tap {After(user, "Lohnausweis.docx", "(icon Delete)")}");
+            user.WaitFor("(icon Attachment)");
+            user.Tap("(icon Attachment)");
             user.WaitFor("Datei hinzufügen");
             user.Send($"tap {After(user, "Datei hinzufügen", "Datei")}");
             Answer(user, ref asked, "(pick a file)", file);

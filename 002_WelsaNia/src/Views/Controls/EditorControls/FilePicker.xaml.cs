@@ -26,8 +26,8 @@ namespace WelsaNia.Views.Controls.EditorControls
     public partial class FilePicker : StackLayout, IEditorControl
     {
         /// <summary>
-        /// Android filter list as MIME types separated by '|'; split and cut down to extensions
-        /// when the picker opens.
+        /// Android filter list as MIME types separated by '|'; the picker is given the matching
+        /// extensions.
         /// </summary>
         private const string allowedFileTypesAndroid = "application/pdf|application/vnd.openxmlformats-officedocument.wordprocessingml.document|application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
         /// <summary>
@@ -512,10 +512,9 @@ namespace WelsaNia.Views.Controls.EditorControls
             float currentX = 0;
             float currentY = 0;
 
-            // When either image dimension is under the page width, the image is drawn at its own
-            // size and centred; otherwise it is scaled to fill the page height (tall image) or
-            // width (wide image) and centred on the other axis.
-            if (actual_Width < imageWidth || actual_Height < imageWidth)
+            // When the image fits on the page, it is drawn at its own size and centred; otherwise
+            // it is scaled down, keeping its aspect ratio, until both dimensions fit, and centred.
+            if (actual_Width <= imageWidth && actual_Height <= imageHeight)
             {
                 currentY = (imageHeight - actual_Height) / 2;
                 currentX = (imageWidth - actual_Width) / 2;
@@ -525,20 +524,11 @@ namespace WelsaNia.Views.Controls.EditorControls
             {
                 // On a portrait A4 page of 595 by 842 points, a 1000 by 2000 image becomes 421 by
                 // 842 (1000 * 842 / 2000) and is drawn at x = (595 - 421) / 2 = 87.
-                if (actual_Height > actual_Width)
-                {
-                    // Min over Max gives the shrink ratio whichever of image or page is larger, so
-                    // the aspect ratio is kept.
-                    actual_Width = actual_Width * Math.Min(actual_Height, imageHeight) / Math.Max(actual_Height, imageHeight);
-                    actual_Height = imageHeight;
-                    currentX += (imageWidth - actual_Width) / 2;
-                }
-                else
-                {
-                    actual_Height = actual_Height * Math.Min(actual_Width, imageWidth) / Math.Max(actual_Width, imageWidth);
-                    actual_Width = imageWidth;
-                    currentY += (imageHeight - actual_Height) / 2;
-                }
+                float scale = Math.Min(imageWidth / actual_Width, imageHeight / actual_Height);
+                actual_Width = actual_Width * scale;
+                actual_Height = actual_Height * scale;
+                currentX += (imageWidth - actual_Width) / 2;
+                currentY += (imageHeight - actual_Height) / 2;
             }
 
             graphics.DrawImage(pdfImage, currentX, currentY, actual_Width, actual_Height);
@@ -596,7 +586,7 @@ namespace WelsaNia.Views.Controls.EditorControls
                             // Extensions are the text after the last '.' of each entry:
                             // "com.adobe.pdf" gives "pdf", and an entry with no '.' is kept whole
                             // because LastIndexOf returns -1.
-                            new MaterialFilePickerDialog(allowedExtensions: Device.RuntimePlatform == Device.Android ? allowedFileTypesAndroid.Split('|').Select(e => e.Substring(e.LastIndexOf('.') + 1)).ToArray() : allowedFileTypesiOS.Split('|').Select(e => e.Substring(e.LastIndexOf('.') + 1)).ToArray())
+                            new MaterialFilePickerDialog(allowedExtensions: Device.RuntimePlatform == Device.Android ? "pdf|docx|xlsx".Split('|') : allowedFileTypesiOS.Split('|').Select(e => e.Substring(e.LastIndexOf('.') + 1)).ToArray())
                                 .Show((path) =>
                                 {
                                     if (path == null)
@@ -640,9 +630,9 @@ namespace WelsaNia.Views.Controls.EditorControls
                                     file = new FileData(path: path, name: name[name.Length - 1]);
                                     if (file != null)
                                     {
-                                        // PDFs are stored as they are; every other type goes
-                                        // through ImageToPDF and gets a ".pdf" name.
-                                        if (file.ContentType == "application/pdf")
+                                        // Images go through ImageToPDF and get a ".pdf" name;
+                                        // every other type is stored as it is.
+                                        if (file.ContentType == null || !file.ContentType.StartsWith("image/"))
                                         {
                                             File = new DataFieldFile
                                             {
@@ -815,10 +805,20 @@ namespace WelsaNia.Views.Controls.EditorControls
                     if (File.StorageFileId.HasValue)
                     {
                         UserDialogs.Instance.ShowLoading(StringLocator.Current.T("Andere.Mobile.Dialog.Warten"), MaskType.Clear);
-                        NorbeRio.FileContent content = await Web.WebClient.Current.BusinessCaseService.GetFormFile(WizardId.Value, File.StorageFileId.Value);
+                        try
+                        {
+                            NorbeRio.FileContent content = await Web.WebClient.Current.BusinessCaseService.GetFormFile(WizardId.Value, File.StorageFileId.Value);
 
-                        await Tools.FileManager.OpenFile(content.Contents, File.Name);
-                        UserDialogs.Instance.HideLoading();
+                            await Tools.FileManager.OpenFile(content.Contents, File.Name);
+                        }
+                        catch (Exception ex)
+                        {
+                            Crashes.TrackError(ex);
+                        }
+                        finally
+                        {
+                            UserDialogs.Instance.HideLoading();
+                        }
                     }
                 }
             }
