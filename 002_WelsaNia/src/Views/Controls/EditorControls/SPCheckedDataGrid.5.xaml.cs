@@ -129,11 +129,10 @@ namespace WelsaNia.Views.Controls.EditorControls
     }
 
     /// <summary>
-    /// This class raises PropertyChanged but does not declare INotifyPropertyChanged, so
-    /// Xamarin.Forms bindings will not pick these events up on their own; something has to
-    /// subscribe to the event directly.
+    /// This class raises PropertyChanged and declares INotifyPropertyChanged, so
+    /// Xamarin.Forms bindings pick these events up on their own.
     /// </summary>
-    public class SPCheckedDataGridRow
+    public class SPCheckedDataGridRow : INotifyPropertyChanged
     {
         NorbeRio.CheckedDataGrid grid;
         NorbeRio.CheckedDataGridRow row;
