@@ -150,7 +150,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 				{
 					// An empty string or a flag count that differs from the row count leaves the
 					// current check states unchanged. A non-string value is ignored the same way.
-					if (!string.IsNullOrEmpty(val) && val.Split(';').Length == editor.DataGridRows.Count)
+					if (!string.IsNullOrEmpty(val) && editor.DataGridRows != null && val.Split(';').Length == editor.DataGridRows.Count)
 					{
 						string[] values = val.Split(';');
 						for (int i = 0; i < editor.DataGridRows.Count; i++)
@@ -221,6 +221,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 		private void LoadDataGridColumns()
 		{
 			DataGridColumns = null;
+			IsCheckBoxColumnVisible = false;
 			if (DataGrid == null) return;
 			List<SPCheckedDataGridColumn> columns = new();
 			int columnIndex = 0;
@@ -252,8 +253,10 @@ namespace WelsaNia.Views.Controls.EditorControls
 		}
 		private void LoadGridRows()
 		{
+			DataGridRows = null;
+			if (DataGrid == null) return;
 			List<SPCheckedDataGridRow> rows = new();
-			string val = Value as string;
+			string val = GetValue(ValueProperty) as string;
 			// Stored flags are only applied when their count equals the number of rows. A missing
 			// or mismatched string leaves every row unchecked.
 			string[] values = !string.IsNullOrEmpty(val) && val.Split(';').Length == DataGrid.Rows.Count ? val.Split(';') : null;
@@ -327,7 +330,7 @@ namespace WelsaNia.Views.Controls.EditorControls
 			}
 			GridHeaderRowDefinitions = gridHeaderRowDefinitions;
 			RowDefinitionCollection gridRowDefinitions = new();
-			for (int i = 0; i < DataGrid.Rows.Count; i++)
+			for (int i = 0; i < (DataGrid?.Rows.Count ?? 0); i++)
 			{
 				gridRowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
 			}
