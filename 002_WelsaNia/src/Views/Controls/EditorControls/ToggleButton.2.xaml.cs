@@ -26,9 +26,8 @@ namespace WelsaNia.Views.Controls.EditorControls
                 {
                     try
                     {
-                        // An item of the same type as the value is matched by the dynamic ==
-                        // operator.
-                        if (item?.GetType() == value.GetType() && item == value)
+                        // An item of the same type as the value is matched by value equality.
+                        if (item?.GetType() == value.GetType() && object.Equals(item, value))
                         {
                             SelectedItem = item;
                             break;
