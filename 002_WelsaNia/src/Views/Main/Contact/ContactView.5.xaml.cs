@@ -100,11 +100,13 @@ namespace WelsaNia.Views.Main.Contact
             details.Children.Add(subtitle, 0, 1);
 
             var email = CreateTappableLabel(Mail_Click);
+            email.SetBinding(SPMLabel.ValueProperty, "Email");
             email.SetBinding(SPMLabel.TextProperty, "Email");
             email.SetBinding(Label.FontSizeProperty, new Binding("FontSize_Normal", source: Constants.Current));
             details.Children.Add(email, 0, 2);
 
             var phone = CreateTappableLabel(Phone_Click);
+            phone.SetBinding(SPMLabel.ValueProperty, "Phone");
             phone.SetBinding(SPMLabel.TextProperty, "Phone");
             phone.SetBinding(Label.FontSizeProperty, new Binding("FontSize_Normal", source: Constants.Current));
             details.Children.Add(phone, 0, 3);
