@@ -13,13 +13,14 @@ namespace WelsaNia.Views.Main.Contact
     {
         private async void Link_Click(object sender, EventArgs e)
         {
-            // Checks Link1, then Link2, then Link3, and opens only the first one that has display
-            // text and is clickable. If none qualifies, nothing happens.
-            if (!string.IsNullOrEmpty((BindingContext as Models.Responsible).Link1.Display) && (BindingContext as Models.Responsible).Link1.IsClickable)
+            // Checks Link1, then Link2, then Link3, and opens the one whose URL matches the tapped
+            // label, if it has display text and is clickable. If none qualifies, nothing happens.
+            var tappedValue = (sender as BindableObject)?.GetValue(SPMLabel.ValueProperty);
+            if (!string.IsNullOrEmpty((BindingContext as Models.Responsible).Link1.Display) && (BindingContext as Models.Responsible).Link1.IsClickable && object.Equals((BindingContext as Models.Responsible).Link1.Url, tappedValue))
                 await Helpers.OpenUrl((BindingContext as Models.Responsible).Link1.Url);
-            else if (!string.IsNullOrEmpty((BindingContext as Models.Responsible).Link2.Display) && (BindingContext as Models.Responsible).Link2.IsClickable)
+            else if (!string.IsNullOrEmpty((BindingContext as Models.Responsible).Link2.Display) && (BindingContext as Models.Responsible).Link2.IsClickable && object.Equals((BindingContext as Models.Responsible).Link2.Url, tappedValue))
                 await Helpers.OpenUrl((BindingContext as Models.Responsible).Link2.Url);
-            else if (!string.IsNullOrEmpty((BindingContext as Models.Responsible).Link3.Display) && (BindingContext as Models.Responsible).Link3.IsClickable)
+            else if (!string.IsNullOrEmpty((BindingContext as Models.Responsible).Link3.Display) && (BindingContext as Models.Responsible).Link3.IsClickable && object.Equals((BindingContext as Models.Responsible).Link3.Url, tappedValue))
                 await Helpers.OpenUrl((BindingContext as Models.Responsible).Link3.Url);
         }
 
@@ -27,7 +28,7 @@ namespace WelsaNia.Views.Main.Contact
         {
             // Assumes BindingContext is a Responsible. Any other context makes the cast null and
             // throws here.
-            await Xamarin.Essentials.Email.ComposeAsync((BindingContext as Models.Responsible).Email, null);
+            await Xamarin.Essentials.Email.ComposeAsync(null, null, (BindingContext as Models.Responsible).Email);
         }
 
         private async void Phone_Click(object sender, EventArgs e)
@@ -134,7 +135,7 @@ namespace WelsaNia.Views.Main.Contact
             // list shows only when PostBox.Contacts has more than one entry. The parameter "1" is
             // the count it must exceed.
             subjectsSection.SetBinding(VisualElement.IsVisibleProperty, new Binding(
-                "BindingContext.PostBox.Contacts",
+                "PostBox.Contacts",
                 converter: (IValueConverter)LookupResource("ListCountIsMore"),
                 converterParameter: "1",
                 source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ContactView))));
