@@ -35,17 +35,16 @@ namespace WelsaNia.Views.Main.Dashboard
 			AnstellungIsLoading = true;
 			AnstellungenView.Expanded = false;
 			var anstID = anstellung.AnstID;
-			// The Task returned by StartNew with an async lambda completes at the lambda's first
-			// await, so the click handler resumes before LoadAnstellung finishes;
-			// AnstellungIsLoading, not this await, marks completion.
-			await Task.Factory.StartNew(async () =>
+			// The load runs on the main thread and this await completes when LoadAnstellung finishes;
+			// AnstellungIsLoading marks completion.
+			await MainThread.InvokeOnMainThreadAsync(async () =>
 			{
-				ViewModel.Anstellung.Titel = anstellung.Titel;
-				ViewModel.Anstellung.Subtitel = anstellung.Subtitel;
-				ViewModel.Anstellung.Icon = anstellung.Icon;
-				OnPropertyChanged(nameof(SelectedAnstellung));
 				try
 				{
+					ViewModel.Anstellung.Titel = anstellung.Titel;
+					ViewModel.Anstellung.Subtitel = anstellung.Subtitel;
+					ViewModel.Anstellung.Icon = anstellung.Icon;
+					OnPropertyChanged(nameof(SelectedAnstellung));
 					await ViewModel.LoadAnstellung(anstID, true);
 				}
 				catch (Exception exception)
