@@ -117,7 +117,7 @@ namespace WelsaNia.Views.Main.Dashboard
 					VerticalTextAlignment = TextAlignment.End, 
 					HorizontalTextAlignment = TextAlignment.End
 				};
-				Grid.SetColumn(dateLabel, 2);
+				Grid.SetColumn(dateLabel, 3);
 				Grid.SetRow(dateLabel, 0);
 				dateLabel.SetBinding(SPMLabel.TextProperty,
 					new Binding("LastModifiedDate", 
