@@ -205,23 +205,22 @@ namespace WelsaNia.Views.Main.Dashboard
             // The selected employment's title, subtitle and icon are copied over before loading,
             // so the header shows the new choice while LoadAnstellung runs; AnstellungIsLoading is
             // cleared whether loading succeeds or fails, since the exception is handled inside.
-            await Task.Factory.StartNew(() => Task.Run(async () =>
+            try
             {
                 ViewModel.Anstellung.Titel = anstellung.Titel;
                 ViewModel.Anstellung.Subtitel = anstellung.Subtitel;
                 ViewModel.Anstellung.Icon = anstellung.Icon;
                 OnPropertyChanged(nameof(SelectedAnstellung));
-                try
-                {
-                    await ViewModel.LoadAnstellung(anstID, true);
-                }
-                catch (Exception ex)
-                {
-                    await App.Current.HandleException(ex);
-                }
+                await ViewModel.LoadAnstellung(anstID, true);
+            }
+            catch (Exception ex)
+            {
+                await App.Current.HandleException(ex);
+            }
+            finally
+            {
                 this.AnstellungIsLoading = false;
-                return;
-            }));
+            }
         }
 
         private async void BusinessCase_Click(object sender, EventArgs eventArgs)
@@ -254,12 +253,16 @@ namespace WelsaNia.Views.Main.Dashboard
 
             var page = new Shared.BusinessCasePage();
             await App.Current.PushModal(page, true);
-            // The page is pushed first and initialised afterwards in a separate task, so the modal
+            // The page is pushed first and initialised afterwards, so the modal
             // shows without waiting for its data.
-            await Task.Factory.StartNew(async () =>
+            try
             {
                 await page.Initialize(ViewModel.Anstellung.AnstID, businessCase.Name);
-            });
+            }
+            catch (Exception ex)
+            {
+                await App.Current.HandleException(ex);
+            }
         }
 
         private async void Report_Clicked(object sender, EventArgs eventArgs)
