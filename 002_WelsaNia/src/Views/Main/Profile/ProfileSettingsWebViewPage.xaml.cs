@@ -22,6 +22,7 @@ namespace WelsaNia.Views.Main.Profile
         private const string queryParam = "client=spm";
         public string ProfileSettingUrl { get; private set; }
         private bool _webviewSourceLoaded = false;
+        private bool _isClosing = false;
 
         private List<string> addQueryParamAt = new List<string>()
         {
@@ -81,6 +82,12 @@ namespace WelsaNia.Views.Main.Profile
 
         private async Task SaveAndClose(string url, string accessToken = null, string refreshToken = null)
         {
+            if (_isClosing)
+            {
+                return;
+            }
+            _isClosing = true;
+
             try
             {
                 await Web.CookieManager.SaveCustomCookiesAsync(url);
@@ -103,12 +110,12 @@ namespace WelsaNia.Views.Main.Profile
             }
             catch (Exception e)
             {
-                throw e;
+                await App.Current.HandleException(e);
             }
             finally
             {
                 // The page is popped in finally, so it closes even when saving cookies, refreshing
-                // tokens or changing language throws; the exception still rises after the pop.
+                // tokens or changing language throws; the exception is handled before the pop.
                 await App.Current.Pop();
             }
         }
@@ -176,10 +183,9 @@ namespace WelsaNia.Views.Main.Profile
                     {
                         try
                         {
-                            IsBusy = true;
-
                             Device.BeginInvokeOnMainThread(() =>
                             {
+                                IsBusy = true;
                                 ShowNavigation = false;
                             });
 
@@ -211,7 +217,10 @@ namespace WelsaNia.Views.Main.Profile
                             // the web view hidden until the pop has had time to begin.
                             await Task.Delay(500);
 
-                            IsBusy = false;
+                            Device.BeginInvokeOnMainThread(() =>
+                            {
+                                IsBusy = false;
+                            });
                         }
                     });
                 }
