@@ -226,7 +226,8 @@ namespace WelsaNia.Views.Shared
                     }
                     catch (Exception ex)
                     {
-                        // If the save throws, IsBusy is not reset in this handler.
+                        // If the save or the pop throws, IsBusy is reset here.
+                        IsBusy = false;
                         await App.Current.HandleException(ex);
                     }
                 };
