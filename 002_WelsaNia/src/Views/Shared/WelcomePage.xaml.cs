@@ -370,7 +370,10 @@ namespace WelsaNia.Views.Shared
 
                     // Token refresh comes first, so the later language and user-info calls run
                     // with a valid session before the main page replaces this one.
-                    await WebClient.Current.RefreshToken().ConfigureAwait(true);
+                    if (!await WebClient.Current.RefreshToken().ConfigureAwait(true))
+                    {
+                        return;
+                    }
                     await WebClient.Current.LayoutService.ChangeLanguage(Constants.Current.Language);
                     await App.Current.LoadUserInfo();
                     await App.Current.SetMainPage().ConfigureAwait(true);
