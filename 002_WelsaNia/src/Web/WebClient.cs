@@ -107,6 +107,7 @@ namespace WelsaNia.Web
                     || response.StatusCode == HttpStatusCode.Unauthorized
                     )
                     && !isRetry
+                    && !refreshInProgress.Value
                     && await _webClient.RefreshToken())
                 {
                     // The marker header is how the recursive call learns it is a replay; it is
@@ -450,6 +451,11 @@ namespace WelsaNia.Web
         /// </summary>
         private static SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1, 1);
 
+        /// <summary>
+        /// Set while the refresh request is sent, so the handler does not start a nested refresh.
+        /// </summary>
+        private static readonly AsyncLocal<bool> refreshInProgress = new AsyncLocal<bool>();
+
         public async Task<bool> RefreshToken()
         {
             var currentAccessToken = await SecureStorage.GetAsync<string>("AccessToken");
@@ -484,9 +490,11 @@ namespace WelsaNia.Web
                     var stringContent = new StringContent(JsonConvert.SerializeObject(deviceInfo));
 
                     // This call goes through the same handler. If the refresh endpoint itself
-                    // answers 401 or 580, the handler calls RefreshToken again while this call
-                    // still holds the semaphore, and that nested call waits on it.
+                    // answers 401 or 580, the flag keeps the handler from calling RefreshToken
+                    // again, and the response is thrown as an exception instead.
+                    refreshInProgress.Value = true;
                     var responeValue = await PostAsync<JwtTokenResult>($"{Constants.Current.BaseUrl}/api/mobile/refreshtoken", stringContent);
+                    refreshInProgress.Value = false;
 
                     // If the response lacks either token, control falls through to the final
                     // return false without counting a failure and without clearing the tokens.
