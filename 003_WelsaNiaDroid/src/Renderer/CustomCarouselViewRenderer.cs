@@ -22,7 +22,7 @@ namespace WelsaNia.Droid.Renderer
                 case MotionEventActions.Move:
                     {
                         var y = ev.GetY();
-                        if ((y >= onDownY && onDownY + 100 >= y) || (y <= onDownY && onDownY - 100 >= y))
+                        if ((y >= onDownY && onDownY + 100 >= y) || (y <= onDownY && onDownY - 100 <= y))
                         {
                             Parent.RequestDisallowInterceptTouchEvent(true);
                         }
