@@ -54,6 +54,11 @@ namespace WelsaNia.Droid.Renderer
 
                         Device.BeginInvokeOnMainThread(() =>
                         {
+                            if (Control == null)
+                            {
+                                reset.Set();
+                                return;
+                            }
                             try
                             {
                                 Control?.EvaluateJavascript(js, new JavascriptCallback(r =>
