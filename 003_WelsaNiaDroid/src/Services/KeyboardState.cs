@@ -48,7 +48,7 @@ namespace WelsaNia.Droid.Services
 
         public void HideSoftKeyboard()
         {
-            inputMethodManager.HideSoftInputFromWindow(null, HideSoftInputFlags.None);
+            inputMethodManager.HideSoftInputFromWindow(MainActivity.Instance.Window.DecorView.WindowToken, HideSoftInputFlags.None);
             MainActivity.Instance.Window.DecorView.ClearFocus();
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for Android.OS (Mono.Android): Build.VERSION.SdkInt with the version codes 003 compares
-// against, Bundle (the key/value extras of an intent or saved state), PersistableBundle and IBinder.
+// against, Bundle (the key/value extras of an intent or saved state), PersistableBundle, IBinder and Binder (a window's token).
 // The stand-in phone runs Android 13 (API 33) unless something sets another level.
 using System.Collections.Generic;
 using System.Linq;
@@ -64,6 +64,10 @@ namespace Android.OS
     }
 
     public interface IBinder
+    {
+    }
+
+    public class Binder : Java.Lang.Object, IBinder
     {
     }
 }

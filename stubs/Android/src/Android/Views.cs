@@ -92,6 +92,12 @@ namespace Android.Views
 
         public bool IsAttachedToWindow { get; private set; }
 
+        /// <summary>Set by the window on its decor view; the other views take their parent's.</summary>
+        internal Android.OS.IBinder AttachedWindowToken;
+
+        /// <summary>The token of the window the view is attached to; null while detached.</summary>
+        public Android.OS.IBinder WindowToken => !IsAttachedToWindow ? null : AttachedWindowToken ?? (Parent as View)?.WindowToken;
+
         public bool IsFocused { get; private set; }
 
         public Drawable Background { get; private set; }
@@ -393,6 +399,7 @@ namespace Android.Views
         {
             var decor = new ViewGroup(context);
             decor.AddView(new ViewGroup(context) { Id = Android.Resource.Id.Content });
+            decor.AttachedWindowToken = new Android.OS.Binder();
             decor.DispatchAttachedToWindow();
             DecorView = decor;
             InsetsController = new InsetsControllerImpl();
@@ -479,6 +486,12 @@ namespace Android.Views.InputMethods
 
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags)
         {
+            // No window holds the input under a null token, so nothing is hidden.
+            if (windowToken == null)
+            {
+                return false;
+            }
+
             bool wasShown = IsAcceptingText;
             IsAcceptingText = false;
             return wasShown;
