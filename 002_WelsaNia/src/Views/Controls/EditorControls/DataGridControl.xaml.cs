@@ -210,9 +210,9 @@ namespace WelsaNia.Views.Controls.EditorControls
         // Builders of the items that InitializeComponent uses as templates: cell label, row
         // check box, column header, row and the warning and error lines
         private object CreateLabelTemplateContent() => CellTemplate.CreateContent();
-        private object CreateCheckBoxTemplateContent() => new pa { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object CreateCheckBoxTemplateContent() => new CheckBoxTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
         private object CreateColumnTemplateContent() => CreateColumnInfoTemplate().CreateContent();
-        private object CreateRowTemplateContent() => new pc { root = this }.LoadDataTemplate();
+        private object CreateRowTemplateContent() => new RowTemplate { root = this }.LoadDataTemplate();
         private object CreateValidationWarningTemplateContent() => WarningMessageTemplate.CreateContent();
         private object CreateValidationErrorTemplateContent() => ErrorMessageTemplate.CreateContent();
 
@@ -323,7 +323,7 @@ namespace WelsaNia.Views.Controls.EditorControls
             });
         }
 
-        private sealed partial class pc
+        private sealed partial class RowTemplate
         {
             /// <summary>
             /// Builds the per-item row view: a separator line above a grid of field cells, bound to
@@ -424,7 +424,7 @@ namespace WelsaNia.Views.Controls.EditorControls
             }
         }
 
-        private sealed partial class pc
+        private sealed partial class RowTemplate
         {
             internal SPCheckedDataGrid root;
         }

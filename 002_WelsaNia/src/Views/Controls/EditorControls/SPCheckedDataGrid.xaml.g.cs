@@ -4,7 +4,7 @@ using Xamarin.Forms.Internals;
 
 namespace WelsaNia.Views.Controls.EditorControls {
     public partial class SPCheckedDataGrid : StackLayout, IEditorControl {
-        private sealed partial class pa {
+        private sealed partial class CheckBoxTemplate {
             // The chain of ancestors, nearest first, searched for static resources.
             internal object[] parentValues;
 

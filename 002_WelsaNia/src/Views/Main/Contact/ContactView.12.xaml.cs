@@ -10,7 +10,7 @@ namespace WelsaNia.Views.Main.Contact
 {
     public partial class ContactView : ContentView
     {
-        private sealed partial class lu
+        private sealed partial class ContactTemplate
         {
             /// <summary>
             /// Builds the visual tree for one contact item: an avatar beside a seven-row details
@@ -158,7 +158,7 @@ namespace WelsaNia.Views.Main.Contact
                 subjects.SetBinding(VisualElement.IsVisibleProperty, new Binding("ResponsibleSubjects", converter: (IValueConverter)FindResource("ListIsEmptyBooleanConverter")));
                 subjects.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("ResponsibleSubjects"));
 
-                var subjectLoader = new lv { root = root };
+                var subjectLoader = new ResponsibleSubjectTemplate { root = root };
                 var subjectTemplate = new DataTemplate(subjectLoader.LoadDataTemplate);
                 // The nested template resolves resources through this chain, starting at its own
                 // template and moving outward through each enclosing layout, then this template's

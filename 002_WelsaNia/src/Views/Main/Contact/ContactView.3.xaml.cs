@@ -12,7 +12,7 @@ namespace WelsaNia.Views.Main.Contact
 	public partial class ContactView : ContentView
 	{
 
-        private sealed partial class lk
+        private sealed partial class ContactTemplate
         {
             internal object LoadDataTemplate()
             {

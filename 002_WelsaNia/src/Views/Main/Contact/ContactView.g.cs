@@ -11,7 +11,7 @@ namespace WelsaNia.Views.Main.Contact
 {
 	public partial class ContactView : ContentView
 	{
-		private sealed partial class lo
+		private sealed partial class ContactTemplate
 		{
 			// The chain of ancestors, nearest first, searched for static resources, and the view
 			// whose handlers the card's taps call.
@@ -161,7 +161,7 @@ namespace WelsaNia.Views.Main.Contact
 				subjectsLayout.Spacing = 2.0;
 
 				var subjectTemplate = new DataTemplate();
-				var subjectTemplateLoader = new lp();
+				var subjectTemplateLoader = new ResponsibleSubjectTemplate();
 				var templateParents = new object[parentValues.Length + 5];
 				System.Array.Copy(parentValues, 0, templateParents, 5, parentValues.Length);
 				templateParents[0] = subjectTemplate;
@@ -215,7 +215,7 @@ namespace WelsaNia.Views.Main.Contact
 		/// <summary>
 		/// One row of a contact's responsible subjects: the subject's title and path, small.
 		/// </summary>
-		private sealed partial class lp
+		private sealed partial class ResponsibleSubjectTemplate
 		{
 			internal object[] parentValues;
 			internal ContactView root;

@@ -11,7 +11,7 @@ namespace WelsaNia.Views.Main.Dashboard
         /// Builds one dashboard tile per data item; parentValues and root must be set before
         /// LoadDataTemplate runs, since the click handler and resource lookup read them.
         /// </summary>
-        private sealed class ld {
+        private sealed class BusinessCaseTileTemplate {
             internal object[] parentValues;
             internal DashboardView root;
             

@@ -5,7 +5,7 @@ using Xamarin.Forms.Internals;
 
 namespace WelsaNia.Views.Main.Dashboard {
     public partial class DashboardView : ContentView {
-        private sealed partial class la {
+        private sealed partial class DashboardCardTemplate {
             // The chain of ancestors, nearest first, searched for static resources, and the view
             // whose handlers the card calls.
             internal object[] parentValues;
@@ -88,7 +88,7 @@ namespace WelsaNia.Views.Main.Dashboard {
                 stackLayout.SetValue (Xamarin.Forms.Layout.PaddingProperty, new Thickness (0));
                 stackLayout.SetValue (StackLayout.SpacingProperty, 0d);
 
-                var itemTemplate = new lb ();
+                var itemTemplate = new FormGroupTemplate ();
                 var dataTemplate = new DataTemplate (itemTemplate.LoadDataTemplate);
                 // Builds the ancestor chain for the item template: seven new entries, innermost
                 // first (template, list layout, content stack, SPContent, inner stack, frame,
@@ -151,7 +151,7 @@ namespace WelsaNia.Views.Main.Dashboard {
         /// One button of a dashboard card: a group of child forms sharing a button title (Key),
         /// which opens them through DashboardForm_Clicked.
         /// </summary>
-        private sealed partial class lb {
+        private sealed partial class FormGroupTemplate {
             internal object[] parentValues;
             internal DashboardView root;
 
