@@ -1,5 +1,5 @@
 // Part of the device stand-in: the phone's home screen. It finds the activity that the Android
-// head (003) marks [Activity(MainLauncher = true)], starts the phone's UI thread, starts that
+// head (WelsaNia.Droid) marks [Activity(MainLauncher = true)], starts the phone's UI thread, starts that
 // activity there as a tap on the app's icon does (the activity manager runs OnCreate, OnStart,
 // OnResume, and whatever the activity starts in turn), and then hands over to the text screen's
 // command loop until the person quits. It adds the phone's own commands to the text screen:

@@ -19,7 +19,7 @@ using Xunit;
 namespace WelsaNia.Tests
 {
     /// <summary>
-    /// The Android head (003) on the Android and device stand-ins: started as the launcher starts it.
+    /// The Android head (WelsaNia.Droid) on the Android and device stand-ins: started as the launcher starts it.
     /// </summary>
     [Collection(nameof(AppTests))]
     public class AndroidHeadTests

@@ -1,4 +1,4 @@
-// Stand-in for Android.OS (Mono.Android): Build.VERSION.SdkInt with the version codes 003 compares
+// Stand-in for Android.OS (Mono.Android): Build.VERSION.SdkInt with the version codes WelsaNia.Droid compares
 // against, Bundle (the key/value extras of an intent or saved state), PersistableBundle, IBinder and Binder (a window's token).
 // The stand-in phone runs Android 13 (API 33) unless something sets another level.
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 // Stand-in for the renderer classes of Xamarin.Forms.Platform.Android: IVisualElementRenderer,
 // VisualElementRenderer<T>, ViewRenderer<TView, TNativeView>, ElementChangedEventArgs<T>,
-// VisualElementChangedEventArgs, and the renderers 003 derives from (Entry, Editor, Button,
+// VisualElementChangedEventArgs, and the renderers WelsaNia.Droid derives from (Entry, Editor, Button,
 // CheckBox, CarouselView, Page, ScrollView; WebView is in WebViewRenderer.cs). A renderer is an
 // Android view; SetElement runs OnElementChanged as on a phone, renderers with a native control
 // create it there and keep it in step with the element's text, and effects get the control.

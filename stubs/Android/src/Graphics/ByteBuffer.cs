@@ -1,5 +1,5 @@
 // Stand-in for Java.Nio.ByteBuffer (Mono.Android): a byte array with a read position, as
-// 003's PixelMapHelper hands it to Bitmap.CopyPixelsFromBuffer.
+// WelsaNia.Droid's PixelMapHelper hands it to Bitmap.CopyPixelsFromBuffer.
 namespace Java.Nio
 {
     public class ByteBuffer

@@ -1,5 +1,5 @@
 // Stand-in for Android.Graphics.Rect (Mono.Android): the integer rectangle with the members
-// 003 uses (PixelMapHelper, KeyboardState).
+// WelsaNia.Droid uses (PixelMapHelper, KeyboardState).
 namespace Android.Graphics
 {
     public class Rect

@@ -7,7 +7,7 @@ using WelsaNia.Views.Controls.BaseControls;
 using WelsaNia.Views.Controls.Buttons;
 using Xamarin.Forms;
 
-// Platform services that 002 asks for with DependencyService.Get<T>().
+// Platform services that WelsaNia asks for with DependencyService.Get<T>().
 [assembly: Dependency(typeof(AppLauncher))]
 [assembly: Dependency(typeof(AndroidCookieManager))]
 [assembly: Dependency(typeof(KeyboardState))]
@@ -25,6 +25,6 @@ using Xamarin.Forms;
 [assembly: ExportRenderer(typeof(SPScrollView), typeof(CustomSPMScrollViewRenderer))]
 [assembly: ExportRenderer(typeof(SPWebView), typeof(CustomSPWebViewRenderer))]
 
-// The effect 002 resolves as "SPMobile.TransparentSelectableEffect".
+// The effect WelsaNia resolves as "SPMobile.TransparentSelectableEffect".
 [assembly: ResolutionGroupName("SPMobile")]
 [assembly: ExportEffect(typeof(AndroidTransparentSelectableEffect), "TransparentSelectableEffect")]
