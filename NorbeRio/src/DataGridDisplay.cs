@@ -162,21 +162,25 @@ namespace NorbeRio
                                 // fails, because its fields were left out of the display rows.
                                 var values = displayRowGroup.Rows.Select(r => r.Fields.First(f => f.Name == column.Name).Value);
 
-                                // Text columns get no value and show only the converted null.
-                                switch (column.DataType)
+                                // Average, Min and Max have no value on an empty group, so it stays null.
+                                if (column.Aggregate == DataField.AggregateType.Summe || values.Any())
                                 {
-                                    case DataField.ValueType.Double:
-                                    case DataField.ValueType.Prozent:
-                                        resultField.Value = AggregateDouble(values, column.Aggregate);
-                                        break;
+                                    // Text columns get no value and show only the converted null.
+                                    switch (column.DataType)
+                                    {
+                                        case DataField.ValueType.Double:
+                                        case DataField.ValueType.Prozent:
+                                            resultField.Value = AggregateDouble(values, column.Aggregate);
+                                            break;
 
-                                    case DataField.ValueType.Integer:
-                                        resultField.Value = AggregateInteger(values, column.Aggregate);
-                                        break;
+                                        case DataField.ValueType.Integer:
+                                            resultField.Value = AggregateInteger(values, column.Aggregate);
+                                            break;
 
-                                    case DataField.ValueType.Datum:
-                                        resultField.Value = AggregateDatum(values, column.Aggregate);
-                                        break;
+                                        case DataField.ValueType.Datum:
+                                            resultField.Value = AggregateDatum(values, column.Aggregate);
+                                            break;
+                                    }
                                 }
 
                                 resultField.DisplayValue = ValueConverter.ToDisplayValue(column.DataType, resultField.Value, column.Format);
@@ -189,15 +193,10 @@ namespace NorbeRio
 
         /// <summary>
         /// Values must be boxed doubles. A boxed int or a null makes Cast throw, and Average, Min
-        /// and Max give null on an empty group.
+        /// and Max throw on an empty group.
         /// </summary>
         private static object AggregateDouble(IEnumerable<object> values, DataField.AggregateType aggregateType)
         {
-            if (aggregateType != DataField.AggregateType.Summe && !values.Any())
-            {
-                return null;
-            }
-
             switch (aggregateType)
             {
                 case DataField.AggregateType.Durchschnitt:
@@ -219,15 +218,10 @@ namespace NorbeRio
 
         /// <summary>
         /// The average is truncated, so 1, 2 and 2 give 1. The sum is checked for overflow only if
-        /// the build enables checked arithmetic. Average, Min and Max give null on an empty group.
+        /// the build enables checked arithmetic.
         /// </summary>
         private static object AggregateInteger(IEnumerable<object> values, DataField.AggregateType aggregateType)
         {
-            if (aggregateType != DataField.AggregateType.Summe && !values.Any())
-            {
-                return null;
-            }
-
             switch (aggregateType)
             {
                 case DataField.AggregateType.Durchschnitt:
@@ -248,15 +242,10 @@ namespace NorbeRio
         }
 
         /// <summary>
-        /// Only Min and Max apply to dates; Summe and Durchschnitt give null, and so does an empty group.
+        /// Only Min and Max apply to dates; Summe and Durchschnitt give null.
         /// </summary>
         private static object AggregateDatum(IEnumerable<object> values, DataField.AggregateType aggregateType)
         {
-            if (!values.Any())
-            {
-                return null;
-            }
-
             switch (aggregateType)
             {
                 case DataField.AggregateType.Min:
