@@ -220,22 +220,13 @@ namespace WelsaNia.Tools
                 top = (height - imgheight) / 2;
                 left = (width - imgwidth) / 2;
             }
-            else if (imgheight > imgwidth)
+            else
             {
                 // Scales the image to fit within the page, e.g. 1000x2000 on a page about
                 // 595x842 gives roughly 421x842, centered on the page.
                 float scale = Math.Min(height / imgheight, width / imgwidth);
                 imgwidth = imgwidth * scale;
                 imgheight = imgheight * scale;
-                left += (width - imgwidth) / 2;
-                top += (height - imgheight) / 2;
-            }
-            else
-            {
-                // Scales the image to fit within the page, then centers it.
-                float scale = Math.Min(width / imgwidth, height / imgheight);
-                imgheight = imgheight * scale;
-                imgwidth = imgwidth * scale;
                 left += (width - imgwidth) / 2;
                 top += (height - imgheight) / 2;
             }
