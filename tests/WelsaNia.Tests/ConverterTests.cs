@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using NorbeRio;
 using WelsaNia.Converter;
 using WelsaNia.Fonts;
@@ -69,6 +70,19 @@ namespace WelsaNia.Tests
             var groups = ((IEnumerable<IGrouping<string, DashboardForm>>)Convert(new DashboardFormConverter(), forms, "GroupByButtonTitle")).ToList();
             Assert.Equal(new[] { "Lohn", "Konto" }, groups.Select(g => g.Key));
             Assert.Equal(new[] { "a", "c" }, groups[0].Select(f => f.Name));
+        }
+
+        [Fact]
+        public async Task ADateFieldReadsDayMonthYearInAMonthFirstCulture()
+        {
+            // The culture is set inside the task, so it stays out of the app's threads.
+            await Task.Run(() =>
+            {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                var field = new DataField { DataType = DataField.ValueType.Datum, Value = "05.03.2024" };
+                Assert.Equal(new DateTime(2024, 3, 5), field.Value);
+                Assert.Equal("05.03.2024", field.DisplayValue);
+            });
         }
     }
 }

@@ -88,20 +88,20 @@ namespace NorbeRio.Converters
                             temp = temp.Remove(temp.Length - 1, 1);
                         }
 
-                        DateTime dt;
-                        // Culture-aware parsing is tried first, so the format only applies when
-                        // that fails.
-                        if (DateTime.TryParse(temp, CultureInfo.CurrentCulture, DefaultDateTimeStyles, out dt))
+                        DateTime et;
+                        // The format is tried first, so a month-first culture cannot swap day and
+                        // month; culture-aware parsing applies only when it fails.
+                        if (!string.IsNullOrEmpty(format) && DateTime.TryParseExact(temp, format, CultureInfo.CurrentCulture, DefaultDateTimeStyles, out et))
                         {
-                            result = dt;
+                            result = et;
 
                             return true;
                         }
 
-                        DateTime et;
-                        if (!string.IsNullOrEmpty(format) && DateTime.TryParseExact(temp, format, CultureInfo.CurrentCulture, DefaultDateTimeStyles, out et))
+                        DateTime dt;
+                        if (DateTime.TryParse(temp, CultureInfo.CurrentCulture, DefaultDateTimeStyles, out dt))
                         {
-                            result = et;
+                            result = dt;
 
                             return true;
                         }
