@@ -32,8 +32,9 @@ namespace WelsaNia.Tests
 
             Assert.Equal("Andere.App.Name|de|portal|7", Strings.AppName);
             Assert.Equal("Andere.App.Name|fr|portal|7", Strings.GetAppName("fr"));
-            // GetString passes its default stid 0 on and keeps an empty host name.
-            Assert.Equal("key|de||0", Strings.GetString("key", hostName: ""));
+            // GetString falls back to the current tenant and keeps an empty host name.
+            Assert.Equal("key|de||7", Strings.GetString("key", hostName: ""));
+            Assert.Equal("key|de|portal|0", Strings.GetString("key", stid: 0));
 
             locator.HostName = null;
             Assert.Equal("Andere.App.Name|de||7", Strings.AppName);
@@ -51,7 +52,7 @@ namespace WelsaNia.Tests
             var locator = Initialize();
             locator.Language = "";
             Assert.Equal("LanguageAccessor.Language is null.", Assert.Throws<NullReferenceException>(() => Strings.AppName).Message);
-            Assert.Equal("key|it|portal|0", Strings.GetString("key", "it"));
+            Assert.Equal("key|it|portal|7", Strings.GetString("key", "it"));
         }
     }
 }

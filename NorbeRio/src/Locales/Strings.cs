@@ -41,10 +41,10 @@ namespace NorbeRio.Locales
         }
 
         /// <summary>
-        /// Public lookup. An stid of 0 is passed on as tenant 0 and never falls back to the current
+        /// Public lookup. Like the language and host name, a missing stid falls back to the current
         /// tenant.
         /// </summary>
-        public static string GetString(string key, string language = null, string hostName = null, int stid = default(int)) 
+        public static string GetString(string key, string language = null, string hostName = null, int? stid = default(int?)) 
         {
             return Locate(key, language, hostName, stid);
         }
