@@ -154,7 +154,7 @@ namespace WelsaNia.Views.Main.Dashboard
             if (isNewerSPVersion)
             {
                 var items = new ObservableCollection<TogglePopupItem>();
-                var allStates = ViewModel.Anstellung.Activities.GroupBy(x => x.StatusText)
+                var allStates = (ViewModel.Anstellung?.Activities ?? Enumerable.Empty<Activity>()).GroupBy(x => x.StatusText)
                     .Select(g => g.Key);
 
                 foreach (var state in allStates)
